@@ -15,30 +15,30 @@ namespace taltedex.Pub
                 // The editor names for f 0 and 2 add an "s" before the extension. The printer
                 // names do not.
                 case 0:
-                    path1 = "BgImgs\\";
+                    path1 = "BgImgs/";
                     path2 = "s.jpg";
                     break;
                 case 1:
-                    path1 = "Elements\\";
+                    path1 = "Elements/";
                     path2 = ".png";
                     break;
                 case 2:
-                    path1 = "LayerOuts\\";
+                    path1 = "LayerOuts/";
                     path2 = "s.png";
                     break;
                 case 3:
-                    path1 = "Models\\";
+                    path1 = "Models/";
                     path2 = ".png";
                     break;
                 case 4:
-                    path1 = "Models\\";
+                    path1 = "Models/";
                     path2 = ".xml";
                     break;
 
             }
             // The folder holds a hundred items. Seq 0–99 goes to folder 1 and seq 250 to folder 3.
             // If f is not 0–4, no subfolder or extension is added.
-            path = rootdir + "\\data\\" + path1 + ((seq/100+1)) + "\\" + seq.ToString() + path2;
+            path = rootdir + "/data/" + path1 + ((seq/100+1)) + "/" + seq.ToString() + path2;
             return path;
         }
 
@@ -50,36 +50,36 @@ namespace taltedex.Pub
             switch (f)
             {
                 case 0:
-                    path1 = "BgImgs\\";
+                    path1 = "BgImgs/";
                     path2 = ".jpg";
                     break;
                 case 1:
-                    path1 = "Elements\\";
+                    path1 = "Elements/";
                     path2 = ".png";
                     break;
                 case 2:
-                    path1 = "LayerOuts\\";
+                    path1 = "LayerOuts/";
                     path2 = ".png";
                     break;
                 case 3:
-                    path1 = "Models\\";
+                    path1 = "Models/";
                     path2 = ".png";
                     break;
                 case 4:
-                    path1 = "Models\\";
+                    path1 = "Models/";
                     path2 = ".xml";
                     break;
 
             }
-            path = rootdir + "\\data\\" + path1 + ((seq / 100 + 1)) + "\\" + seq.ToString() + path2;
+            path = rootdir + "/data/" + path1 + ((seq / 100 + 1)) + "/" + seq.ToString() + path2;
             return path;
         }
 
         public int GetseqbyPath(string path)
         {
             int path3;
-            // With no backslash this is -1, and the whole string is treated as the file name.
-            int lastl = path.LastIndexOf("\\");
+            // With no separator this is -1, and the whole string is treated as the file name.
+            int lastl = path.LastIndexOfAny(new char[] { '\\', '/' });
             string path1 = path.Substring(lastl + 1);
             int length = path1.Length;
             // Drops the last four characters, so only names with a four-character extension parse.
