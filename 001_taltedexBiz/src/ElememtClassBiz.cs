@@ -40,7 +40,7 @@ namespace taltedex.Biz
         public DataTable GetClass()
         {
             DataTable dt = null;
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             dt = DataAccess.dataTable("SELECT a.seq, a.name, iif(IsNull( b.vcount ), 0, b.vcount )  as vcount FROM ElementClass a LEFT OUTER JOIN (SELECT COUNT(*) AS vcount, pseq  FROM elements  GROUP BY pseq) b ON a.seq = b.pseq where a.pseq="+this.pclass+" ORDER BY a.seq");
             return dt;
         }
@@ -52,7 +52,7 @@ namespace taltedex.Biz
         public DataTable GetClassList()
         {
             DataTable dt = null;
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             dt = DataAccess.dataTable("SELECT seq, name FROM ElementClass where pseq="+this.pclass);
             return dt;
         }
@@ -65,7 +65,7 @@ namespace taltedex.Biz
         {
             StringBuilder xstr = new StringBuilder();
             DataTable dt = null;
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             dt = DataAccess.dataTable("SELECT * FROM ElementClass ORDER BY seq");
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -103,7 +103,7 @@ namespace taltedex.Biz
         /// <returns></returns>
         public Boolean Update(DataTable dt)
         {
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             DataAccess.excuteSql("delete * from ElementClass where pseq="+this.pclass);
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -116,7 +116,7 @@ namespace taltedex.Biz
                             dt.Rows[i][0] = Seq.Getseq(6, ManagerPath);
                             dt.Rows[i][2] = "0";
                         }
-                        DataAccess.path = EditorPath + "\\data\\data.mdb";
+                        DataAccess.path = EditorPath + "/data/data.mdb";
                         DataAccess.excuteSql("insert into ElementClass values(" + ToNumber(dt.Rows[i][0]) + ",'" + dt.Rows[i][1].ToString().Replace("'", "''") + "'," + this.pclass + ")");
                     }
                 }

@@ -39,7 +39,7 @@ namespace taltedex.Biz
         {
             int lyseq = Seq.Getseq(7, this.managerpath);
             this.savefiles(path, lyseq);
-            DataAccess.path = editorpath + "\\data\\data.mdb";
+            DataAccess.path = editorpath + "/data/data.mdb";
             DataAccess.excuteSql("insert into Elements values(" + lyseq + "," + pseq + ",'" + System.DateTime.Now.ToString() + "'," + pclass + ")");
             return true;
         }
@@ -47,19 +47,19 @@ namespace taltedex.Biz
         private void savefiles(string path, int lyseq)
         {
             //保存原片
-            string dpath = this.editorpath + @"\data\Elements\" + (lyseq / 100 + 1).ToString();
+            string dpath = this.editorpath + @"/data/Elements/" + (lyseq / 100 + 1).ToString();
             if (!Directory.Exists(dpath))
             {
                 Directory.CreateDirectory(dpath);
             }
-            string destination = dpath + @"\" + lyseq + ".png";
+            string destination = dpath + @"/" + lyseq + ".png";
             //复制到打印工具
-            string dpath1 = this.printerpath + @"\data\Elements\" + (lyseq / 100 + 1).ToString();
+            string dpath1 = this.printerpath + @"/data/Elements/" + (lyseq / 100 + 1).ToString();
             if (!Directory.Exists(dpath1))
             {
                 Directory.CreateDirectory(dpath1);
             }
-            string destination1 = dpath1 + @"\" + lyseq + ".png";
+            string destination1 = dpath1 + @"/" + lyseq + ".png";
             File.Copy(path, destination,true);
             File.Copy(path, destination1, true);
         }
@@ -79,7 +79,7 @@ namespace taltedex.Biz
             {
                 where += " and pseq=" + ppclass;
             }
-            DataAccess.path = editorpath + "\\data\\data.mdb";
+            DataAccess.path = editorpath + "/data/data.mdb";
             int num = DataAccess.dataReader(where, false);
             int pagenumber;
             if (num > 0)
@@ -133,7 +133,7 @@ namespace taltedex.Biz
         public DataTable GetByPSeq(Int32 pseq)
         {
             DataTable dt = null;
-            DataAccess.path = editorpath + "\\data\\data.mdb";
+            DataAccess.path = editorpath + "/data/data.mdb";
             dt = DataAccess.dataTable("select seq from Elements where pseq=" + pseq + " order by seq desc");
             return dt;
         }
@@ -147,7 +147,7 @@ namespace taltedex.Biz
             StringBuilder sb = new StringBuilder();
             String str;
             DataTable dt = null;
-            DataAccess.path = editorpath + "\\data\\data.mdb";
+            DataAccess.path = editorpath + "/data/data.mdb";
             dt = DataAccess.dataTable("SELECT seq FROM Elements");
             if (dt.Rows.Count > 0)
             {

@@ -65,7 +65,7 @@ namespace taltedex.Biz
             //保存到文件
             this.savefiles(path, lyseq, previewsize.Width, previewsize.Height, bd);
             //保存到layerout
-            DataAccess.path = managerpath + "\\data\\data.mdb";
+            DataAccess.path = managerpath + "/data/data.mdb";
             // The column order of this insert must match the LayerOuts table: seq, frame count,
             // bleed top, left, right, bottom, image width, height, preview width, height, time.
             DataAccess.excuteSql("insert into LayerOuts values(" + lyseq + "," + rds.Length + "," + bd.top + "," + bd.left + "," + bd.right + "," + bd.bottom + "," + imgsize.Width + "," + imgsize.Height + "," + previewsize.Width + "," + previewsize.Height + ",'" + System.DateTime.Now.ToString() + "')");
@@ -78,13 +78,13 @@ namespace taltedex.Biz
         /// </summary>
         private void savefiles(string path, int lyseq, int sw, int sh, Blood bd)
         {
-            string dpath = this.managerpath + @"\data\layerouts\" + (lyseq / 100 + 1).ToString();
+            string dpath = this.managerpath + @"/data/LayerOuts/" + (lyseq / 100 + 1).ToString();
             if (!Directory.Exists(dpath))
             {
                 Directory.CreateDirectory(dpath);
             }
-            string destination = dpath + @"\" + lyseq + ".png";
-            string destination1 = dpath + @"\" + lyseq + "s.png";
+            string destination = dpath + @"/" + lyseq + ".png";
+            string destination1 = dpath + @"/" + lyseq + "s.png";
             // The original is overwritten if present; the thumbnail gets its own name with an "s"
             // suffix.
             File.Copy(path, destination, true);
@@ -106,7 +106,7 @@ namespace taltedex.Biz
         /// </summary>
         private void saveframedata(RectDist[] rds, RectDist[] srds, int pseq)
         {
-            DataAccess.path = managerpath + "\\data\\data.mdb";
+            DataAccess.path = managerpath + "/data/data.mdb";
             {
                 int fseq;
                 for (int i = 0; i < rds.Length; i++)
@@ -247,7 +247,7 @@ namespace taltedex.Biz
             {
                 where += " and bb=" + bd.bottom;
             }
-            DataAccess.path = this.managerpath + "\\data\\data.mdb";
+            DataAccess.path = this.managerpath + "/data/data.mdb";
             int num = DataAccess.dataReader(where, false);
             int pagenumber;
             // Page count rounds up: 25 records at 10 per page gives 3 pages.
@@ -302,7 +302,7 @@ namespace taltedex.Biz
         /// <param name="srds"></param>
         public void GetRectDistByLOSeq(int lyseq, out RectDist[] brds, out RectDist[] srds)
         {
-            DataAccess.path = managerpath + "\\data\\data.mdb";
+            DataAccess.path = managerpath + "/data/data.mdb";
             DataTable dt = DataAccess.dataTable("select * from PhotoFrames where layoutseq=" + lyseq + " order by seq asc");
             if (dt.Rows.Count > 0)
             {

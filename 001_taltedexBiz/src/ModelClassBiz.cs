@@ -35,7 +35,7 @@ namespace taltedex.Biz
         public DataTable GetClasses()
         {
             DataTable dt = null;
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             dt = DataAccess.dataTable("SELECT a.seq, a.name, iif(IsNull( b.vcount ), 0, b.vcount )  as vcount,cstr(a.pclass) as pclass,a.ordernum FROM ModelClass a LEFT OUTER JOIN (SELECT COUNT(*) AS vcount, modelclassseq  FROM models  GROUP BY modelclassseq) b ON a.seq = b.modelclassseq ORDER BY a.ordernum desc,a.seq");
             return dt;
         }
@@ -47,7 +47,7 @@ namespace taltedex.Biz
         public DataTable GetClassList()
         {
             DataTable dt = null;
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             dt = DataAccess.dataTable("SELECT seq, name,ordernum FROM ModelClass ORDER BY  ordernum desc, seq asc");
             return dt;
         }
@@ -61,7 +61,7 @@ namespace taltedex.Biz
         {
             StringBuilder xstr = new StringBuilder();
             DataTable dt = null;
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             dt = DataAccess.dataTable("SELECT * FROM ModelClass ORDER BY seq");
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -91,7 +91,7 @@ namespace taltedex.Biz
         /// <returns></returns>
         public Boolean Update(DataTable dt)
         {
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             DataAccess.excuteSql("delete * from ModelClass");
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -108,7 +108,7 @@ namespace taltedex.Biz
                                 dt.Rows[i][4] = "0";
                             }
                         }
-                        DataAccess.path = EditorPath + "\\data\\data.mdb";
+                        DataAccess.path = EditorPath + "/data/data.mdb";
                         DataAccess.excuteSql("insert into ModelClass values(" + ToNumber(dt.Rows[i][0]) + ",'" + dt.Rows[i][1].ToString().Replace("'", "''") + "'," + ToNumber(dt.Rows[i][4]) + "," + ToNumber(dt.Rows[i][3]) + ")");
                     }
                 }
@@ -124,7 +124,7 @@ namespace taltedex.Biz
         public DataTable GetModelClassByBigCSeq(int cseq)
         {
             DataTable dt = null;
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             dt = DataAccess.dataTable("SELECT seq, name FROM Modelclass where pclass=" + cseq+" ORDER BY ordernum desc");
             return dt;
         }
@@ -132,7 +132,7 @@ namespace taltedex.Biz
         public DataTable GetModelClassByBigCSeq(int cseq, string expstr)
         {
             DataTable dt = null;
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             dt = DataAccess.dataTable("SELECT seq, name FROM Modelclass where pclass=" + cseq+" and seq in("+ToIdList(expstr)+") ORDER BY ordernum desc");
             return dt;
         }

@@ -17,7 +17,7 @@ namespace taltedex.Biz
             // The increment and the read are two separate statements with no lock, so two callers
             // at the same moment may both read the same value. The counter is always kept in the
             // manager database, whichever database the new record goes to.
-            DataAccess.path = managerpath + "\\data\\data.mdb";
+            DataAccess.path = managerpath + "/data/data.mdb";
             DataAccess.excuteSql("update seq set currseq=currseq+1 where id=" + tableflag);
             int max = DataAccess.dataReader("select currseq from seq where id=" + tableflag,false);
             return max;

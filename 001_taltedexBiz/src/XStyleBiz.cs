@@ -37,7 +37,7 @@ namespace taltedex.Biz
         public DataTable GetStyles()
         {
             DataTable dt = null;
-            DataAccess.path = ManagerPath + "\\data\\data.mdb";
+            DataAccess.path = ManagerPath + "/data/data.mdb";
             // The left join with iif keeps styles without background images, reported with a count
             // of 0.
             dt = DataAccess.dataTable("SELECT a.seq, a.name, iif(IsNull( b.vcount ), 0, b.vcount )  as vcount FROM Style a LEFT OUTER JOIN (SELECT COUNT(*) AS vcount, styleseq  FROM bgimgs  GROUP BY styleseq) b ON a.seq = b.styleseq ORDER BY a.seq");
@@ -53,11 +53,11 @@ namespace taltedex.Biz
             DataTable dt = null;
             if (ManagerPath != "")
             {
-                DataAccess.path = ManagerPath + "\\data\\data.mdb";
+                DataAccess.path = ManagerPath + "/data/data.mdb";
             }
             else
             {
-                DataAccess.path = EditorPath + "\\data\\data.mdb";
+                DataAccess.path = EditorPath + "/data/data.mdb";
             }
             dt = DataAccess.dataTable("SELECT seq, name FROM Style ORDER BY seq");
             return dt;
@@ -68,11 +68,11 @@ namespace taltedex.Biz
             DataTable dt = null;
             if (ManagerPath != "")
             {
-                DataAccess.path = ManagerPath + "\\data\\data.mdb";
+                DataAccess.path = ManagerPath + "/data/data.mdb";
             }
             else
             {
-                DataAccess.path = EditorPath + "\\data\\data.mdb";
+                DataAccess.path = EditorPath + "/data/data.mdb";
             }
             dt = DataAccess.dataTable("SELECT distinct worksize FROM models where modelclassseq=" + smallclasssmodelseq);
             return dt;
@@ -86,7 +86,7 @@ namespace taltedex.Biz
         {
             StringBuilder xstr = new StringBuilder();
             DataTable dt = null;
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             dt = DataAccess.dataTable("SELECT * FROM Style ORDER BY seq");
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -113,9 +113,9 @@ namespace taltedex.Biz
         /// <returns></returns>
         public Boolean Update(DataTable dt)
         {
-            DataAccess.path = EditorPath + "\\data\\data.mdb";
+            DataAccess.path = EditorPath + "/data/data.mdb";
             DataAccess.excuteSql("delete * from style");
-            DataAccess.path = ManagerPath + "\\data\\data.mdb";
+            DataAccess.path = ManagerPath + "/data/data.mdb";
             DataAccess.excuteSql("delete * from style");
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -128,13 +128,13 @@ namespace taltedex.Biz
                             dt.Rows[i][0] = Seq.Getseq(2, ManagerPath);
                             dt.Rows[i][2] = "0";
                         }
-                        DataAccess.path = ManagerPath + "\\data\\data.mdb";
+                        DataAccess.path = ManagerPath + "/data/data.mdb";
                         DataAccess.excuteSql("insert into style values(" + ToNumber(dt.Rows[i][0]) + ",'" + dt.Rows[i][1].ToString().Replace("'", "''") + "')");
                     }
                 }
                 // The editor is filled only after the manager pass, so new seqs assigned there are
                 // written the same to both databases.
-                DataAccess.path = EditorPath + "\\data\\data.mdb";
+                DataAccess.path = EditorPath + "/data/data.mdb";
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     if (!dt.Rows[i].RowState.Equals(DataRowState.Deleted))

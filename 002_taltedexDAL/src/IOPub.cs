@@ -24,9 +24,9 @@ namespace taltedex.DAL
 		public bool CreateDir(string path)
 		{
 			bool reinfo = false;
-			// The parent of path is created first. A path with no "\" makes LastIndexOf return -1,
-			// and Substring then throws.
-			string mulu = path.Substring(0, path.LastIndexOf("\\"));
+			// The parent of path is created first. A path with no "\" or "/" makes LastIndexOfAny
+			// return -1, and Substring then throws.
+			string mulu = path.Substring(0, path.LastIndexOfAny(new char[] { '\\', '/' }));
 			if (!Directory.Exists(mulu))
 				Directory.CreateDirectory(mulu);
 			if (!Directory.Exists(path))
@@ -54,12 +54,12 @@ namespace taltedex.DAL
 		{
 			//修改目录名称 由srcName 为newName
 
-			if (Directory.Exists(path + "\\" + srcName.Trim()))
+			if (Directory.Exists(path + "/" + srcName.Trim()))
 			{
 				try
 				{
-					DirectoryInfo dirinfo = new DirectoryInfo(path.Trim() + "\\" + srcName.Trim());
-					dirinfo.MoveTo(path.Trim() + "\\" + newName.Trim());
+					DirectoryInfo dirinfo = new DirectoryInfo(path.Trim() + "/" + srcName.Trim());
+					dirinfo.MoveTo(path.Trim() + "/" + newName.Trim());
 					return true;
 				}
 				catch
@@ -349,8 +349,8 @@ namespace taltedex.DAL
 			{
 				DirectoryInfo objDir = new DirectoryInfo(DirectoryPath);
 				string tmpPath = DirAddress;
-				if (tmpPath.LastIndexOf('\\') != tmpPath.Length - 1) tmpPath += "\\";
-				tmpPath += objDir.Name + "\\";
+				if (tmpPath.LastIndexOfAny(new char[] { '\\', '/' }) != tmpPath.Length - 1) tmpPath += "/";
+				tmpPath += objDir.Name + "/";
 				if (!Directory.Exists(tmpPath)) Directory.CreateDirectory(tmpPath);
 				DirectoryInfo[] SubDir = objDir.GetDirectories();
 				foreach (DirectoryInfo TmpDir in SubDir)
@@ -384,7 +384,7 @@ namespace taltedex.DAL
 						{
 							// Only top-level files are copied. Each per-file failure is reported
 							// by CopyFile's return value and is ignored here.
-							this.CopyFile((srcPath + "\\" + fi.Name), (inPath + "\\" + fi.Name));
+							this.CopyFile((srcPath + "/" + fi.Name), (inPath + "/" + fi.Name));
 						}
 					}
 					return true;
@@ -407,14 +407,14 @@ namespace taltedex.DAL
 			// files are copied straight into DirAddress.
 			int j = DirectoryName(DirectoryPath);
 			string addname = DirectoryPath.Substring(j);
-			if (Directory.Exists(DirAddress + "\\" + addname))
+			if (Directory.Exists(DirAddress + "/" + addname))
 			{
 				try
 				{
 					// An existing target folder is wiped and recreated, so files found only in the
 					// old copy are lost.
-					DeleteFolder(DirAddress + "\\" + addname.Trim());
-					Directory.CreateDirectory(DirAddress + "\\" + addname);
+					DeleteFolder(DirAddress + "/" + addname.Trim());
+					Directory.CreateDirectory(DirAddress + "/" + addname);
 				}
 				catch (Exception e)
 				{
@@ -423,7 +423,7 @@ namespace taltedex.DAL
 			}
 			else
 			{
-				Directory.CreateDirectory(DirAddress + "\\" + addname);
+				Directory.CreateDirectory(DirAddress + "/" + addname);
 			}
 			try
 			{
@@ -435,13 +435,13 @@ namespace taltedex.DAL
 
 				foreach (FileInfo fi in Files)
 				{
-					File.Copy(DirectoryPath + "\\" + fi.Name, DirAddress + "\\" + addname + "\\" + fi.Name, true);
+					File.Copy(DirectoryPath + "/" + fi.Name, DirAddress + "/" + addname + "/" + fi.Name, true);
 				}
 				foreach (DirectoryInfo Dir in Dirs)
 				{
 					// Each subfolder recurses with the new target folder as its parent, which
 					// rebuilds the tree below DirAddress\addname.
-					CopyDirectory(DirectoryPath + "\\" + Dir.Name, DirAddress + "\\" + addname);
+					CopyDirectory(DirectoryPath + "/" + Dir.Name, DirAddress + "/" + addname);
 				}
 			}
 			catch (Exception e)
@@ -457,12 +457,12 @@ namespace taltedex.DAL
 		{
 			int i = 0;
 			char[] ch = DirectoryPath.ToCharArray();
-			// Returns the index just after the last "\". With no "\" the loop ends at j = 0 and
+			// Returns the index just after the last "\" or "/". With neither the loop ends at j = 0 and
 			// returns 1, so the first character is dropped by the callers' Substring.
 			for (int j = ch.Length - 1; j >= 0; j--)
 			{
 				i = j;
-				if (ch[j].ToString().Trim().Equals("\\"))
+				if (ch[j].ToString().Trim().Equals("\\") || ch[j] == '/')
 				{
 					break;
 				}
@@ -493,7 +493,7 @@ namespace taltedex.DAL
 			fdname = "bl_" + srcName + "_" + DateTimeNow_date + " " + DateTimeNow_time;
 			try
 			{
-				if (!Directory.Exists(DirAddress + "\\" + fdname))
+				if (!Directory.Exists(DirAddress + "/" + fdname))
 				{
 					rerutstr = fdname;
 				}
@@ -528,11 +528,11 @@ namespace taltedex.DAL
 			{
 				int j = DirectoryName(DirectoryPath);
 				string addname = DirectoryPath.Substring(j);
-				if (!Directory.Exists(DirAddress + "\\" + addname))
+				if (!Directory.Exists(DirAddress + "/" + addname))
 				{
 					if (bl)
 					{
-						Directory.CreateDirectory(DirAddress + "\\" + addname);
+						Directory.CreateDirectory(DirAddress + "/" + addname);
 					}
 				}
 
@@ -549,31 +549,31 @@ namespace taltedex.DAL
 					// Subfolders then recurse with bl true, so each one gets its own folder.
 					if (!bl)
 					{
-						if (File.Exists(DirAddress + "\\" + fi.Name))
+						if (File.Exists(DirAddress + "/" + fi.Name))
 						{
-							this.deleteFile(DirAddress + "\\" + fi.Name);
+							this.deleteFile(DirAddress + "/" + fi.Name);
 						}
-						File.Copy(DirectoryPath + "\\" + fi.Name, DirAddress + "\\" + fi.Name, true);
+						File.Copy(DirectoryPath + "/" + fi.Name, DirAddress + "/" + fi.Name, true);
 
 					}
 					else
 					{
-						if (File.Exists(DirAddress + "\\" + addname.ToString() + "\\" + fi.Name))
+						if (File.Exists(DirAddress + "/" + addname.ToString() + "/" + fi.Name))
 						{
-							this.deleteFile(DirAddress + "\\" + addname.ToString() + "\\" + fi.Name);
+							this.deleteFile(DirAddress + "/" + addname.ToString() + "/" + fi.Name);
 						}
-						File.Copy(DirectoryPath + "\\" + fi.Name, DirAddress + "\\" + addname.ToString() + "\\" + fi.Name, true);
+						File.Copy(DirectoryPath + "/" + fi.Name, DirAddress + "/" + addname.ToString() + "/" + fi.Name, true);
 					}
 				}
 				foreach (DirectoryInfo Dir in Dirs)
 				{
 					if (bl)
 					{
-						this.UpdateDirectory(DirectoryPath + "\\" + Dir.Name, DirAddress + "\\" + addname, true);
+						this.UpdateDirectory(DirectoryPath + "/" + Dir.Name, DirAddress + "/" + addname, true);
 					}
 					else
 					{
-						this.UpdateDirectory(DirectoryPath + "\\" + Dir.Name, DirAddress, true);
+						this.UpdateDirectory(DirectoryPath + "/" + Dir.Name, DirAddress, true);
 					}
 				}
 
@@ -598,11 +598,11 @@ namespace taltedex.DAL
 			{
 				int j = DirectoryName(DirectoryPath);
 				string addname = DirectoryPath.Substring(j);
-				if (!Directory.Exists(DirAddress + "\\" + addname))
+				if (!Directory.Exists(DirAddress + "/" + addname))
 				{
 					if (bl)
 					{
-						Directory.CreateDirectory(DirAddress + "\\" + addname);
+						Directory.CreateDirectory(DirAddress + "/" + addname);
 					}
 				}
 
@@ -620,18 +620,18 @@ namespace taltedex.DAL
 					if (!bl)
 					{
 						//不存在则覆盖
-						if (!File.Exists(DirAddress + "\\" + fi.Name))
+						if (!File.Exists(DirAddress + "/" + fi.Name))
 						{
-							File.Copy(DirectoryPath + "\\" + fi.Name, DirAddress + "\\" + fi.Name, true);
+							File.Copy(DirectoryPath + "/" + fi.Name, DirAddress + "/" + fi.Name, true);
 						}
 
 					}
 					else
 					{
 						//不存在则覆盖
-						if (!File.Exists(DirAddress + "\\" + addname.ToString() + "\\" + fi.Name))
+						if (!File.Exists(DirAddress + "/" + addname.ToString() + "/" + fi.Name))
 						{
-							File.Copy(DirectoryPath + "\\" + fi.Name, DirAddress + "\\" + addname.ToString() + "\\" + fi.Name, true);
+							File.Copy(DirectoryPath + "/" + fi.Name, DirAddress + "/" + addname.ToString() + "/" + fi.Name, true);
 						}
 
 					}
@@ -640,11 +640,11 @@ namespace taltedex.DAL
 				{
 					if (bl)
 					{
-						this.UpdateDirectory2(DirectoryPath + "\\" + Dir.Name, DirAddress + "\\" + addname, true);
+						this.UpdateDirectory2(DirectoryPath + "/" + Dir.Name, DirAddress + "/" + addname, true);
 					}
 					else
 					{
-						this.UpdateDirectory2(DirectoryPath + "\\" + Dir.Name, DirAddress, true);
+						this.UpdateDirectory2(DirectoryPath + "/" + Dir.Name, DirAddress, true);
 					}
 				}
 
@@ -700,9 +700,9 @@ namespace taltedex.DAL
 			bool flag = false;
 			// An editor template needs config.wtl, button.png and a bgimg folder with at least one
 			// .xpi file.
-			if (File.Exists(path + "\\config.wtl") && File.Exists(path + "\\button.png") && Directory.Exists(path + "\\bgimg"))
+			if (File.Exists(path + "/config.wtl") && File.Exists(path + "/button.png") && Directory.Exists(path + "/bgimg"))
 			{
-				DirectoryInfo Di = new DirectoryInfo(path + "\\bgimg");
+				DirectoryInfo Di = new DirectoryInfo(path + "/bgimg");
 				FileInfo[] p1files = Di.GetFiles("*.xpi");
 				if (p1files.Length > 0)
 				{
@@ -721,9 +721,9 @@ namespace taltedex.DAL
 		{
 			bool flag = false;
 			// A generator template needs config.xtw and at least one .xpj file in bgimg.
-			if (File.Exists(path + "\\config.xtw") && Directory.Exists(path + "\\bgimg"))
+			if (File.Exists(path + "/config.xtw") && Directory.Exists(path + "/bgimg"))
 			{
-				DirectoryInfo Di = new DirectoryInfo(path + "\\bgimg");
+				DirectoryInfo Di = new DirectoryInfo(path + "/bgimg");
 				FileInfo[] p1files = Di.GetFiles("*.xpj");
 				if (p1files.Length > 0)
 				{
@@ -739,7 +739,7 @@ namespace taltedex.DAL
 		/// <returns></returns>
 		public string getdirname(string fullname)
 		{
-			int len = fullname.LastIndexOf("\\");
+			int len = fullname.LastIndexOfAny(new char[] { '\\', '/' });
 			string name = fullname.Substring(len + 1);
 			return name;
 		}
@@ -841,7 +841,7 @@ namespace taltedex.DAL
 				string restr = item.Key.ToString();
 				// Only the file name is kept, so every file lands at the archive root. Two files
 				// with the same name in different subfolders give duplicate entry names.
-				ZipEntry entry = new ZipEntry(restr.Substring(restr.LastIndexOf("\\")+1));
+				ZipEntry entry = new ZipEntry(restr.Substring(restr.LastIndexOfAny(new char[] { '\\', '/' })+1));
 				entry.DateTime = (DateTime)item.Value;
 				entry.Size = fs.Length;
 				fs.Close();
@@ -1052,7 +1052,7 @@ namespace taltedex.DAL
 					p.StartInfo.FileName = "Winrar.exe";
 					p.StartInfo.CreateNoWindow = false;
 					//自解压信息
-					string sfxpath = retkey.GetValue("Path").ToString() + "\\" + "Wtwsm.SFX";
+					string sfxpath = retkey.GetValue("Path").ToString() + "/" + "Wtwsm.SFX";
 					if (System.IO.File.Exists(sfxpath))
 					{
 						if (smarkPath.Equals(""))

@@ -18,8 +18,8 @@ namespace taltedex.DAL
             // Files are grouped a hundred to a folder, numbered from 1. For example, seq 0 to 99
             // go to folder 1, and seq 250 goes to folder 3 as "3\250.xml". The folder must already
             // exist, or the writer constructor throws.
-            string filename_e = modeldirpath_e + "\\data\\Models\\" + ((int)(model.seq / 100) + 1).ToString() + "\\" + model.seq + ".xml";
-            string filename_g = modeldirpath_g + "\\data\\Models\\" + ((int)(model.seq / 100) + 1).ToString() + "\\" + model.seq + ".xml";
+            string filename_e = modeldirpath_e + "/data/Models/" + ((int)(model.seq / 100) + 1).ToString() + "/" + model.seq + ".xml";
+            string filename_g = modeldirpath_g + "/data/Models/" + ((int)(model.seq / 100) + 1).ToString() + "/" + model.seq + ".xml";
 
             // Both writers overwrite any existing file of the same name. If the second constructor
             // throws, the first writer is never closed.

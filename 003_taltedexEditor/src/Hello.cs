@@ -19,7 +19,7 @@ namespace taltedex.Editor
 
             // The relative path resolves against the current working directory. If the file is
             // missing, the form keeps its designer size of 535x274 with no image.
-            string fileadd = "images\\cpblogo.png";
+            string fileadd = "images/cpblogo.png";
             if (System.IO.File.Exists(fileadd))
             {
                 Image m_image = Image.FromFile(fileadd);

@@ -15,8 +15,8 @@ namespace taltedex.Editor
         public static string  EditorPath = Application.StartupPath;
         public static string workdir;
         public static string inworkphotodirname = "photos";
-        public static string tickimg = Program.EditorPath + "\\images\\picktick.png";
-        public static string ImagePath = @"images\";
+        public static string tickimg = Program.EditorPath + "/images/picktick.png";
+        public static string ImagePath = @"images/";
         public static int dpi = 300;
         public static string username = "";
         public static string password = "";
@@ -57,7 +57,7 @@ namespace taltedex.Editor
                 // comma-separated list of integers; anything else skips the delete.
                 if (seqlist != null && seqlist.Length > 0 && IsSeqList(seqlist))
                 {
-                    DataAccess.path = Program.EditorPath + "\\data\\data.mdb";
+                    DataAccess.path = Program.EditorPath + "/data/data.mdb";
                     // Removes templates whose seq the server lists.
                     DataAccess.excuteSql("delete from models where seq in(" + seqlist + ")");
                 }
@@ -75,7 +75,7 @@ namespace taltedex.Editor
                 string seqlist = down.GetPage("http://www.photobook.example/cityphotobook/softwareinner/getnewmodels.aspx?f=8");
                 if (seqlist != null && seqlist.Length > 0 && IsSeqList(seqlist))
                 {
-                    DataAccess.path = Program.EditorPath + "\\data\\data.mdb";
+                    DataAccess.path = Program.EditorPath + "/data/data.mdb";
                     // Inverse of the template delete: keeps only elements the server lists and
                     // deletes every other row.
                     DataAccess.excuteSql("delete from Elements where seq not in(" + seqlist + ")");
@@ -97,9 +97,9 @@ namespace taltedex.Editor
                 DialogResult dr = MessageBox.Show("发现软件有更新，您现在就要下载更新吗？", "城市快相", System.Windows.Forms.MessageBoxButtons.YesNo);
                 // If the user accepts but the updater file is absent, startup continues into the
                 // editor as if declined.
-                if (dr.Equals(DialogResult.Yes) && File.Exists(EditorPath + "\\taltedex.update.exe"))
+                if (dr.Equals(DialogResult.Yes) && File.Exists(EditorPath + "/taltedex.update.exe"))
                 {
-                    Process.Start(EditorPath + "\\taltedex.update.exe");
+                    Process.Start(EditorPath + "/taltedex.update.exe");
                     // Launching the updater skips the main window so Main returns and the process
                     // exits.
                     ifhasupdate = false;
@@ -123,7 +123,7 @@ namespace taltedex.Editor
                     }
                 }
 
-                workdir = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\CityPhotoBook";
+                workdir = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/CityPhotoBook";
 
                 Application.Run(mf);
 
@@ -151,7 +151,7 @@ namespace taltedex.Editor
                 string cloudversion = down.GetPage("http://www.photobook.example/cityphotobook/softwaredown/app.txt");
                 float ftcns = float.Parse(cloudversion);
 
-                StreamReader reader = new StreamReader(Program.EditorPath + "\\App.txt");
+                StreamReader reader = new StreamReader(Program.EditorPath + "/App.txt");
                 cloudversion = reader.ReadToEnd();
                 float flocalversion = float.Parse(cloudversion);
                 if (ftcns > flocalversion)

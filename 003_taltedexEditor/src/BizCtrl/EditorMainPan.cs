@@ -163,7 +163,7 @@ namespace taltedex.Editor.BizCtrl
         {
             ArrayList usedphotolist = GetUsedPicList();
 
-            string[] files = Directory.GetFiles(tmpdir + "\\" + Program.inworkphotodirname, "*.*", System.IO.SearchOption.TopDirectoryOnly);
+            string[] files = Directory.GetFiles(tmpdir + "/" + Program.inworkphotodirname, "*.*", System.IO.SearchOption.TopDirectoryOnly);
 
             ArrayList picallist = new ArrayList();
 
@@ -172,7 +172,7 @@ namespace taltedex.Editor.BizCtrl
                 string file = files[i].ToLower();
                 if (file.EndsWith(".jpg"))
                 {
-                    int m = file.LastIndexOf("\\") + 1;
+                    int m = file.LastIndexOfAny(new char[] { '\\', '/' }) + 1;
                     file = file.Substring(m);
 
                     PicItem pi = new PicItem(files[i], 0);
@@ -221,7 +221,7 @@ namespace taltedex.Editor.BizCtrl
                 {
                     try
                     {
-                        btpreview = new Bitmap(tmpdir + "\\" + (i + 1).ToString() + ".png");
+                        btpreview = new Bitmap(tmpdir + "/" + (i + 1).ToString() + ".png");
                     }
                     catch
                     {
@@ -639,7 +639,7 @@ namespace taltedex.Editor.BizCtrl
                         seq = pub.PathCreateEditoer(int.Parse(seq), 1, Program.EditorPath);
                     }
 
-                    drawPhoto(tmpdir + "\\"+Program.inworkphotodirname+"\\" + imgpath, photoxe,currzoom, newbitmap,rd, pub.PathCreateEditoer(currpageLo.seq, 2, Program.EditorPath), seq,ispreview);
+                    drawPhoto(tmpdir + "/"+Program.inworkphotodirname+"/" + imgpath, photoxe,currzoom, newbitmap,rd, pub.PathCreateEditoer(currpageLo.seq, 2, Program.EditorPath), seq,ispreview);
                 }
             }
 
@@ -648,7 +648,7 @@ namespace taltedex.Editor.BizCtrl
             {
                 XmlElement textxe = (XmlElement)currpage.ChildNodes[1].ChildNodes[i];
 
-                string textpath = tmpdir + "\\"+Program.inworkphotodirname+"\\" + textxe.GetAttribute("textimg");
+                string textpath = tmpdir + "/"+Program.inworkphotodirname+"/" + textxe.GetAttribute("textimg");
 
                 int width = int.Parse(textxe.GetAttribute("w"));
                 int height = int.Parse(textxe.GetAttribute("h"));
@@ -806,7 +806,7 @@ namespace taltedex.Editor.BizCtrl
             form1 = m_form;
             tmpdir = workfilename.Substring(0, workfilename.Length - 4);
 
-            workphotopath = tmpdir + "\\"+Program.inworkphotodirname+"\\";
+            workphotopath = tmpdir + "/"+Program.inworkphotodirname+"/";
 
             string imgp;
             imgp = "images/Menu_bg.png";
@@ -1684,7 +1684,7 @@ namespace taltedex.Editor.BizCtrl
             {
                 PicItem pi = (PicItem)photoflpanel.Controls[i];
                 bool ifused = false;              
-                int n = pi.imgpath.LastIndexOf("\\");
+                int n = pi.imgpath.LastIndexOfAny(new char[] { '\\', '/' });
                 string justpath = pi.imgpath.Substring(n+1);
                 ifused = myal.Contains(justpath);
                 if (pi.ifused != ifused)
@@ -1732,7 +1732,7 @@ namespace taltedex.Editor.BizCtrl
 
                     if (imgpath.Length > 0)
                     {
-                        imgpath = tmpdir + "\\"+Program.inworkphotodirname+"\\" + imgpath;
+                        imgpath = tmpdir + "/"+Program.inworkphotodirname+"/" + imgpath;
                         if (System.IO.File.Exists(imgpath))
                         {
                             byte picshowmode = byte.Parse(xe.GetAttribute("picshowmode"));
@@ -1856,7 +1856,7 @@ namespace taltedex.Editor.BizCtrl
                 {
                     XmlElement textxe = (XmlElement)cp.ChildNodes[1].ChildNodes[i];
 
-                    string textpath = tmpdir + "\\"+Program.inworkphotodirname+"\\" + textxe.GetAttribute("textimg");
+                    string textpath = tmpdir + "/"+Program.inworkphotodirname+"/" + textxe.GetAttribute("textimg");
                     
                     if (System.IO.File.Exists(textpath))
                     {
@@ -1935,7 +1935,7 @@ namespace taltedex.Editor.BizCtrl
             XmlElement nds = xmlDoc.CreateElement("photo");
             string imgpath = null;
             nds.SetAttribute("id", thepf.Index.ToString());
-            int n = thepf.PicturePath.LastIndexOf("\\");
+            int n = thepf.PicturePath.LastIndexOfAny(new char[] { '\\', '/' });
             imgpath = thepf.PicturePath.Substring(n + 1);
             nds.SetAttribute("imagepath", imgpath);
             nds.SetAttribute("glow", thepf.showglow ? "1" : "0");
@@ -2128,7 +2128,7 @@ namespace taltedex.Editor.BizCtrl
                     for (int i = 0; i < photoflpanel.Controls.Count; i++)
                     {
                         string s = ((PicItem)photoflpanel.Controls[i]).imgpath;
-                        int n = s.LastIndexOf("\\");
+                        int n = s.LastIndexOfAny(new char[] { '\\', '/' });
                         string jstr = s.Substring(n + 1);
                         if (!usedlist.Contains(jstr))
                         {
@@ -2272,7 +2272,7 @@ namespace taltedex.Editor.BizCtrl
             string m_tempfolder = "";
             if (!Program.ifswfsave)
             {
-                m_tempfolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\cp";
+                m_tempfolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "/cp";
             }
             else
             {
@@ -2282,7 +2282,7 @@ namespace taltedex.Editor.BizCtrl
                 {
                     System.IO.Directory.CreateDirectory(m_tempfolder);
                 }
-                m_tempfolder += "\\swf";
+                m_tempfolder += "/swf";
             }
             if (System.IO.Directory.Exists(m_tempfolder))
             {
@@ -2296,23 +2296,23 @@ namespace taltedex.Editor.BizCtrl
             StreamReader sr;
             if (m_moviearr[1] == 5)
             {
-                sr = new StreamReader(Program.EditorPath + "\\images\\play1.html");
+                sr = new StreamReader(Program.EditorPath + "/images/play1.html");
             }
             else
             {
-                sr = new StreamReader(Program.EditorPath + "\\images\\play.html");
+                sr = new StreamReader(Program.EditorPath + "/images/play.html");
             }
             string source = sr.ReadToEnd();
             sr.Close();
             sr.Dispose();
             source = source.Replace("[xmlpath]", m_tempfolder.Replace('\\', '/'));
             source = source.Replace("[MovieIndex]", m_moviearr[1].ToString());
-            StreamWriter fs = new StreamWriter(Program.EditorPath + "\\images\\play.htm", false);
+            StreamWriter fs = new StreamWriter(Program.EditorPath + "/images/play.htm", false);
             fs.Write(source);
             fs.Close();
             fs.Dispose();
 
-            PreView mpre = new PreView(Program.EditorPath + "\\images\\play.htm");
+            PreView mpre = new PreView(Program.EditorPath + "/images/play.htm");
             DialogResult dr = mpre.ShowDialog();
             if (dr.Equals(DialogResult.OK))
             {
@@ -2372,7 +2372,7 @@ namespace taltedex.Editor.BizCtrl
                     RectDist myrd = currpageLo[j].rds[rIndex];
 
                     Image bt = GetPhotoImage(new Bitmap(pub.PathCreateEditoer(currpageLo[j].seq, 2, Program.EditorPath)),
-                        photoxe, myrd, tmpdir + "\\photos\\",currzoom);
+                        photoxe, myrd, tmpdir + "/photos/",currzoom);
                     Graphics g = Graphics.FromImage(newbitmaps[j]);
                     g.DrawImage(bt, myrd.startX, myrd.startY);
                     bt.Dispose();
@@ -2396,7 +2396,7 @@ namespace taltedex.Editor.BizCtrl
                 {
                     XmlElement textxe = (XmlElement)currpage.ChildNodes[1].ChildNodes[i];
 
-                    Image bt = Image.FromFile(tmpdir + "\\photos\\tex" + textxe.GetAttribute("textimg"));
+                    Image bt = Image.FromFile(tmpdir + "/photos/tex" + textxe.GetAttribute("textimg"));
 
                     int width = int.Parse(textxe.GetAttribute("w"));
                     int height = int.Parse(textxe.GetAttribute("h"));
@@ -2607,7 +2607,7 @@ namespace taltedex.Editor.BizCtrl
 
             XmlElement xmlElem2 = xmlFile.CreateElement("value");
 
-            string tmpdir = fdir + "\\";
+            string tmpdir = fdir + "/";
             //根据用户所选的模板,视频,计算每张图片的大小,  然后裁切出 图片的大小  分别 保存到 视频文件中
 
             if (bmps.Length <= 1)
@@ -2906,14 +2906,14 @@ namespace taltedex.Editor.BizCtrl
             string desc;
             string srcFile = pub.PathCreateEditoer(id,1,Program.EditorPath);
             desc = pub.PathCreateEditoer(id, 1, urldatapath);
-            if (!System.IO.Directory.Exists(Program.EditorPath + "\\data\\Elements\\" + (id / 100 + 1)))
+            if (!System.IO.Directory.Exists(Program.EditorPath + "/data/Elements/" + (id / 100 + 1)))
             {
-                System.IO.Directory.CreateDirectory(Program.EditorPath + "\\data\\Elements\\" + (id / 100 + 1));
+                System.IO.Directory.CreateDirectory(Program.EditorPath + "/data/Elements/" + (id / 100 + 1));
             }
 
             if (dl.downloadimage(desc, srcFile))
             {
-                taltedex.DAL.DataAccess.path = Program.EditorPath + "\\data\\data.mdb";
+                taltedex.DAL.DataAccess.path = Program.EditorPath + "/data/data.mdb";
                 taltedex.DAL.DataAccess.excuteSql("insert into Elements values(" + dl.GetPage(urlpath + "4&id=" + id) + ")");                
             }
         }

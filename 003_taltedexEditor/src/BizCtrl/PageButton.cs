@@ -24,7 +24,7 @@ namespace taltedex.Editor.BizCtrl
             pagenumber = m_pagenumber;
             pgname = m_pgname;
             // ep and pagenumber must be set first; GetPic below saves the thumbnail to this path.
-            mytimg = ep.tmpdir + "\\" + PageNumber.ToString()+".png";
+            mytimg = ep.tmpdir + "/" + PageNumber.ToString()+".png";
             switch (flag)
             {
                 case (byte)0:
@@ -88,7 +88,7 @@ namespace taltedex.Editor.BizCtrl
                 // Replaces the cover or back label with number-pgname; the preview file is not
                 // rewritten under the new path.
                 lbl_pagenumber.Text = pagenumber.ToString()+"-" + pgname;
-                mytimg = ep.tmpdir + "\\" + PageNumber.ToString() + ".png";
+                mytimg = ep.tmpdir + "/" + PageNumber.ToString() + ".png";
             }
         }
 

@@ -218,7 +218,7 @@ namespace taltedex.Editor.BizCtrl
 			// from 300 dpi to the program dpi. For example, m_srczoom 2 with dpi 150 gives 4.
 			srczoom = (float)(m_srczoom*300d/dpi);
 			GetRegion();
-            string npicpath = "images\\nopic.png";
+            string npicpath = "images/nopic.png";
             this.BackgroundImageLayout = ImageLayout.Center;
             this.BackgroundImage = System.Drawing.Image.FromFile(npicpath);
             picpath = npicpath;
@@ -850,7 +850,7 @@ namespace taltedex.Editor.BizCtrl
             this.pbedit.Height = 29;
             ToolTip thisToolTip = new ToolTip();
             thisToolTip.SetToolTip(pbedit, "裁剪");
-            this.pbedit.Image = Image.FromFile("images\\editbtn.png");
+            this.pbedit.Image = Image.FromFile("images/editbtn.png");
             this.pbedit.Location = new Point(71, 0);
             this.pbedit.Click += new EventHandler(pbedit_click);
 
@@ -859,7 +859,7 @@ namespace taltedex.Editor.BizCtrl
             this.pbdelfb.Height = 29;
             ToolTip thisToolTip1 = new ToolTip();
             thisToolTip1.SetToolTip(pbdelfb, "删除花边");
-            this.pbdelfb.Image = Image.FromFile("images\\delfbbtn.png");
+            this.pbdelfb.Image = Image.FromFile("images/delfbbtn.png");
             this.pbdelfb.Location = new Point(100, 0);
             this.pbdelfb.Click += new EventHandler(pbdelfb_click);
 
@@ -868,7 +868,7 @@ namespace taltedex.Editor.BizCtrl
             this.pbdelimg.Height = 29;
             ToolTip thisToolTip2 = new ToolTip();
             thisToolTip2.SetToolTip(pbdelimg, "删除照片");
-            this.pbdelimg.Image = Image.FromFile("images\\delbtn.png");
+            this.pbdelimg.Image = Image.FromFile("images/delbtn.png");
             this.pbdelimg.Location = new Point(134, 0);
             this.pbdelimg.Click += new EventHandler(pbdelimg_click);
 
@@ -877,14 +877,14 @@ namespace taltedex.Editor.BizCtrl
             this.pbglow.Height = 29;
             ToolTip thisToolTip3 = new ToolTip();
             thisToolTip3.SetToolTip(pbglow, "发光效果");
-            this.pbglow.Image = Image.FromFile("images\\glowbtn.png");
+            this.pbglow.Image = Image.FromFile("images/glowbtn.png");
             this.pbglow.Location = new Point(180, 0);
             this.pbglow.Click += new EventHandler(pbglow_click);
 
             this.menupb = new PictureBox();
             this.menupb.Width = 220;
             this.menupb.Height = 29;
-            this.menupb.BackgroundImage = Image.FromFile("images\\pfmenubg.png");
+            this.menupb.BackgroundImage = Image.FromFile("images/pfmenubg.png");
             this.menupb.Controls.Add(this.menucbx);
             this.menupb.Controls.Add(this.pbedit);
             this.menupb.Controls.Add(this.pbdelfb);
@@ -920,7 +920,7 @@ namespace taltedex.Editor.BizCtrl
         {
             // The placeholder path serves as the empty marker. Every check for an empty frame
             // tests whether the path ends with nopic.png.
-            string npicpath = "images\\nopic.png";
+            string npicpath = "images/nopic.png";
             this.BackgroundImageLayout = ImageLayout.Center;
             this.BackgroundImage = System.Drawing.Image.FromFile(npicpath);
             PicturePath = npicpath;
@@ -1590,7 +1590,7 @@ namespace taltedex.Editor.BizCtrl
         {
             if (CurrSrcImage != null)
                 CurrSrcImage.Dispose();
-            picpath = path.Substring(path.LastIndexOf("\\") + 1);
+            picpath = path.Substring(path.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
             TempPath = path;
             this.BackgroundImage = null;//原始图片处理
             this.BackColor = Color.Transparent;

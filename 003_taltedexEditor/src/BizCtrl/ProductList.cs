@@ -451,7 +451,7 @@ namespace taltedex.Editor.BizCtrl
                 // The template file lives in a bucket folder numbered modelinfo / 100 + 1. For
                 // example, modelinfo "257" gives 257 / 100 + 1 = 3, so the path is
                 // data\models\3\257.xml. The attribute must parse as an integer.
-                if (System.IO.File.Exists(Program.EditorPath + "\\data\\models\\" + (int.Parse(tempmodelinfo) / 100 + 1) + "\\" + tempmodelinfo + ".xml"))
+                if (System.IO.File.Exists(Program.EditorPath + "/data/Models/" + (int.Parse(tempmodelinfo) / 100 + 1) + "/" + tempmodelinfo + ".xml"))
                 {
                     mf.modelinfo = tempmodelinfo;
                     mf.filename = filepath;
@@ -498,7 +498,7 @@ namespace taltedex.Editor.BizCtrl
         public void releasedoc(string wtwfilepath)
         {
             MainFrm mf = (MainFrm)this.Parent; //父窗体
-            int seq = wtwfilepath.LastIndexOf("\\");
+            int seq = wtwfilepath.LastIndexOfAny(new char[] { '\\', '/' });
             // The archive is renamed to ".cpfz" first so that the .cpf extracted from it can take
             // the original file name.
             System.IO.File.Move(wtwfilepath, wtwfilepath + "z"); //文件名后缀加z
@@ -524,10 +524,10 @@ namespace taltedex.Editor.BizCtrl
                 }
                 else
                 {
-                    string tempdirectory = orgpath + "\\" + System.Guid.NewGuid();
+                    string tempdirectory = orgpath + "/" + System.Guid.NewGuid();
                     iopub.UnZip(wtwfilepath + "z", tempdirectory);
-                    System.IO.File.Move(tempdirectory + "\\" + zipworkinfoname + ".cpf", orgpath + "\\" + tempname + ".cpf");
-                    System.IO.Directory.Move(tempdirectory + "\\" + zipworkinfoname, orgpath + "\\" + tempname);
+                    System.IO.File.Move(tempdirectory + "/" + zipworkinfoname + ".cpf", orgpath + "/" + tempname + ".cpf");
+                    System.IO.Directory.Move(tempdirectory + "/" + zipworkinfoname, orgpath + "/" + tempname);
                     // A non-recursive Delete needs the temp folder to be empty after the two
                     // moves. Any other top-level entry in the archive makes it throw.
                     System.IO.Directory.Delete(tempdirectory);
@@ -549,23 +549,23 @@ namespace taltedex.Editor.BizCtrl
         /// <param name="workname">作品目录名</param>
         private void createdirectorys(string objdir, string workname)
         {
-            if (!System.IO.Directory.Exists(objdir + "\\" + workname))
+            if (!System.IO.Directory.Exists(objdir + "/" + workname))
             {
-                iopub.CreateDir(objdir + "\\" + workname);
+                iopub.CreateDir(objdir + "/" + workname);
             }
-            if (!System.IO.Directory.Exists(objdir + "\\" + workname + "\\" + Program.inworkphotodirname))
+            if (!System.IO.Directory.Exists(objdir + "/" + workname + "/" + Program.inworkphotodirname))
             {
-                iopub.CreateDir(objdir + "\\" + workname + "\\" + Program.inworkphotodirname);
+                iopub.CreateDir(objdir + "/" + workname + "/" + Program.inworkphotodirname);
             }
-            if (!System.IO.Directory.Exists(objdir + "\\" + workname + "\\" + Program.inworkphotodirname + "\\textpic"))
+            if (!System.IO.Directory.Exists(objdir + "/" + workname + "/" + Program.inworkphotodirname + "/textpic"))
             {
-                iopub.CreateDir(objdir + "\\" + workname + "\\" + Program.inworkphotodirname + "\\textpic");
+                iopub.CreateDir(objdir + "/" + workname + "/" + Program.inworkphotodirname + "/textpic");
             }
             // SetAttributes replaces the whole attribute set with Hidden; it does not add to the
             // existing attributes.
-            System.IO.File.SetAttributes(objdir + "\\" + workname, System.IO.FileAttributes.Hidden);
-            System.IO.File.SetAttributes(objdir + "\\" + workname + "\\" + Program.inworkphotodirname, System.IO.FileAttributes.Hidden);
-            System.IO.File.SetAttributes(objdir + "\\" + workname + "\\" + Program.inworkphotodirname + "\\textpic", System.IO.FileAttributes.Hidden);
+            System.IO.File.SetAttributes(objdir + "/" + workname, System.IO.FileAttributes.Hidden);
+            System.IO.File.SetAttributes(objdir + "/" + workname + "/" + Program.inworkphotodirname, System.IO.FileAttributes.Hidden);
+            System.IO.File.SetAttributes(objdir + "/" + workname + "/" + Program.inworkphotodirname + "/textpic", System.IO.FileAttributes.Hidden);
         }
         #endregion
 
@@ -651,13 +651,13 @@ namespace taltedex.Editor.BizCtrl
                         // A new work folder gets the photo subfolder and its textpic subfolder
                         // straight away.
                         System.IO.Directory.CreateDirectory(soledir);
-                        System.IO.Directory.CreateDirectory(soledir + "\\"+Program.inworkphotodirname);
-                        System.IO.Directory.CreateDirectory(soledir + "\\" + Program.inworkphotodirname + "\\textpic");
+                        System.IO.Directory.CreateDirectory(soledir + "/"+Program.inworkphotodirname);
+                        System.IO.Directory.CreateDirectory(soledir + "/" + Program.inworkphotodirname + "/textpic");
                     }
                     // The hidden attribute is applied to both new and reused folders.
                     System.IO.File.SetAttributes(soledir, System.IO.FileAttributes.Hidden);
-                    System.IO.File.SetAttributes(soledir + "\\"+Program.inworkphotodirname, System.IO.FileAttributes.Hidden);
-                    System.IO.File.SetAttributes(soledir + "\\" + Program.inworkphotodirname + "\\textpic", System.IO.FileAttributes.Hidden);
+                    System.IO.File.SetAttributes(soledir + "/"+Program.inworkphotodirname, System.IO.FileAttributes.Hidden);
+                    System.IO.File.SetAttributes(soledir + "/" + Program.inworkphotodirname + "/textpic", System.IO.FileAttributes.Hidden);
                     MainFrm mf = (MainFrm)this.Parent; //父窗体
                     mf.filename = tempfilename;
                     // The new work uses the last chosen template, which defaults to the first one

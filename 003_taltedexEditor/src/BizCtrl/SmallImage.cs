@@ -61,7 +61,7 @@ namespace taltedex.Editor.BizCtrl
         {
             pbdel.Width = 33;
             pbdel.Height = 29;
-            pbdel.Image = Image.FromFile(Program.EditorPath + "\\images\\delqt.png");
+            pbdel.Image = Image.FromFile(Program.EditorPath + "/images/delqt.png");
             string dpinfo = "删除";
             ToolTip ti = new ToolTip();
             ti.SetToolTip(pbdel, dpinfo);

@@ -55,7 +55,7 @@ namespace taltedex.Editor.BizCtrl
             // The file name is built from the page number and the index, so each text element on a
             // page has its own PNG.
             this.savepath = txtdir +
-                        "\\" + Program.inworkphotodirname + "\\textpic\\" + pagenum + "-" + index + ".png";
+                        "/" + Program.inworkphotodirname + "/textpic/" + pagenum + "-" + index + ".png";
             Image img;
             if (ifchange)
             {
@@ -91,7 +91,7 @@ namespace taltedex.Editor.BizCtrl
             this.Height = h1;
             this.ifchange = m_ifchange;
             this.savepath = txtdir +
-                        "\\" + Program.inworkphotodirname + "\\textpic\\" + pagenum + "-" + index + ".png";
+                        "/" + Program.inworkphotodirname + "/textpic/" + pagenum + "-" + index + ".png";
             Image img;
 
             img = rftmaster.GetTextImage(w, h, false);
@@ -171,7 +171,7 @@ namespace taltedex.Editor.BizCtrl
             this.pbmenu.Width = 150;
             this.pbmenu.Height = 29;
 
-            this.pbmenu.BackgroundImage = Image.FromFile(@"images\pfmenubg.png");
+            this.pbmenu.BackgroundImage = Image.FromFile(@"images/pfmenubg.png");
 
             this.pbmenu.Controls.Add(pbedit);
             this.pbmenu.Controls.Add(pbdel);

@@ -117,7 +117,7 @@ namespace taltedex.Editor.BizCtrl
                         al.Add(sql);
                     }
 
-                    taltedex.DAL.DataAccess.path = Program.EditorPath + "\\data\\data.mdb";
+                    taltedex.DAL.DataAccess.path = Program.EditorPath + "/data/data.mdb";
                     for (int i = 0; i < al.Count; i++)
                     {
                         taltedex.DAL.DataAccess.excuteSql((string)al[i]);
@@ -146,13 +146,13 @@ namespace taltedex.Editor.BizCtrl
         {
             string savefile = pub.PathCreateEditoer(id, 1,Program.EditorPath);//元素类型只有一种格式 1
             string file = pub.PathCreateEditoer(id, 1, urldatapath);//元素类型只有一种格式 1
-            if (!Directory.Exists(Program.EditorPath + "\\data\\Elements\\" + (id / 100 + 1).ToString()))
+            if (!Directory.Exists(Program.EditorPath + "/data/Elements/" + (id / 100 + 1).ToString()))
             {
-                Directory.CreateDirectory(Program.EditorPath + "\\data\\Elements\\" + (id / 100 + 1).ToString());
+                Directory.CreateDirectory(Program.EditorPath + "/data/Elements/" + (id / 100 + 1).ToString());
             }
             if (dl.downloadimage(file, savefile))
             {
-                taltedex.DAL.DataAccess.path = Program.EditorPath + "\\data\\data.mdb";
+                taltedex.DAL.DataAccess.path = Program.EditorPath + "/data/data.mdb";
                 taltedex.DAL.DataAccess.excuteSql("insert into Elements values(" + dl.GetPage(urlpath + "4&id=" + id.ToString()) + ")");
             }
         }
@@ -462,9 +462,9 @@ namespace taltedex.Editor.BizCtrl
                     ndr[5] = dts[5];
                     ndr[6] = dts[6];
                     dt.Rows.Add(ndr);
-                    if (!Directory.Exists(Program.EditorPath + "\\data\\Models\\" + (int.Parse(dts[0]) / 100 + 1).ToString()))
+                    if (!Directory.Exists(Program.EditorPath + "/data/Models/" + (int.Parse(dts[0]) / 100 + 1).ToString()))
                     {
-                        Directory.CreateDirectory(Program.EditorPath + "\\data\\Models\\" + (int.Parse(dts[0]) / 100 + 1).ToString());
+                        Directory.CreateDirectory(Program.EditorPath + "/data/Models/" + (int.Parse(dts[0]) / 100 + 1).ToString());
                     }
                     dl.downloadimage(pub.PathCreateEditoer(int.Parse(dts[0]), 3, urldatapath), pub.PathCreateEditoer(int.Parse(dts[0]), 3, Program.EditorPath));
                 }
@@ -531,7 +531,7 @@ namespace taltedex.Editor.BizCtrl
             {
                 modelinfo = xmldoc.DocumentElement.GetAttribute("modelinfo");
                 //判断模板是否存在
-                if (File.Exists(Program.EditorPath + "\\data\\models\\" + (int.Parse(modelinfo) / 100 + 1).ToString() + "\\" + modelinfo + ".xml"))
+                if (File.Exists(Program.EditorPath + "/data/Models/" + (int.Parse(modelinfo) / 100 + 1).ToString() + "/" + modelinfo + ".xml"))
                 {
                     mf.modelinfo = modelinfo;
                     mf.filename = filepath;
@@ -559,7 +559,7 @@ namespace taltedex.Editor.BizCtrl
         private void releasedoc(string wtwfilepath)
         {
             MainFrm mf = (MainFrm)Parent;
-            int flid = wtwfilepath.LastIndexOf("\\");
+            int flid = wtwfilepath.LastIndexOfAny(new char[] { '\\', '/' });
             //先将文件命名为.wtwz
             File.Move(wtwfilepath, wtwfilepath + "z");
             string objdir = wtwfilepath.Substring(0, flid + 1);
@@ -576,10 +576,10 @@ namespace taltedex.Editor.BizCtrl
                 }
                 else
                 {
-                    string newsd = objdir + "\\" + Guid.NewGuid().ToString();
+                    string newsd = objdir + "/" + Guid.NewGuid().ToString();
                     iopub.UnZip(wtwfilepath + "z", newsd);
-                    File.Move(newsd + "\\" + zipworkname + ".cpf", objdir + "\\" + workname + ".cpf");
-                    Directory.Move(newsd + "\\" + zipworkname, objdir + "\\" + workname);
+                    File.Move(newsd + "/" + zipworkname + ".cpf", objdir + "/" + workname + ".cpf");
+                    Directory.Move(newsd + "/" + zipworkname, objdir + "/" + workname);
                     Directory.Delete(newsd);
                     createdirectorys(objdir, workname);//创建文件夹，还原作品
                 }
@@ -591,15 +591,15 @@ namespace taltedex.Editor.BizCtrl
         }
         private void createdirectorys(string objdir, string workname)
         {
-            if (!Directory.Exists(objdir + "\\" + workname))
-                iopub.CreateDir(objdir + "\\" + workname);
-            if (!Directory.Exists(objdir + "\\" + workname + "\\" + Program.inworkphotodirname))
-                iopub.CreateDir(objdir + "\\" + workname + "\\" + Program.inworkphotodirname);
-            if (!Directory.Exists(objdir + "\\" + workname + "\\" + Program.inworkphotodirname + "\\textpic"))
-                iopub.CreateDir(objdir + "\\" + workname + "\\" + Program.inworkphotodirname + "\\textpic");
-            File.SetAttributes(objdir + "\\" + workname, System.IO.FileAttributes.Hidden);
-            File.SetAttributes(objdir + "\\" + workname + "\\" + Program.inworkphotodirname, System.IO.FileAttributes.Hidden);
-            File.SetAttributes(objdir + "\\" + workname + "\\" + Program.inworkphotodirname + "\\textpic", System.IO.FileAttributes.Hidden);
+            if (!Directory.Exists(objdir + "/" + workname))
+                iopub.CreateDir(objdir + "/" + workname);
+            if (!Directory.Exists(objdir + "/" + workname + "/" + Program.inworkphotodirname))
+                iopub.CreateDir(objdir + "/" + workname + "/" + Program.inworkphotodirname);
+            if (!Directory.Exists(objdir + "/" + workname + "/" + Program.inworkphotodirname + "/textpic"))
+                iopub.CreateDir(objdir + "/" + workname + "/" + Program.inworkphotodirname + "/textpic");
+            File.SetAttributes(objdir + "/" + workname, System.IO.FileAttributes.Hidden);
+            File.SetAttributes(objdir + "/" + workname + "/" + Program.inworkphotodirname, System.IO.FileAttributes.Hidden);
+            File.SetAttributes(objdir + "/" + workname + "/" + Program.inworkphotodirname + "/textpic", System.IO.FileAttributes.Hidden);
         }
        
         private void createsfdir()
@@ -652,11 +652,11 @@ namespace taltedex.Editor.BizCtrl
                 }
                 else
                     Directory.CreateDirectory(filedirpath);
-                Directory.CreateDirectory(filedirpath + "\\" + Program.inworkphotodirname);
-                Directory.CreateDirectory(filedirpath + "\\" + Program.inworkphotodirname + "\\textpic");
+                Directory.CreateDirectory(filedirpath + "/" + Program.inworkphotodirname);
+                Directory.CreateDirectory(filedirpath + "/" + Program.inworkphotodirname + "/textpic");
                 File.SetAttributes(filedirpath, System.IO.FileAttributes.Hidden);
-                File.SetAttributes(filedirpath + "\\" + Program.inworkphotodirname, System.IO.FileAttributes.Hidden);
-                File.SetAttributes(filedirpath + "\\" + Program.inworkphotodirname + "\\textpic", System.IO.FileAttributes.Hidden);
+                File.SetAttributes(filedirpath + "/" + Program.inworkphotodirname, System.IO.FileAttributes.Hidden);
+                File.SetAttributes(filedirpath + "/" + Program.inworkphotodirname + "/textpic", System.IO.FileAttributes.Hidden);
                 ((MainFrm)Parent).filename = filepath;
                 ((MainFrm)Parent).modelinfo = currmodelseq.ToString();
                 //修改标题
@@ -752,9 +752,9 @@ namespace taltedex.Editor.BizCtrl
             //m*.基础组件-0
             for (int i = 0; i < glids.Count; i++)
             {
-                if (!Directory.Exists(Program.EditorPath + "\\data\\BgImgs\\" + ((int)glids[i] / 100 + 1).ToString()))
+                if (!Directory.Exists(Program.EditorPath + "/data/BgImgs/" + ((int)glids[i] / 100 + 1).ToString()))
                 {
-                    Directory.CreateDirectory(Program.EditorPath + "\\data\\BgImgs\\" + ((int)glids[i] / 100 + 1).ToString());
+                    Directory.CreateDirectory(Program.EditorPath + "/data/BgImgs/" + ((int)glids[i] / 100 + 1).ToString());
                 }
                 dl.downloadimage(pub.PathCreateEditoer((int)glids[i], 0, urldatapath), pub.PathCreateEditoer((int)glids[i], 0, Program.EditorPath));
                 pgbw.add();
@@ -762,16 +762,16 @@ namespace taltedex.Editor.BizCtrl
             //m*.镂空图片-2
             for (int i = 0; i < qrlids.Count; i++)
             {
-                if (!Directory.Exists(Program.EditorPath + "\\data\\LayerOuts\\" + ((int)qrlids[i] / 100 + 1).ToString()))
+                if (!Directory.Exists(Program.EditorPath + "/data/LayerOuts/" + ((int)qrlids[i] / 100 + 1).ToString()))
                 {
-                    Directory.CreateDirectory(Program.EditorPath + "\\data\\LayerOuts\\" + ((int)qrlids[i] / 100 + 1).ToString());
+                    Directory.CreateDirectory(Program.EditorPath + "/data/LayerOuts/" + ((int)qrlids[i] / 100 + 1).ToString());
                 }
                 dl.downloadimage(pub.PathCreateEditoer((int)qrlids[i], 2, urldatapath), pub.PathCreateEditoer((int)qrlids[i], 2, Program.EditorPath));
                 pgbw.add();
             }
-            if (!Directory.Exists(Program.EditorPath + "\\data\\Models\\" + (seq / 100 + 1).ToString()))
+            if (!Directory.Exists(Program.EditorPath + "/data/Models/" + (seq / 100 + 1).ToString()))
             {
-                Directory.CreateDirectory(Program.EditorPath + "\\data\\Models\\" + (seq / 100 + 1).ToString());
+                Directory.CreateDirectory(Program.EditorPath + "/data/Models/" + (seq / 100 + 1).ToString());
             }
             xdoc.Save(pub.PathCreateEditoer(seq, 4, Program.EditorPath));//m*.xml
             pgbw.add();
