@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace taltedex.Tests
 {
     /// <summary>
