@@ -71,6 +71,30 @@ namespace taltedex.Tests
         }
 
         [Fact]
+        public void WinRarPacksTheFolderThroughTheKeyAndPath()
+        {
+            using (TestData t = new TestData())
+            {
+                string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
+                Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\WinRAR.exe");
+                key.SetValue("", bin + "/Winrar.exe");
+                key.SetValue("Path", bin);
+                key.Close();
+                Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+                Directory.CreateDirectory(t.Root + "/work/photos");
+                File.WriteAllText(t.Root + "/work/photos/a.jpg", "photo");
+                File.WriteAllText(t.Root + "/note.txt", "7|work");
+                Assert.Equal("done", io.winRAR(t.Root + "/work", t.Root + "/work.exe", t.Root + "/note.txt", "done", true));
+                for (int i = 0; i < 100 && Directory.Exists(t.Root + "/work"); i++) Thread.Sleep(100);
+                Assert.False(Directory.Exists(t.Root + "/work"));
+                Assert.Equal("7|work", io.ReadZipFileComment(t.Root + "/work.exe"));
+                ZipFile zf = new ZipFile(t.Root + "/work.exe");
+                Assert.NotNull(zf.GetEntry("work/photos/a.jpg"));
+                zf.Close();
+            }
+        }
+
+        [Fact]
         public void CharConverterMakesFullWidthTextHalfWidth()
         {
             Assert.Equal("AB12, x 相册", io.CharConverter("ＡＢ１２，　ｘ　相册"));
