@@ -7,6 +7,7 @@ using taltedex.Biz;
 using taltedex.DAL;
 using taltedex.Editor;
 using taltedex.Editor.BizCtrl;
+using taltedex.Model;
 using Xunit;
 
 namespace taltedex.Tests
@@ -36,6 +37,55 @@ namespace taltedex.Tests
 
                 mf.LoadPage(0);
                 Assert.Single(mf.Controls.OfType<ProductList>());
+                mf.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Template 1 (class 10) with one H, two M and one E page, each 600 x 400 with one
+        /// background and one layout of one frame, laid out as the update page downloads it.
+        /// </summary>
+        private static void AddTemplate(string root)
+        {
+            foreach (string d in new[] { "/data/Models/1", "/data/BgImgs/1", "/data/LayerOuts/1", "/printer/data/Models/1" }) System.IO.Directory.CreateDirectory(root + d);
+            RectDist[] frames = { new RectDist { startX = 100, startY = 100, endX = 300, endY = 300 } };
+            Page p = new Page { pagename = "页", zoom = 4 };
+            p.ppage = new PPage { width = 600, height = 400, bgimgs = new[] { new Bgimage { seq = 1 } }, los = new[] { new LayOut { seq = 1, rds = frames } } };
+            p.opage = new OPage { width = 2400, height = 1600, bgimgs = p.ppage.bgimgs, los = p.ppage.los };
+            taltedex.Model.Model m = new taltedex.Model.Model { seq = 1, modelname = "海边", classseq = 10, size = "8寸", loop = 1, movieflag = 0, hpages = new[] { p }, mpages = new[] { p, p }, epages = new[] { p } };
+            new XmlPub().SaveToFiles(m, root, root + "/printer");
+            Bitmap bg = new Bitmap(600, 400);
+            using (Graphics g = Graphics.FromImage(bg)) g.Clear(Color.Beige);
+            bg.Save(root + "/data/BgImgs/1/1s.jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
+            bg.Save(root + "/data/Models/1/1.png", System.Drawing.Imaging.ImageFormat.Png);
+            Bitmap lo = new Bitmap(600, 400);
+            using (Graphics g = Graphics.FromImage(lo)) { g.Clear(Color.Black); g.FillRectangle(new SolidBrush(Color.FromArgb(0, 255, 255, 255)), 100, 100, 200, 200); }
+            lo.Save(root + "/data/LayerOuts/1/1s.png", System.Drawing.Imaging.ImageFormat.Png);
+            new ModelBiz(root, "", "").savemodel("1,10,1,'海边','8寸','2026-01-01',0,1,1,2,1,600,400,0", 1);
+        }
+
+        [Fact]
+        public void NewWorkWritesAPageEntryPerTemplatePageAndOpensAgain()
+        {
+            using (TestData t = new TestData())
+            {
+                typeof(MainFrm).Assembly.GetType("taltedex.Editor.Program").GetField("EditorPath").SetValue(null, t.Root);
+                AddTemplate(t.Root);
+                System.IO.Directory.CreateDirectory(t.Root + "/w/trip/photos/textpic");
+                MainFrm mf = new MainFrm();
+                Assert.NotEqual(IntPtr.Zero, mf.Handle);
+                mf.modelinfo = "1";
+                mf.filename = t.Root + "/w/trip.cpf";
+                mf.LoadPage(1);
+                Assert.Single(mf.Controls.OfType<EditorMainPan>());
+                System.Xml.XmlDocument work = new System.Xml.XmlDocument();
+                work.Load(t.Root + "/w/trip.cpf");
+                Assert.Equal("1", work.DocumentElement.GetAttribute("modelinfo"));
+                Assert.Equal(4, work.SelectNodes("//page").Count);
+
+                mf.xmldoc = work;
+                mf.LoadPage(2);
+                Assert.Single(mf.Controls.OfType<EditorMainPan>());
                 mf.Dispose();
             }
         }
