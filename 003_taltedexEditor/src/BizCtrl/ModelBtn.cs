@@ -18,7 +18,6 @@ namespace taltedex.Editor.BizCtrl
         public DateTime renewtime;
         ProductList pl;
         string mf = "";
-        string movieindex = "";
         taltedex.Pub.Pub pub = new taltedex.Pub.Pub();
 
         public ModelBtn(bool _ifchose, int _seq, string _name, int _movieflag, string _worksize, DateTime _renewtime, ProductList _pl, string _mf, string _movieindex)
@@ -32,7 +31,6 @@ namespace taltedex.Editor.BizCtrl
             renewtime = _renewtime;
             pl = _pl;
             mf = _mf;
-            movieindex = _movieindex;
             string imgpath = pub.PathCreateEditoer(seq, 3, Program.EditorPath);
             if (System.IO.File.Exists(imgpath))
             {
