@@ -72,6 +72,17 @@ namespace taltedex.Tests
         }
 
         [Fact]
+        public void ConvexMagnifiesTheMiddleAndConcaveShrinksIt()
+        {
+            Bitmap img = Filled(20, 20, Color.Red);
+            using (Graphics g = Graphics.FromImage(img)) g.FillRectangle(Brushes.Blue, 8, 8, 4, 4);
+            Rectangle all = new Rectangle(0, 0, 20, 20);
+            Assert.Equal(Color.Blue.ToArgb(), ip.Convex(img, all).GetPixel(13, 10).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), ip.Concave(img, all).GetPixel(11, 10).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), img.GetPixel(13, 10).ToArgb());
+        }
+
+        [Fact]
         public void RedEyeLosesRedOnlyInsideItsRectangle()
         {
             Bitmap fixedEyes = ip.RedEyes(Filled(4, 4, Color.FromArgb(200, 50, 50)), new Rectangle(0, 0, 2, 2));
