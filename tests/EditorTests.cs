@@ -90,6 +90,42 @@ namespace taltedex.Tests
             }
         }
 
+        /// <summary>
+        /// Closes the next message box that the program shows and gives back its text.
+        /// </summary>
+        internal static Func<string> CloseNextMessageBox()
+        {
+            string text = null;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box == null) return;
+                timer.Stop();
+                text = string.Join("|", box.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box)));
+                box.Close();
+            };
+            timer.Start();
+            return () => { timer.Dispose(); return text; };
+        }
+
+        [Fact]
+        public void AnOrderGetsTheUnpaidAnswerAndLeavesTheProductList()
+        {
+            using (TestData t = new TestData())
+            {
+                typeof(MainFrm).Assembly.GetType("taltedex.Editor.Program").GetField("EditorPath").SetValue(null, t.Root);
+                MainFrm mf = new MainFrm();
+                Assert.NotEqual(IntPtr.Zero, mf.Handle);
+                mf.orderinfo = "1|" + t.Root + "/w/trip.cpf";
+                Func<string> shown = CloseNextMessageBox();
+                mf.LoadPage(4);
+                Assert.Contains("unpaid", shown());
+                Assert.Single(mf.Controls.OfType<ProductList>());
+                mf.Dispose();
+            }
+        }
+
         [Fact]
         public void PreviewBoxTransitionEndsOnTheNewImage()
         {

@@ -18,7 +18,7 @@ create table Style (seq integer, name text);
 -- pclass is the class group that ProductList and Update show (Tags 0 to 7).
 create table ModelClass (seq integer, name text, ordernum integer, pclass integer);
 
--- pseq: 0 stickers, 1 flower borders.
+-- pseq: 1 flower borders, 2 stickers (the editor asks for its list type less 2).
 create table ElementClass (seq integer, name text, pseq integer);
 
 -- pseq: the element class; flag: the class group of ElementClass.pseq.
