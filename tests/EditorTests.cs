@@ -45,7 +45,7 @@ namespace taltedex.Tests
         /// Template 1 (class 10) with one H, two M and one E page, each 600 x 400 with one
         /// background and one layout of one frame, laid out as the update page downloads it.
         /// </summary>
-        private static void AddTemplate(string root)
+        internal static void AddTemplate(string root)
         {
             foreach (string d in new[] { "/data/Models/1", "/data/BgImgs/1", "/data/LayerOuts/1", "/printer/data/Models/1" }) System.IO.Directory.CreateDirectory(root + d);
             RectDist[] frames = { new RectDist { startX = 100, startY = 100, endX = 300, endY = 300 } };
