@@ -59,7 +59,7 @@ namespace taltedex.Tests
             bg.Save(root + "/data/BgImgs/1/1s.jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
             bg.Save(root + "/data/Models/1/1.png", System.Drawing.Imaging.ImageFormat.Png);
             Bitmap lo = new Bitmap(600, 400);
-            using (Graphics g = Graphics.FromImage(lo)) { g.Clear(Color.Black); g.FillRectangle(new SolidBrush(Color.FromArgb(0, 255, 255, 255)), 100, 100, 200, 200); }
+            using (Graphics g = Graphics.FromImage(lo)) { g.Clear(Color.Black); g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy; g.FillRectangle(new SolidBrush(Color.FromArgb(1, 255, 255, 255)), 100, 100, 201, 201); }
             lo.Save(root + "/data/LayerOuts/1/1s.png", System.Drawing.Imaging.ImageFormat.Png);
             new ModelBiz(root, "", "").savemodel("1,10,1,'海边','8寸','2026-01-01',0,1,1,2,1,600,400,0", 1);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace taltedex.Editor
@@ -10,6 +11,7 @@ namespace taltedex.Editor
     public class PgbWin : Form
     {
         private ProgressBar progressBar;
+        private readonly Thread owner = Thread.CurrentThread;
 
         public PgbWin()
         {
@@ -21,6 +23,27 @@ namespace taltedex.Editor
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.Manual;
             this.TopMost = true;
+        }
+
+        /// <summary>
+        /// Shows the window. Called from a thread with no message loop (EditorMainPan shows it so
+        /// while it builds a work), it shows nothing: such a window would only live as long as
+        /// that thread.
+        /// </summary>
+        public new void Show()
+        {
+            if (Thread.CurrentThread == owner)
+            {
+                base.Show();
+            }
+        }
+
+        /// <summary>
+        /// Hides the window, so that the editor can show it again for its next job.
+        /// </summary>
+        public new void Close()
+        {
+            Hide();
         }
 
         public void setmax(int max)

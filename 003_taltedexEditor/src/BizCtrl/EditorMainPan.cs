@@ -391,7 +391,9 @@ namespace taltedex.Editor.BizCtrl
 
         private void ShowBGImage(Bgimage mbg)
         {
-            bgimage = Image.FromFile(pub.PathCreateEditoer(mbg.seq, 0, Program.EditorPath));
+            // A 32-bit copy: under Mono, a page shown from the 24-bit JPEG keeps the photos of the
+            // see-through frames on it from being drawn.
+            bgimage = new Bitmap(Image.FromFile(pub.PathCreateEditoer(mbg.seq, 0, Program.EditorPath)));
             px_main.Image = bgimage;
         }
 
