@@ -28,7 +28,21 @@ namespace taltedex.Tests
             // Set from the program's folder when it starts; here that is the test host's.
             program.GetField("tickimg").SetValue(null, AppDomain.CurrentDomain.BaseDirectory + "/images/picktick.png");
             DataAccess.path = Data.Root + "/data/data.mdb";
-            EditorTests.AddTemplate(Data.Root);
+            // The first template of the update server stand-in's catalog, as the update page
+            // downloads it, with the catalog's borders and stickers.
+            string catalog = AppDomain.CurrentDomain.BaseDirectory + "/catalog";
+            foreach (string f in Directory.GetFiles(catalog + "/data", "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Data.Root + f.Substring(catalog.Length)));
+                File.Copy(f, Data.Root + f.Substring(catalog.Length));
+            }
+            new taltedex.Biz.ModelBiz(Data.Root, "", "").savemodel(File.ReadAllLines(catalog + "/models.txt")[0], 1);
+            foreach (string table in new[] { "ElementClass", "Elements" })
+            {
+                foreach (string row in File.ReadAllLines(catalog + "/" + table + ".txt")) DataAccess.excuteSql("insert into " + table + " values(" + row + ")");
+            }
+            Directory.CreateDirectory(Data.Root + "/images");
+            foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "/images")) File.Copy(f, Data.Root + "/images/" + Path.GetFileName(f));
             Directory.CreateDirectory(Data.Root + "/w/trip/photos/textpic");
             Big = Photo("big.jpg", 1600, 1200, Color.Orange);
             Small = Photo("small.jpg", 160, 120, Color.Teal);
@@ -58,7 +72,7 @@ namespace taltedex.Tests
 
         public static object Call(object o, string method, params object[] args)
         {
-            return o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(o, args);
+            return o.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(o, args);
         }
 
         public T[] Find<T>(string name) where T : Control
@@ -87,6 +101,17 @@ namespace taltedex.Tests
         }
 
         /// <summary>
+        /// Imports the photos and drags the first into the page's one frame.
+        /// </summary>
+        public PhotoFrame Fill(params string[] photos)
+        {
+            Import(photos);
+            PhotoFrame frame = Frames.Single();
+            Drag(Find<PicItem>("photoflpanel")[0], Middle(frame));
+            return frame;
+        }
+
+        /// <summary>
         /// Drags a tile with the mouse so that the dragged copy's middle lands on the point, given
         /// in the coordinates of the page (px_main).
         /// </summary>
@@ -98,6 +123,43 @@ namespace taltedex.Tests
             Mouse(tile, "OnMouseDown", 1, 1);
             Mouse(tile, "OnMouseMove", 1 + delta.X, 1 + delta.Y);
             Mouse(tile, "OnMouseUp", 1 + delta.X, 1 + delta.Y);
+        }
+
+        /// <summary>
+        /// Acts on the next window of type T that the program opens (as a dialog).
+        /// </summary>
+        public static IDisposable OnNext<T>(Action<T> act) where T : Form
+        {
+            Timer timer = new Timer { Interval = 300 };
+            timer.Tick += delegate
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form == null) return;
+                timer.Stop();
+                act(form);
+            };
+            timer.Start();
+            return timer;
+        }
+
+        public PhotoFrame[] Frames
+        {
+            get { return Find<PhotoFrame>("px_main"); }
+        }
+
+        public static Point Middle(Control c)
+        {
+            return new Point(c.Left + c.Width / 2, c.Top + c.Height / 2);
+        }
+
+        /// <summary>
+        /// Presses the mouse on the control at one point, moves it to another and lets go.
+        /// </summary>
+        public static void Press(Control c, int x, int y, int toX, int toY)
+        {
+            Mouse(c, "OnMouseDown", x, y);
+            Mouse(c, "OnMouseMove", toX, toY);
+            Mouse(c, "OnMouseUp", toX, toY);
         }
 
         public static void Mouse(Control c, string handler, int x, int y)
@@ -121,6 +183,16 @@ namespace taltedex.Tests
 
     public class EditorJobTests
     {
+        private static readonly object[] NoEvent = { null, EventArgs.Empty };
+
+        private static string[] ZipEntries(string path)
+        {
+            ICSharpCode.SharpZipLib.Zip.ZipFile zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(path);
+            string[] names = zip.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>().Select(e => e.Name).ToArray();
+            zip.Close();
+            return names;
+        }
+
         [Fact]
         public void ImportedPhotosAreCopiedIntoTheWorkAndListedAgainWhenItOpens()
         {
@@ -129,19 +201,257 @@ namespace taltedex.Tests
                 w.Import(w.Big, w.Small);
                 Assert.Equal(2, Directory.GetFiles(w.Data.Root + "/w/trip/photos", "*.jpg").Length);
                 Assert.Equal(2, w.Find<PicItem>("photoflpanel").Length);
+
+                w.Frame.xmldoc = new System.Xml.XmlDocument();
+                w.Frame.xmldoc.Load(w.Frame.filename);
+                w.Frame.LoadPage(2);
+                Assert.Equal(2, w.Find<PicItem>("photoflpanel").Length);
             }
         }
 
         [Fact]
-        public void APhotoDraggedOntoAFrameFillsIt()
+        public void APhotoDraggedOntoAFrameFillsItAndCanBeMovedZoomedAndRemoved()
         {
             using (EditorWork w = new EditorWork())
             {
-                w.Import(w.Big);
-                PhotoFrame frame = w.Find<PhotoFrame>("px_main").Single();
-                w.Drag(w.Find<PicItem>("photoflpanel")[0], new Point(frame.Left + frame.Width / 2, frame.Top + frame.Height / 2));
+                PhotoFrame frame = w.Fill(w.Big);
                 Assert.StartsWith(w.Data.Root + "/w/trip/photos/", frame.PicturePath);
                 Assert.Equal(Color.Orange.ToArgb(), ((Bitmap)frame.BackgroundImage).GetPixel(5, 5).ToArgb());
+                Assert.Equal("", ((Label)EditorWork.Get(frame, "tip")).Text);
+
+                Rectangle shown = frame.PicSrcZoomedinRectangle;
+                EditorWork.Mouse(frame, "OnMouseDown", 100, 100);
+                EditorWork.Mouse(frame, "OnMouseUp", 100, 80);
+                Assert.Equal(shown.Y + 20, frame.PicSrcZoomedinRectangle.Y);
+
+                ((ComboBox)EditorWork.Get(frame, "menucbx")).SelectedIndex = 1;
+                Assert.Equal(EditorWork.Get(frame, "srczoom"), EditorWork.Get(frame, "zoom"));
+
+                EditorWork.Call(frame, "pbdelimg_click", NoEvent);
+                Assert.EndsWith("nopic.png", frame.PicturePath);
+            }
+        }
+
+        [Fact]
+        public void APhotoTooSmallForPrintShowsTheFramesWarning()
+        {
+            using (EditorWork w = new EditorWork())
+            {
+                PhotoFrame frame = w.Fill(w.Small);
+                Assert.Equal("图片像素不够填充此相框！", ((Label)EditorWork.Get(frame, "tip")).Text);
+            }
+        }
+
+        [Fact]
+        public void AnotherLayoutRedrawsTheFramesAndAnotherBackgroundKeepsThePhotos()
+        {
+            using (EditorWork w = new EditorWork())
+            {
+                w.Fill(w.Big);
+                PictureBox page = (PictureBox)w.Editor.Controls.Find("px_main", true)[0];
+                Image before = page.Image;
+                EditorWork.Call(w.Editor, "bgbtn_Click", NoEvent);
+                PicItem[] backgrounds = w.Find<PicItem>("elementflpanel");
+                Assert.Equal(2, backgrounds.Length);
+                w.Drag(backgrounds[1], new Point(300, 180));
+                Assert.NotSame(before, page.Image);
+                Assert.StartsWith(w.Data.Root + "/w/trip/photos/", w.Frames.Single().PicturePath);
+
+                EditorWork.Call(w.Editor, "lobtn_Click", NoEvent);
+                PicItem[] layouts = w.Find<PicItem>("elementflpanel");
+                Assert.Equal(2, layouts.Length);
+                w.Drag(layouts[1], new Point(300, 180));
+                Assert.Equal(2, w.Frames.Length);
+                Assert.Equal("1", ((System.Xml.XmlDocument)EditorWork.Get(w.Editor, "xmlDoc")).SelectSingleNode("//page").Attributes["lyimgid"].Value);
+            }
+        }
+
+        [Fact]
+        public void ABorderEdgesAFramesPhotoAndAStickerIsMovedResizedAndDeleted()
+        {
+            using (EditorWork w = new EditorWork())
+            {
+                EditorWork.Call(w.Editor, "fbbtn_Click", NoEvent);
+                PicItem[] borders = w.Find<PicItem>("elementflpanel");
+                Assert.Equal(2, borders.Length);
+                PhotoFrame frame = w.Frames.Single();
+                w.Drag(borders[0], EditorWork.Middle(frame));
+                Assert.NotNull(frame.FlowerFramePath);
+                Assert.NotNull(frame.Image);
+                EditorWork.Call(frame, "pbdelfb_click", NoEvent);
+                Assert.Null(frame.Image);
+
+                EditorWork.Call(w.Editor, "qpbtn_Click", NoEvent);
+                PicItem[] stickers = w.Find<PicItem>("elementflpanel");
+                Assert.Equal(2, stickers.Length);
+                w.Drag(stickers[0], new Point(300, 180));
+                SmallImage sticker = w.Find<SmallImage>("px_main").Single();
+                Point at = sticker.Location;
+                EditorWork.Press(sticker, 5, 5, 25, 15);
+                Assert.Equal(new Point(at.X + 20, at.Y + 10), sticker.Location);
+
+                PictureBox outline = (PictureBox)EditorWork.Get(sticker, "pb");
+                Size size = sticker.Size;
+                EditorWork.Press(outline, size.Width - 3, size.Height - 3, size.Width - 23, size.Height - 3);
+                Assert.Equal(size.Width - 40, sticker.Width);
+
+                EditorWork.Call(sticker, "pbdel_click", NoEvent);
+                Assert.Empty(w.Find<SmallImage>("px_main"));
+            }
+        }
+
+        [Fact]
+        public void TextIsAddedEditedAgainRotatedMovedAndDeleted()
+        {
+            using (EditorWork w = new EditorWork())
+            {
+                using (EditorWork.OnNext<TextFrm>(f => { f.richTextBox.Text = "海边的夏天"; f.DialogResult = DialogResult.OK; }))
+                {
+                    EditorWork.Call(w.Editor, "menubtn_addtext_Click", NoEvent);
+                }
+                TextButton text = w.Find<TextButton>("px_main").Single();
+                Assert.Equal("海边的夏天", new RichTextBox { Rtf = text.RtfString }.Text.Trim());
+
+                using (EditorWork.OnNext<TextFrm>(f => { f.richTextBox.Text = "山里的冬天"; f.DialogResult = DialogResult.OK; }))
+                {
+                    w.Editor.doedit(text);
+                }
+                text = w.Find<TextButton>("px_main").Single();
+                Assert.Equal("山里的冬天", new RichTextBox { Rtf = text.RtfString }.Text.Trim());
+
+                ((ComboBox)EditorWork.Get(text, "cbrotate")).SelectedIndex = 1;
+                Assert.Equal(30, text.angle);
+
+                Point at = text.Location;
+                EditorWork.Press(text, 5, 5, 25, 15);
+                Assert.Equal(new Point(at.X + 20, at.Y + 10), text.Location);
+
+                EditorWork.Call(text, "pbdel_click", NoEvent);
+                Assert.Empty(w.Find<TextButton>("px_main"));
+            }
+        }
+
+        [Fact]
+        public void PhotoEditingChangesTheFramesPhotoAndCancelLeavesIt()
+        {
+            using (EditorWork w = new EditorWork())
+            {
+                PhotoFrame frame = w.Fill(w.Big);
+                using (EditorWork.OnNext<PhotoFrm>(f => { f.ExecuteRotate(1); f.ExecuteGray(1); EditorWork.Call(f, "cancelbutton_Click", NoEvent); }))
+                {
+                    w.Editor.EidtImage(frame);
+                }
+                Assert.Equal(0, frame.RotateAngle);
+                Assert.Equal(0, frame.Gray);
+
+                using (EditorWork.OnNext<PhotoFrm>(f =>
+                {
+                    f.ExecuteRotate(1);
+                    f.ExecuteMirror(1);
+                    f.ExecuteBright(20);
+                    f.ExecuteGray(1);
+                    f.ExecuteBaohe(0.5f);
+                    EditorWork.Call(f, "Reliefbutton_Click", NoEvent);
+                    EditorWork.Call(f, "OldBtn_Click", NoEvent);
+                    EditorWork.Call(f, "Finishbutton_Click", NoEvent);
+                }))
+                {
+                    w.Editor.EidtImage(frame);
+                }
+                Assert.Equal(1, frame.RotateAngle);
+                Assert.Equal(1, frame.Mirror);
+                Assert.Equal(20, frame.BrightRate);
+                Assert.Equal(1, frame.Gray);
+                Assert.Equal(0.5f, frame.AutoFix);
+                Assert.True(frame.Relief);
+                Assert.True(frame.Old);
+                Assert.NotEqual(Color.Orange.ToArgb(), ((Bitmap)frame.BackgroundImage).GetPixel(5, 5).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void GoingToAnotherPageStoresTheShownOneAndDrawsTheOther()
+        {
+            using (EditorWork w = new EditorWork())
+            {
+                w.Fill(w.Big);
+                PageButton[] pages = (PageButton[])EditorWork.Get(w.Editor, "pgbs");
+                Assert.Equal(4, pages.Length);
+
+                EditorWork.Call(pages[1], "PageButton_Click", NoEvent);
+                Assert.Equal(2, EditorWork.Get(w.Editor, "CurrPageNumber"));
+                Assert.EndsWith("nopic.png", w.Frames.Single().PicturePath);
+                System.Xml.XmlDocument work = (System.Xml.XmlDocument)EditorWork.Get(w.Editor, "xmlDoc");
+                Assert.Single(work.SelectNodes("//page[@pagenumber='1']//photo"));
+
+                EditorWork.Call(pages[0], "PageButton_Click", NoEvent);
+                Assert.StartsWith(w.Data.Root + "/w/trip/photos/", w.Frames.Single().PicturePath);
+            }
+        }
+
+        [Fact]
+        public void PreviewWritesThePagesAndOpensTheirPlayPage()
+        {
+            using (EditorWork w = new EditorWork())
+            {
+                string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/cp";
+                string url = null;
+                using (EditorWork.OnNext<PreView>(f => { url = f.Text; f.DialogResult = DialogResult.Cancel; }))
+                {
+                    EditorWork.Call(w.Editor, "menubtn_preview_Click", NoEvent);
+                }
+                Assert.True(Directory.GetFiles(folder, "*.jpg", SearchOption.AllDirectories).Length >= 4);
+                Assert.Contains(folder, File.ReadAllText(w.Data.Root + "/images/play.htm"));
+            }
+        }
+
+        [Fact]
+        public void SaveZipsTheWorkWithItsUsedPhotosAndItOpensAgain()
+        {
+            using (EditorWork w = new EditorWork())
+            {
+                w.Fill(w.Big, w.Small);
+                Func<string> asked = EditorTests.CloseNextMessageBox("Yes", "No");
+                EditorWork.Call(w.Editor, "menubtn_savework_Click", NoEvent);
+                Assert.Contains("清理", asked());
+                Assert.Single(w.Frame.Controls.OfType<ProductList>());
+                Assert.False(Directory.Exists(w.Data.Root + "/w/trip"));
+                string[] entries = ZipEntries(w.Frame.filename);
+                Assert.Single(entries, e => e.EndsWith(".jpg"));
+
+                w.Frame.Controls.OfType<ProductList>().Single().openolddoc(w.Frame.filename);
+                Assert.Single(w.Find<PicItem>("photoflpanel"));
+                Assert.StartsWith(w.Data.Root + "/w/trip/photos/", w.Frames.Single().PicturePath);
+            }
+        }
+
+        [Fact]
+        public void BackOffersSaveDiscardOrCancel()
+        {
+            using (EditorWork w = new EditorWork())
+            {
+                Func<string> asked = EditorTests.CloseNextMessageBox("Cancel");
+                EditorWork.Call(w.Editor, "menubtn_back_Click", NoEvent);
+                Assert.Contains("保存", asked());
+                Assert.NotNull(w.Editor);
+
+                EditorTests.CloseNextMessageBox("No");
+                EditorWork.Call(w.Editor, "menubtn_back_Click", NoEvent);
+                Assert.Single(w.Frame.Controls.OfType<ProductList>());
+                Assert.False(File.Exists(w.Frame.filename));
+            }
+        }
+
+        [Fact]
+        public void AnOrderSavesTheWorkAndGetsTheUnpaidAnswer()
+        {
+            using (EditorWork w = new EditorWork())
+            {
+                Func<string> shown = EditorTests.CloseNextMessageBox();
+                EditorWork.Call(w.Editor, "menubtn_order_Click", NoEvent);
+                Assert.Contains("unpaid", shown());
+                Assert.Contains("1|" + w.Frame.filename, w.Frame.orderinfo);
+                Assert.NotEmpty(ZipEntries(w.Frame.filename));
             }
         }
     }

@@ -91,22 +91,27 @@ namespace taltedex.Tests
         }
 
         /// <summary>
-        /// Closes the next message box that the program shows and gives back its text.
+        /// Answers the next message boxes that the program shows, in turn, by the button whose
+        /// text is given (Yes, No, Cancel), or closes one box when none is given; gives back
+        /// their texts.
         /// </summary>
-        internal static Func<string> CloseNextMessageBox()
+        internal static Func<string> CloseNextMessageBox(params string[] answers)
         {
-            string text = null;
+            System.Collections.Generic.Queue<string> left = new System.Collections.Generic.Queue<string>(answers.Length == 0 ? new string[] { null } : answers);
+            System.Collections.Generic.List<string> texts = new System.Collections.Generic.List<string>();
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
             timer.Tick += delegate
             {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-                if (box == null) return;
-                timer.Stop();
-                text = string.Join("|", box.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box)));
-                box.Close();
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                if (box == null || left.Count == 0) return;
+                string answer = left.Dequeue();
+                texts.Add(string.Join("|", box.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box))));
+                Button button = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == answer);
+                if (button != null) button.PerformClick(); else box.Close();
+                if (left.Count == 0) timer.Stop();
             };
             timer.Start();
-            return () => { timer.Dispose(); return text; };
+            return () => { timer.Dispose(); return string.Join("\n", texts); };
         }
 
         [Fact]

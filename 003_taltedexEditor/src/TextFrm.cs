@@ -65,6 +65,17 @@ namespace taltedex.Editor
             }
         }
 
+        /// <summary>
+        /// The box's RTF, as the text buttons keep it to edit again and to save. Mono's RichTextBox
+        /// writes a character above 255 as \' and four hex digits, which no RTF reader takes (its
+        /// own reads the first two as a byte); such characters are written as \uN? instead.
+        /// </summary>
+        public static string GetRtf(RichTextBox box)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(box.Rtf, @"\\'([0-9A-F]{4})",
+                m => "\\u" + (short)Convert.ToInt32(m.Groups[1].Value, 16) + "?");
+        }
+
         private void fontbtn_Click(object sender, EventArgs e)
         {
             FontDialog fd = new FontDialog();

@@ -48,7 +48,7 @@ namespace taltedex.Editor.BizCtrl
             this.BackColor = Color.White;
             this.mindex = index;
             rftmaster = m_rftmaster;
-            rtfstring = rftmaster.richTextBox.Rtf;
+            rtfstring = TextFrm.GetRtf(rftmaster.richTextBox);
             this.Width = w;
             this.Height = h;
             this.ifchange = m_ifchange;
@@ -86,7 +86,7 @@ namespace taltedex.Editor.BizCtrl
             this.BackColor = Color.White;
             this.mindex = index;
             rftmaster = m_rftmaster;
-            rtfstring = rftmaster.richTextBox.Rtf;
+            rtfstring = TextFrm.GetRtf(rftmaster.richTextBox);
             this.Width = w1;
             this.Height = h1;
             this.ifchange = m_ifchange;
