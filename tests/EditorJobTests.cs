@@ -311,6 +311,12 @@ namespace taltedex.Tests
                 }
                 TextButton text = w.Find<TextButton>("px_main").Single();
                 Assert.Equal("海边的夏天", new RichTextBox { Rtf = text.RtfString }.Text.Trim());
+                using (Graphics g = text.CreateGraphics())
+                {
+                    // Drawn at a size that can be read: the outline of its ink is wider than a
+                    // few pixels.
+                    Assert.True(text.Region.GetBounds(g).Width > 40);
+                }
 
                 using (EditorWork.OnNext<TextFrm>(f => { f.richTextBox.Text = "山里的冬天"; f.DialogResult = DialogResult.OK; }))
                 {
@@ -358,6 +364,7 @@ namespace taltedex.Tests
                 {
                     w.Editor.EidtImage(frame);
                 }
+                Assert.DoesNotContain(Application.OpenForms.OfType<MaskFrm>(), f => f.Visible);
                 Assert.Equal(1, frame.RotateAngle);
                 Assert.Equal(1, frame.Mirror);
                 Assert.Equal(20, frame.BrightRate);

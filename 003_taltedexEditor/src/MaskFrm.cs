@@ -15,5 +15,16 @@ namespace taltedex.Editor
             this.FormBorderStyle = FormBorderStyle.None;
             this.ShowInTaskbar = false;
         }
+
+        /// <summary>
+        /// Closes the cover. PhotoFrm closes it while its own dialog is still open, and Mono keeps
+        /// every other window disabled then and does not close a disabled one; so it is enabled
+        /// first.
+        /// </summary>
+        public new void Close()
+        {
+            Enabled = true;
+            base.Close();
+        }
     }
 }

@@ -131,7 +131,7 @@ namespace taltedex.Editor.Biz
                     //逐字绘制
                     RtfString rtfString = (RtfString)rtfLine.RtfStrings[j];
                     System.Drawing.Brush brush = new System.Drawing.SolidBrush(rtfString.ForeColor);
-                    Font font = new Font(rtfString.Font.FontFamily, rtfString.Font.Size,rtfString.Font.Style);
+                    Font font = RtfString.PixelFont(rtfString.Font, currdpi);
                     // The glyph is pushed down by two thirds of the gap between line height and
                     // glyph height, so mixed sizes roughly share a baseline. Example: line 30,
                     // glyph 18, gives an offset of 8.04.

@@ -34,21 +34,32 @@ namespace taltedex.Editor.Biz
             // rather than the screen's.
             bitmap.SetResolution((float)dpi, (float)dpi);
             Graphics graphics = Graphics.FromImage(bitmap);
+            // The font is measured in pixels at that dpi, as RtfMaster draws it: libgdiplus sizes
+            // a font given in points at 96 dpi whatever the bitmap's resolution.
+            Font font = PixelFont(Font, dpi);
 
             float spaceWidth;
 
-            spaceWidth = graphics.MeasureString(" ", Font).Width;
+            spaceWidth = graphics.MeasureString(" ", font).Width;
 
-            SizeF = graphics.MeasureString(Text, Font);
+            SizeF = graphics.MeasureString(Text, font);
             if (SizeF.Width > spaceWidth)
             {
                 // Trims half a space width from any run wider than one space, so a lone space is
                 // never shortened; the trim is truncated to whole units, e.g. a 7.8 space removes
                 // 3.
-                SizeF.Width -= (int)(graphics.MeasureString(" ", Font).Width * 0.5);
+                SizeF.Width -= (int)(graphics.MeasureString(" ", font).Width * 0.5);
             }
 
             return SizeF;
+        }
+
+        /// <summary>
+        /// The font in pixels at the given dpi.
+        /// </summary>
+        public static Font PixelFont(Font font, int dpi)
+        {
+            return new Font(font.FontFamily, font.SizeInPoints * dpi / 72f, font.Style, GraphicsUnit.Pixel);
         }
 
         public bool CompareFont(Font font, Color foreColor)
