@@ -402,11 +402,12 @@ namespace taltedex.Tests
             using (EditorWork w = new EditorWork())
             {
                 string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/cp";
-                string url = null;
-                using (EditorWork.OnNext<PreView>(f => { url = f.Text; f.DialogResult = DialogResult.Cancel; }))
+                bool opened = false;
+                using (EditorWork.OnNext<PreView>(f => { opened = true; f.DialogResult = DialogResult.Cancel; }))
                 {
                     EditorWork.Call(w.Editor, "menubtn_preview_Click", NoEvent);
                 }
+                Assert.True(opened);
                 Assert.True(Directory.GetFiles(folder, "*.jpg", SearchOption.AllDirectories).Length >= 4);
                 Assert.Contains(folder, File.ReadAllText(w.Data.Root + "/images/play.htm"));
             }
