@@ -23,11 +23,9 @@ namespace taltedex.Tests
 
         public EditorWork()
         {
-            Type program = typeof(MainFrm).Assembly.GetType("taltedex.Editor.Program");
-            program.GetField("EditorPath").SetValue(null, Data.Root);
+            Data.SetEditorPath();
             // Set from the program's folder when it starts; here that is the test host's.
-            program.GetField("tickimg").SetValue(null, AppDomain.CurrentDomain.BaseDirectory + "/images/picktick.png");
-            DataAccess.path = Data.Root + "/data/data.mdb";
+            typeof(MainFrm).Assembly.GetType("taltedex.Editor.Program").GetField("tickimg").SetValue(null, AppDomain.CurrentDomain.BaseDirectory + "/images/picktick.png");
             // The first template of the update server stand-in's catalog, as the update page
             // downloads it, with the catalog's borders and stickers.
             string catalog = AppDomain.CurrentDomain.BaseDirectory + "/catalog";

@@ -19,8 +19,7 @@ namespace taltedex.Tests
         {
             using (TestData t = new TestData())
             {
-                typeof(MainFrm).Assembly.GetType("taltedex.Editor.Program").GetField("EditorPath").SetValue(null, t.Root);
-                DataAccess.path = t.Root + "/data/data.mdb";
+                t.SetEditorPath();
                 DataAccess.excuteSql("insert into ModelClass values(10,'家庭相册',1,3)");
                 DataAccess.excuteSql("insert into ModelClass values(11,'贺卡',1,5)");
                 new ModelBiz(t.Root, "", "").savemodel("4,10,1,'海边','8寸','2026-01-01',0,1,1,1,1,800,600,0", 4);
@@ -69,7 +68,7 @@ namespace taltedex.Tests
         {
             using (TestData t = new TestData())
             {
-                typeof(MainFrm).Assembly.GetType("taltedex.Editor.Program").GetField("EditorPath").SetValue(null, t.Root);
+                t.SetEditorPath();
                 AddTemplate(t.Root);
                 System.IO.Directory.CreateDirectory(t.Root + "/w/trip/photos/textpic");
                 MainFrm mf = new MainFrm();
@@ -119,7 +118,7 @@ namespace taltedex.Tests
         {
             using (TestData t = new TestData())
             {
-                typeof(MainFrm).Assembly.GetType("taltedex.Editor.Program").GetField("EditorPath").SetValue(null, t.Root);
+                t.SetEditorPath();
                 MainFrm mf = new MainFrm();
                 Assert.NotEqual(IntPtr.Zero, mf.Handle);
                 mf.orderinfo = "1|" + t.Root + "/w/trip.cpf";

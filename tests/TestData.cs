@@ -19,6 +19,15 @@ namespace taltedex.Tests
             File.Copy(AppDomain.CurrentDomain.BaseDirectory + "/data/data.mdb", Root + "/data/data.mdb");
         }
 
+        /// <summary>
+        /// Makes this folder the program's: Program.EditorPath and the database path point here.
+        /// </summary>
+        public void SetEditorPath()
+        {
+            typeof(taltedex.Editor.MainFrm).Assembly.GetType("taltedex.Editor.Program").GetField("EditorPath").SetValue(null, Root);
+            taltedex.DAL.DataAccess.path = Root + "/data/data.mdb";
+        }
+
         public void Dispose()
         {
             Directory.Delete(Root, true);

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Windows.Forms;
 using taltedex.Biz;
 using taltedex.DAL;
@@ -36,19 +35,13 @@ namespace taltedex.Tests
 
     public class UpdateTests
     {
-        private static void SetEditorPath(string root)
-        {
-            typeof(MainFrm).Assembly.GetType("taltedex.Editor.Program").GetField("EditorPath").SetValue(null, root);
-            DataAccess.path = root + "/data/data.mdb";
-        }
-
         [Fact]
         public void StartUpDeletesWithdrawnTemplatesAndElementsTheServerDropsAndOffersANewerVersion()
         {
             using (TestData t = new TestData())
             using (new CatalogServer())
             {
-                SetEditorPath(t.Root);
+                t.SetEditorPath();
                 foreach (int seq in new[] { 1, 7, 8 }) new ModelBiz(t.Root, "", "").savemodel(seq + ",10,1,'t','8寸','2026-01-01',0,1,1,1,1,600,400,0", seq);
                 DataAccess.excuteSql("insert into Elements values(2,1,'2026-01-01',1)");
                 DataAccess.excuteSql("insert into Elements values(9,1,'2026-01-01',1)");
@@ -72,7 +65,7 @@ namespace taltedex.Tests
             using (TestData t = new TestData())
             using (new CatalogServer())
             {
-                SetEditorPath(t.Root);
+                t.SetEditorPath();
                 MainFrm mf = new MainFrm();
                 Assert.NotEqual(IntPtr.Zero, mf.Handle);
                 mf.LoadPage(3);
@@ -100,7 +93,7 @@ namespace taltedex.Tests
             using (TestData t = new TestData())
             using (new CatalogServer())
             {
-                SetEditorPath(t.Root);
+                t.SetEditorPath();
                 EditorTests.AddTemplate(t.Root);
                 DataAccess.excuteSql("insert into ElementClass values(1,'简约花边',1)");
                 DataAccess.excuteSql("insert into Elements values(2,1,'2026-01-01',1)");
@@ -114,7 +107,7 @@ namespace taltedex.Tests
                 mf.LoadPage(1);
                 EditorMainPan editor = mf.Controls.OfType<EditorMainPan>().Single();
 
-                typeof(EditorMainPan).GetMethod("label1_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { null, EventArgs.Empty });
+                EditorWork.Call(editor, "label1_Click", null, EventArgs.Empty);
 
                 Assert.Equal(new[] { "1", "2", "3", "4", "5" }, new ElementBiz(0, t.Root, "", "").GetAllElementIds().Split(',').OrderBy(s => s).ToArray());
                 Assert.True(File.Exists(t.Root + "/data/Elements/1/5.png"));

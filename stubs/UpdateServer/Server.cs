@@ -103,9 +103,8 @@ namespace UpdateServer
             if (path.EndsWith("/productswf.aspx"))
             {
                 string row = Row("models", q["id"]);
-                int id = int.Parse(q["id"]);
-                return row == null ? null : Encoding.UTF8.GetBytes("<html><body><h3>" + Field(row, 3) + "</h3><img src=\"/data/Models/"
-                    + (id / 100 + 1) + "/" + id + ".png\"></body></html>");
+                return row == null ? null : Encoding.UTF8.GetBytes("<html><body><h3>" + Field(row, 3) + "</h3><img src=\""
+                    + new taltedex.Pub.Pub().PathCreateEditoer(int.Parse(q["id"]), 3, "") + "\"></body></html>");
             }
             string file = null;
             if (path.Contains("/data/"))
@@ -157,7 +156,7 @@ namespace UpdateServer
             string[] inseqs = q["inseqs"].Split(',');
             string[][] found = Rows("models").Where(r => inseqs.Contains(Field(r, 0)) && Field(r, 1) == q["classseq"]
                 && (q["xstyle"] == "-1" || Field(r, 2) == q["xstyle"]) && (q["worksize"] == "" || Field(r, 4) == q["worksize"]))
-                .Select(r => r.Split(',').Select(v => v.Trim().Trim('\'')).ToArray()).ToArray();
+                .Select(Values).ToArray();
             int per = int.Parse(q["perpagecount"]);
             int pages = (found.Length + per - 1) / per;
             int pgn = Math.Max(1, Math.Min(int.Parse(q["pgn"]), pages));
@@ -175,9 +174,17 @@ namespace UpdateServer
             return Rows(table).FirstOrDefault(r => Field(r, 0) == seq);
         }
 
+        /// <summary>
+        /// The values of a row, text without its quotes.
+        /// </summary>
+        private static string[] Values(string row)
+        {
+            return row.Split(',').Select(v => v.Trim().Trim('\'')).ToArray();
+        }
+
         private static string Field(string row, int i)
         {
-            return row.Split(',')[i].Trim().Trim('\'');
+            return Values(row)[i];
         }
     }
 }
