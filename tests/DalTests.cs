@@ -84,7 +84,16 @@ namespace taltedex.Tests
                 Directory.CreateDirectory(t.Root + "/work/photos");
                 File.WriteAllText(t.Root + "/work/photos/a.jpg", "photo");
                 File.WriteAllText(t.Root + "/note.txt", "7|work");
-                Assert.Equal("done", io.winRAR(t.Root + "/work", t.Root + "/work.exe", t.Root + "/note.txt", "done", true));
+                string current = Environment.CurrentDirectory;
+                Environment.CurrentDirectory = t.Root;
+                try
+                {
+                    Assert.Equal("done", io.winRAR(t.Root + "/work", t.Root + "/work.exe", t.Root + "/note.txt", "done", true));
+                }
+                finally
+                {
+                    Environment.CurrentDirectory = current;
+                }
                 for (int i = 0; i < 100 && Directory.Exists(t.Root + "/work"); i++) Thread.Sleep(100);
                 Assert.False(Directory.Exists(t.Root + "/work"));
                 Assert.Equal("7|work", io.ReadZipFileComment(t.Root + "/work.exe"));
@@ -98,6 +107,34 @@ namespace taltedex.Tests
         public void CharConverterMakesFullWidthTextHalfWidth()
         {
             Assert.Equal("AB12, x 相册", io.CharConverter("ＡＢ１２，　ｘ　相册"));
+            Assert.Equal("", io.CharConverter(""));
+        }
+
+        [Fact]
+        public void ReadWinExGivesTheKeysOwnTextWhenTheValueIsMissing()
+        {
+            string path = @"SOFTWARE\taltedex-" + Guid.NewGuid().ToString("N");
+            Microsoft.Win32.Registry.LocalMachine.CreateSubKey(path).Close();
+            Func<string> shown = EditorTests.CloseNextMessageBox();
+            try
+            {
+                Assert.Equal(@"HKEY_LOCAL_MACHINE\" + path, io.Read_WinEx(path, "Path"), ignoreCase: true);
+                Assert.Equal("", shown());
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(path);
+            }
+        }
+
+        [Fact]
+        public void DelFolderNameJoinsTheDatesPartsByDashes()
+        {
+            using (TestData t = new TestData())
+            {
+                DateTime today = DateTime.Today;
+                Assert.StartsWith("bl_w1_" + today.Year + "-" + today.Month + "-" + today.Day + " ", io.GetDelFloderName(t.Root, "w1"));
+            }
         }
 
         [Fact]

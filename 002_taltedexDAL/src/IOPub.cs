@@ -484,9 +484,7 @@ namespace taltedex.DAL
 			string rerutstr;
 
 
-			// The short date format follows the current culture and can contain "/", which is not
-			// allowed in a folder name.
-			DateTimeNow_date = DateTime.Today.ToShortDateString().Trim();
+			DateTimeNow_date = DateTime.Today.Year.ToString() + "-" + DateTime.Today.Month.ToString() + "-" + DateTime.Today.Day.ToString();
 			DateTimeNow_time = DateTime.Now.Hour.ToString().Trim() + "-" + DateTime.Now.Minute.ToString().Trim() + "-" + DateTime.Now.Second.ToString().Trim();
 
 			rerutstr = "";
@@ -1165,8 +1163,9 @@ namespace taltedex.DAL
 					}
 					// When the value is missing, this returns the key's own text, which is its
 					// registry path, rather than an empty string.
+					string keytext = retkey.ToString();
 					retkey.Close();
-					return retkey.ToString();
+					return keytext;
 				}
 				return "";
 			}
@@ -1187,9 +1186,7 @@ namespace taltedex.DAL
 		/// <returns></returns>
 		public string CharConverter(String source)
 		{
-			// The maximum capacity equals the input length. This holds because each input
-			// character adds exactly one output character.
-			StringBuilder strBuilder = new StringBuilder(source.Length, source.Length);
+			StringBuilder strBuilder = new StringBuilder(source.Length);
 			for (Int32 i = 0; i < source.Length; i++)
 			{
 				if (source[i] >= '\uFF01' && source[i] <= '\uFF5D')
