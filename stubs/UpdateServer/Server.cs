@@ -82,7 +82,7 @@ namespace UpdateServer
                 {
                 }
                 byte[] body = request.Length < 2 ? null : Answer(new Uri(new Uri("http://127.0.0.1/"), request[1]));
-                byte[] head = Encoding.ASCII.GetBytes((body == null ? "HTTP/1.1 404 Not Found" : "HTTP/1.1 200 OK")
+                byte[] head = Encoding.ASCII.GetBytes((body == null ? "HTTP/1.0 404 Not Found" : "HTTP/1.0 200 OK")
                     + "\r\nContent-Length: " + (body == null ? 0 : body.Length) + "\r\nConnection: close\r\n\r\n");
                 stream.Write(head, 0, head.Length);
                 if (body != null)
