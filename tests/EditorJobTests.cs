@@ -222,11 +222,37 @@ namespace taltedex.Tests
                 EditorWork.Mouse(frame, "OnMouseUp", 100, 80);
                 Assert.Equal(shown.Y + 20, frame.PicSrcZoomedinRectangle.Y);
 
-                ((ComboBox)EditorWork.Get(frame, "menucbx")).SelectedIndex = 1;
-                Assert.Equal(EditorWork.Get(frame, "srczoom"), EditorWork.Get(frame, "zoom"));
-
+                Control menu = (Control)EditorWork.Get(frame, "menupb");
+                Assert.Contains(menu, frame.Parent.Controls.Cast<Control>());
                 EditorWork.Call(frame, "pbdelimg_click", NoEvent);
                 Assert.EndsWith("nopic.png", frame.PicturePath);
+                Assert.DoesNotContain(menu, frame.Parent.Controls.Cast<Control>());
+            }
+        }
+
+        [Fact]
+        public void TheDisplayModesShowThePhotoOnceAtPrintScaleWithThePageAroundIt()
+        {
+            using (EditorWork w = new EditorWork())
+            {
+                PhotoFrame frame = w.Fill(w.Big);
+                ComboBox modes = (ComboBox)EditorWork.Get(frame, "menucbx");
+                foreach (int mode in new[] { 1, 3 })
+                {
+                    modes.SelectedIndex = mode;
+                    Assert.Equal(EditorWork.Get(frame, "srczoom"), EditorWork.Get(frame, "zoom"));
+                    Image photo = (Image)EditorWork.Get(frame, "CurrSrcImage");
+                    Bitmap shown = (Bitmap)frame.BackgroundImage;
+                    Rectangle seen = Rectangle.Empty;
+                    for (int y = 0; y < shown.Height; y++)
+                        for (int x = 0; x < shown.Width; x++)
+                            if (shown.GetPixel(x, y).A > 0) seen = seen.IsEmpty ? new Rectangle(x, y, 1, 1) : Rectangle.Union(seen, new Rectangle(x, y, 1, 1));
+                    Assert.InRange(seen.Width, photo.Width - 2, photo.Width + 2);
+                    Assert.InRange(seen.Height, photo.Height - 2, photo.Height + 2);
+                    Point at = mode == 1 ? new Point(-frame.PicSrcZoomedinRectangle.X, -frame.PicSrcZoomedinRectangle.Y) : Point.Empty;
+                    Assert.InRange(seen.X, at.X - 1, at.X + 1);
+                    Assert.InRange(seen.Y, at.Y - 1, at.Y + 1);
+                }
             }
         }
 
@@ -303,12 +329,19 @@ namespace taltedex.Tests
         {
             using (EditorWork w = new EditorWork())
             {
-                using (EditorWork.OnNext<TextFrm>(f => { f.richTextBox.Text = "海边的夏天"; f.DialogResult = DialogResult.OK; }))
+                using (EditorWork.OnNext<TextFrm>(f =>
+                {
+                    f.richTextBox.Text = "海边的夏天\nSummer";
+                    f.richTextBox.SelectAll();
+                    f.richTextBox.SelectionFont = new Font(FontFamily.GenericSerif, 20, FontStyle.Bold);
+                    f.richTextBox.SelectionColor = Color.Red;
+                    f.DialogResult = DialogResult.OK;
+                }))
                 {
                     EditorWork.Call(w.Editor, "menubtn_addtext_Click", NoEvent);
                 }
                 TextButton text = w.Find<TextButton>("px_main").Single();
-                Assert.Equal("海边的夏天", new RichTextBox { Rtf = text.RtfString }.Text.Trim());
+                Assert.Equal("海边的夏天\nSummer", new RichTextBox { Rtf = text.RtfString }.Text);
                 using (Graphics g = text.CreateGraphics())
                 {
                     // Drawn at a size that can be read: the outline of its ink is wider than a
@@ -316,12 +349,28 @@ namespace taltedex.Tests
                     Assert.True(text.Region.GetBounds(g).Width > 40);
                 }
 
-                using (EditorWork.OnNext<TextFrm>(f => { f.richTextBox.Text = "山里的冬天"; f.DialogResult = DialogResult.OK; }))
+                // Edited again, the window shows the text's look, and a "!" typed at its end joins
+                // its last line.
+                Font shown = null;
+                Color colour = Color.Empty;
+                using (EditorWork.OnNext<TextFrm>(f =>
+                {
+                    f.richTextBox.Select(0, 1);
+                    shown = f.richTextBox.SelectionFont;
+                    colour = f.richTextBox.SelectionColor;
+                    f.richTextBox.Select(f.richTextBox.TextLength, 0);
+                    f.richTextBox.SelectedText = "!";
+                    f.DialogResult = DialogResult.OK;
+                }))
                 {
                     w.Editor.doedit(text);
                 }
+                Assert.Equal(new object[] { 20f, true, Color.Red.ToArgb() }, new object[] { shown.Size, shown.Bold, colour.ToArgb() });
                 text = w.Find<TextButton>("px_main").Single();
-                Assert.Equal("山里的冬天", new RichTextBox { Rtf = text.RtfString }.Text.Trim());
+                RichTextBox kept = new RichTextBox { Rtf = text.RtfString };
+                Assert.Equal("海边的夏天\nSummer!", kept.Text);
+                kept.Select(kept.TextLength - 1, 1);
+                Assert.Equal(new object[] { 20f, true, Color.Red.ToArgb() }, new object[] { kept.SelectionFont.Size, kept.SelectionFont.Bold, kept.SelectionColor.ToArgb() });
 
                 ((ComboBox)EditorWork.Get(text, "cbrotate")).SelectedIndex = 1;
                 Assert.Equal(30, text.angle);

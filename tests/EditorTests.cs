@@ -22,7 +22,7 @@ namespace taltedex.Tests
                 t.SetEditorPath();
                 DataAccess.excuteSql("insert into ModelClass values(10,'家庭相册',1,3)");
                 DataAccess.excuteSql("insert into ModelClass values(11,'贺卡',1,5)");
-                new ModelBiz(t.Root, "", "").savemodel("4,10,1,'海边','8寸','2026-01-01',0,1,1,1,1,800,600,0", 4);
+                for (int seq = 4; seq < 20; seq++) new ModelBiz(t.Root, "", "").savemodel(seq + ",10,1,'海边','8寸','2026-01-01',0,1,1,1,1,800,600,0", seq);
 
                 MainFrm mf = new MainFrm();
                 Assert.NotEqual(IntPtr.Zero, mf.Handle);
@@ -30,9 +30,11 @@ namespace taltedex.Tests
                 ProductList pl = mf.Controls.OfType<ProductList>().Single();
                 Control classes = pl.Controls.Find("modelclassflpanel", true)[0];
                 Assert.Equal(new[] { "相册制作", "家庭相册", "卡片制作" }, classes.Controls.Cast<ModelListItem>().Select(i => i.text).ToArray());
-                ModelBtn tile = pl.Controls.Find("modellistflpanel", true)[0].Controls.Cast<ModelBtn>().Single();
-                Assert.Equal(4, tile.seq);
-                Assert.True(tile.ifchose);
+                Control list = pl.Controls.Find("modellistflpanel", true)[0];
+                ModelBtn[] tiles = list.Controls.Cast<ModelBtn>().ToArray();
+                Assert.Equal(15, tiles.Length);
+                Assert.True(tiles[0].ifchose);
+                Assert.All(tiles, tile => Assert.True(list.ClientRectangle.Contains(tile.Bounds), tile.Bounds.ToString()));
 
                 mf.LoadPage(0);
                 Assert.Single(mf.Controls.OfType<ProductList>());

@@ -50,11 +50,23 @@ namespace taltedex.Editor
             this.Text = "文字编辑";
         }
 
+        private string rtf = "";
+
         /// <summary>
-        /// Starts the editor on the given RTF; "" starts it empty.
+        /// Starts the editor on the given RTF when it is shown; "" starts it empty.
         /// </summary>
         public void setRtf(string rtf)
         {
+            this.rtf = rtf;
+        }
+
+        /// <summary>
+        /// Mono's RichTextBox drops the fonts and colours of RTF put in before its window is shown,
+        /// so the RTF is put in when it shows.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
             if (rtf.Length > 0)
             {
                 richTextBox.Rtf = rtf;
@@ -68,12 +80,15 @@ namespace taltedex.Editor
         /// <summary>
         /// The box's RTF, as the text buttons keep it to edit again and to save. Mono's RichTextBox
         /// writes a character above 255 as \' and four hex digits, which no RTF reader takes (its
-        /// own reads the first two as a byte); such characters are written as \uN? instead.
+        /// own reads the first two as a byte); such characters are written as \uN? instead. It also
+        /// ends the last line with \par, which its reader takes as one more, empty line; that \par
+        /// is left out.
         /// </summary>
         public static string GetRtf(RichTextBox box)
         {
-            return System.Text.RegularExpressions.Regex.Replace(box.Rtf, @"\\'([0-9A-F]{4})",
+            string rtf = System.Text.RegularExpressions.Regex.Replace(box.Rtf, @"\\'([0-9A-F]{4})",
                 m => "\\u" + (short)Convert.ToInt32(m.Groups[1].Value, 16) + "?");
+            return System.Text.RegularExpressions.Regex.Replace(rtf, @"\\par\s*\}\s*$", "}");
         }
 
         private void fontbtn_Click(object sender, EventArgs e)

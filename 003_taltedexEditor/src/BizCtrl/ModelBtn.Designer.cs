@@ -58,6 +58,8 @@ namespace taltedex.Editor.BizCtrl
             // 
             // ModelBtn
             // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.Color.FromArgb(184, 203, 209);
             this.Controls.Add(this.mypanel);
             this.Margin = new System.Windows.Forms.Padding(3, 3, 3, 5);

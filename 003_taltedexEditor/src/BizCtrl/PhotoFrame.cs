@@ -924,7 +924,7 @@ namespace taltedex.Editor.BizCtrl
             this.BackgroundImageLayout = ImageLayout.Center;
             this.BackgroundImage = System.Drawing.Image.FromFile(npicpath);
             PicturePath = npicpath;
-            this.Controls.Remove(menupb);
+            this.Parent.Controls.Remove(menupb);
         }
         public System.Collections.ArrayList RedEyesRects;
         public System.Collections.ArrayList ConvexRects;
