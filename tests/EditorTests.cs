@@ -33,6 +33,7 @@ namespace taltedex.Tests
                 Control list = pl.Controls.Find("modellistflpanel", true)[0];
                 ModelBtn[] tiles = list.Controls.Cast<ModelBtn>().ToArray();
                 Assert.Equal(15, tiles.Length);
+                Assert.Equal(19, tiles[0].seq);
                 Assert.True(tiles[0].ifchose);
                 Assert.All(tiles, tile => Assert.True(list.ClientRectangle.Contains(tile.Bounds), tile.Bounds.ToString()));
 
