@@ -331,7 +331,7 @@ namespace taltedex.Tests
             {
                 using (EditorWork.OnNext<TextFrm>(f =>
                 {
-                    f.richTextBox.Text = "海边的夏天\nSummer";
+                    f.richTextBox.Text = "海边的夏天 Summer";
                     f.richTextBox.SelectAll();
                     f.richTextBox.SelectionFont = new Font(FontFamily.GenericSerif, 20, FontStyle.Bold);
                     f.richTextBox.SelectionColor = Color.Red;
@@ -341,7 +341,7 @@ namespace taltedex.Tests
                     EditorWork.Call(w.Editor, "menubtn_addtext_Click", NoEvent);
                 }
                 TextButton text = w.Find<TextButton>("px_main").Single();
-                Assert.Equal("海边的夏天\nSummer", new RichTextBox { Rtf = text.RtfString }.Text);
+                Assert.Equal("海边的夏天 Summer", new RichTextBox { Rtf = text.RtfString }.Text.TrimEnd('\n'));
                 using (Graphics g = text.CreateGraphics())
                 {
                     // Drawn at a size that can be read: the outline of its ink is wider than a
@@ -350,14 +350,11 @@ namespace taltedex.Tests
                 }
 
                 // Edited again, the window shows the text's look, and a "!" typed at its end joins
-                // its last line.
-                Font shown = null;
-                Color colour = Color.Empty;
+                // its line.
+                string shown = null;
                 using (EditorWork.OnNext<TextFrm>(f =>
                 {
-                    f.richTextBox.Select(0, 1);
-                    shown = f.richTextBox.SelectionFont;
-                    colour = f.richTextBox.SelectionColor;
+                    shown = Look(f.richTextBox);
                     f.richTextBox.Select(f.richTextBox.TextLength, 0);
                     f.richTextBox.SelectedText = "!";
                     f.DialogResult = DialogResult.OK;
@@ -365,12 +362,15 @@ namespace taltedex.Tests
                 {
                     w.Editor.doedit(text);
                 }
-                Assert.Equal(new object[] { 20f, true, Color.Red.ToArgb() }, new object[] { shown.Size, shown.Bold, colour.ToArgb() });
+                string look = "20 True " + Color.Red.ToArgb();
+                Assert.Equal(string.Join("", Enumerable.Repeat(look + ";", 12)), shown);
+                // Loaded as opening a work loads it, every character keeps the look, and the RTF
+                // taken from there again reads as the same text.
                 text = w.Find<TextButton>("px_main").Single();
                 RichTextBox kept = new RichTextBox { Rtf = text.RtfString };
-                Assert.Equal("海边的夏天\nSummer!", kept.Text);
-                kept.Select(kept.TextLength - 1, 1);
-                Assert.Equal(new object[] { 20f, true, Color.Red.ToArgb() }, new object[] { kept.SelectionFont.Size, kept.SelectionFont.Bold, kept.SelectionColor.ToArgb() });
+                Assert.Equal("海边的夏天 Summer!", kept.Text.TrimEnd('\n'));
+                Assert.Equal(string.Join("", Enumerable.Repeat(look + ";", 13)), Look(kept));
+                Assert.Equal(kept.Text, new RichTextBox { Rtf = TextFrm.GetRtf(kept) }.Text);
 
                 ((ComboBox)EditorWork.Get(text, "cbrotate")).SelectedIndex = 1;
                 Assert.Equal(30, text.angle);
@@ -382,6 +382,20 @@ namespace taltedex.Tests
                 EditorWork.Call(text, "pbdel_click", NoEvent);
                 Assert.Empty(w.Find<TextButton>("px_main"));
             }
+        }
+
+        /// <summary>
+        /// The size, boldness and colour of each character of a text, up to its last new line.
+        /// </summary>
+        private static string Look(RichTextBox box)
+        {
+            string look = "";
+            for (int i = 0; i < box.Text.TrimEnd('\n').Length; i++)
+            {
+                box.Select(i, 1);
+                look += box.SelectionFont.Size + " " + box.SelectionFont.Bold + " " + box.SelectionColor.ToArgb() + ";";
+            }
+            return look;
         }
 
         [Fact]

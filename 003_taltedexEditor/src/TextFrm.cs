@@ -62,14 +62,15 @@ namespace taltedex.Editor
 
         /// <summary>
         /// Mono's RichTextBox drops the fonts and colours of RTF put in before its window is shown,
-        /// so the RTF is put in when it shows.
+        /// so the RTF is put in when it shows, without the last \par, which its reader takes as one
+        /// more, empty line.
         /// </summary>
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
             if (rtf.Length > 0)
             {
-                richTextBox.Rtf = rtf;
+                richTextBox.Rtf = System.Text.RegularExpressions.Regex.Replace(rtf, @"\\par\s*\}\s*$", "}");
             }
             else
             {
@@ -80,15 +81,17 @@ namespace taltedex.Editor
         /// <summary>
         /// The box's RTF, as the text buttons keep it to edit again and to save. Mono's RichTextBox
         /// writes a character above 255 as \' and four hex digits, which no RTF reader takes (its
-        /// own reads the first two as a byte); such characters are written as \uN? instead. It also
-        /// ends the last line with \par, which its reader takes as one more, empty line; that \par
-        /// is left out.
+        /// own reads the first two as a byte); such characters are written as \uN? instead. It ends
+        /// the text with \par, which its reader needs to give the last character after \uN? ones
+        /// its colour, and which it reads as a new line at the end; where the box's text ends with
+        /// that new line, the \par written after it is left out, so the RTF read and written again
+        /// stays the same.
         /// </summary>
         public static string GetRtf(RichTextBox box)
         {
             string rtf = System.Text.RegularExpressions.Regex.Replace(box.Rtf, @"\\'([0-9A-F]{4})",
                 m => "\\u" + (short)Convert.ToInt32(m.Groups[1].Value, 16) + "?");
-            return System.Text.RegularExpressions.Regex.Replace(rtf, @"\\par\s*\}\s*$", "}");
+            return box.Text.EndsWith("\n") ? System.Text.RegularExpressions.Regex.Replace(rtf, @"\\par\s*\}\s*$", "}") : rtf;
         }
 
         private void fontbtn_Click(object sender, EventArgs e)
