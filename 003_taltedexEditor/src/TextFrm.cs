@@ -70,7 +70,7 @@ namespace taltedex.Editor
             base.OnShown(e);
             if (rtf.Length > 0)
             {
-                richTextBox.Rtf = System.Text.RegularExpressions.Regex.Replace(rtf, @"\\par\s*\}\s*$", "}");
+                richTextBox.Rtf = WithoutLastPar(rtf);
             }
             else
             {
@@ -91,7 +91,12 @@ namespace taltedex.Editor
         {
             string rtf = System.Text.RegularExpressions.Regex.Replace(box.Rtf, @"\\'([0-9A-F]{4})",
                 m => "\\u" + (short)Convert.ToInt32(m.Groups[1].Value, 16) + "?");
-            return box.Text.EndsWith("\n") ? System.Text.RegularExpressions.Regex.Replace(rtf, @"\\par\s*\}\s*$", "}") : rtf;
+            return box.Text.EndsWith("\n") ? WithoutLastPar(rtf) : rtf;
+        }
+
+        private static string WithoutLastPar(string rtf)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(rtf, @"\\par\s*\}\s*$", "}");
         }
 
         private void fontbtn_Click(object sender, EventArgs e)
