@@ -26,6 +26,12 @@ namespace taltedex.Tests
                 Assert.Equal("0", classes.Rows[1]["vcount"].ToString());
                 Assert.Equal("O'Brien", classes.Rows[1]["name"].ToString());
                 Assert.Equal("3", classes.Rows[1]["pclass"].ToString());
+
+                // A new row with no class group fails, and the saved classes stay.
+                DataTable bad = dt.Clone();
+                bad.Rows.Add("", "新类", "", null, "");
+                Assert.ThrowsAny<System.Exception>(() => new ModelClassBiz(t.Root, "", t.Root).Update(bad));
+                Assert.Equal(2, new ModelClassBiz(t.Root, "", "").GetClasses().Rows.Count);
             }
         }
 

@@ -111,11 +111,8 @@ namespace taltedex.Biz
         /// </summary>
         public void savemodel(string row, int seq)
         {
-            ArrayList values = SplitRow(row);
             DataAccess.path = EditorPath + "/data/data.mdb";
-            DataAccess.excuteSql("delete from models where seq=?", seq);
-            string marks = "?" + new StringBuilder().Insert(0, ",?", values.Count - 1);
-            DataAccess.excuteSql("insert into models values(" + marks + ")", values.ToArray());
+            DataAccess.excuteSqls(new object[] { new object[] { "delete from models where seq=?", seq }, DataAccess.insertRow("models", row) });
         }
 
         /// <summary>
@@ -132,43 +129,6 @@ namespace taltedex.Biz
                 flags[1] = Convert.ToInt32(dt.Rows[0][1]);
             }
             return flags;
-        }
-
-        /// <summary>
-        /// Splits "1,'a,b',3" at the commas outside quotes into 1, a,b and 3 ('' stands for ').
-        /// </summary>
-        private static ArrayList SplitRow(string row)
-        {
-            ArrayList values = new ArrayList();
-            StringBuilder cur = new StringBuilder();
-            bool quoted = false;
-            for (int i = 0; i < row.Length; i++)
-            {
-                char c = row[i];
-                if (c == '\'')
-                {
-                    if (quoted && i + 1 < row.Length && row[i + 1] == '\'')
-                    {
-                        cur.Append('\'');
-                        i++;
-                    }
-                    else
-                    {
-                        quoted = !quoted;
-                    }
-                }
-                else if (c == ',' && !quoted)
-                {
-                    values.Add(cur.ToString().Trim());
-                    cur.Length = 0;
-                }
-                else
-                {
-                    cur.Append(c);
-                }
-            }
-            values.Add(cur.ToString().Trim());
-            return values;
         }
     }
 }

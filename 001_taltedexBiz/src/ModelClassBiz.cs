@@ -91,8 +91,8 @@ namespace taltedex.Biz
         /// <returns></returns>
         public Boolean Update(DataTable dt)
         {
-            DataAccess.path = EditorPath + "/data/data.mdb";
-            DataAccess.excuteSql("delete * from ModelClass");
+            List<object> sqls = new List<object>();
+            sqls.Add("delete * from ModelClass");
             if (dt != null && dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
@@ -108,11 +108,14 @@ namespace taltedex.Biz
                                 dt.Rows[i][4] = "0";
                             }
                         }
-                        DataAccess.path = EditorPath + "/data/data.mdb";
-                        DataAccess.excuteSql("insert into ModelClass values(" + ToNumber(dt.Rows[i][0]) + ",'" + dt.Rows[i][1].ToString().Replace("'", "''") + "'," + ToNumber(dt.Rows[i][4]) + "," + ToNumber(dt.Rows[i][3]) + ")");
+                        sqls.Add("insert into ModelClass values(" + ToNumber(dt.Rows[i][0]) + ",'" + dt.Rows[i][1].ToString().Replace("'", "''") + "'," + ToNumber(dt.Rows[i][4]) + "," + ToNumber(dt.Rows[i][3]) + ")");
                     }
                 }
             }
+            // The old classes are deleted in the same transaction as the inserts, so they stay
+            // when a row fails.
+            DataAccess.path = EditorPath + "/data/data.mdb";
+            DataAccess.excuteSqls(sqls);
             return true;
         }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Data;
+using System.Text;
 using Mono.Data.Sqlite;
 using JetEngine;
 
@@ -33,6 +35,68 @@ namespace taltedex.DAL
                 da.Fill(dt);
                 return dt;
             }
+        }
+
+        /// <summary>
+        /// Runs the statements in one transaction, so that a failing one undoes them all. Each
+        /// is the SQL, or an object[] of the SQL and the values of its ? marks.
+        /// </summary>
+        public static void excuteSqls(IList sqls)
+        {
+            using (SqliteConnection conn = Jet.Open(path))
+            using (SqliteTransaction tran = conn.BeginTransaction())
+            {
+                foreach (object sql in sqls)
+                {
+                    object[] statement = sql as object[] ?? new object[] { sql };
+                    object[] args = new object[statement.Length - 1];
+                    Array.Copy(statement, 1, args, 0, args.Length);
+                    using (SqliteCommand cmd = CreateCommand(conn, (string)statement[0], args))
+                    {
+                        cmd.ExecuteNonQuery();
+                    }
+                }
+                tran.Commit();
+            }
+        }
+
+        /// <summary>
+        /// The insert into table of a row that the update server gives as the values of an
+        /// insert, "1,'a,b',3": the SQL, then each value for its ? mark ('' stands for ').
+        /// </summary>
+        public static object[] insertRow(string table, string row)
+        {
+            ArrayList values = new ArrayList();
+            StringBuilder cur = new StringBuilder();
+            bool quoted = false;
+            for (int i = 0; i < row.Length; i++)
+            {
+                char c = row[i];
+                if (c == '\'')
+                {
+                    if (quoted && i + 1 < row.Length && row[i + 1] == '\'')
+                    {
+                        cur.Append('\'');
+                        i++;
+                    }
+                    else
+                    {
+                        quoted = !quoted;
+                    }
+                }
+                else if (c == ',' && !quoted)
+                {
+                    values.Add(cur.ToString().Trim());
+                    cur.Length = 0;
+                }
+                else
+                {
+                    cur.Append(c);
+                }
+            }
+            values.Add(cur.ToString().Trim());
+            values.Insert(0, "insert into " + table + " values(?" + new StringBuilder().Insert(0, ",?", values.Count - 1) + ")");
+            return values.ToArray();
         }
 
         /// <summary>

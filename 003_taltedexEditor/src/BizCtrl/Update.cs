@@ -93,35 +93,28 @@ namespace taltedex.Editor.BizCtrl
                 if (rtnstr.Length == 3)
                 {
                     System.Collections.ArrayList al = new System.Collections.ArrayList();
-                    string sql = "";
                     string[] styleinfos = rtnstr[0].Split('|');
                     al.Add("delete * from Style");
                     for (int i = 0; i < styleinfos.Length; i++)
                     {
-                        sql = "insert into style values(" + styleinfos[i] + ")";
-                        al.Add(sql);
+                        al.Add(taltedex.DAL.DataAccess.insertRow("style", styleinfos[i]));
                     }
                     string[] ModelClassinfos = rtnstr[1].Split('|');
                     al.Add("delete * from ModelClass");
                     for (int i = 0; i < ModelClassinfos.Length; i++)
                     {
-                        sql = "insert into ModelClass values(" + ModelClassinfos[i] + ")";
-                        al.Add(sql);
+                        al.Add(taltedex.DAL.DataAccess.insertRow("ModelClass", ModelClassinfos[i]));
                     }
 
                     string[] ElementClassinfos = rtnstr[2].Split('|');
                     al.Add("delete * from ElementClass");
                     for (int i = 0; i < ElementClassinfos.Length; i++)
                     {
-                        sql = "insert into ElementClass values(" + ElementClassinfos[i] + ")";
-                        al.Add(sql);
+                        al.Add(taltedex.DAL.DataAccess.insertRow("ElementClass", ElementClassinfos[i]));
                     }
 
                     taltedex.DAL.DataAccess.path = Program.EditorPath + "/data/data.mdb";
-                    for (int i = 0; i < al.Count; i++)
-                    {
-                        taltedex.DAL.DataAccess.excuteSql((string)al[i]);
-                    }
+                    taltedex.DAL.DataAccess.excuteSqls(al);
  
                 }
             }
@@ -153,7 +146,7 @@ namespace taltedex.Editor.BizCtrl
             if (dl.downloadimage(file, savefile))
             {
                 taltedex.DAL.DataAccess.path = Program.EditorPath + "/data/data.mdb";
-                taltedex.DAL.DataAccess.excuteSql("insert into Elements values(" + dl.GetPage(urlpath + "4&id=" + id.ToString()) + ")");
+                taltedex.DAL.DataAccess.excuteSqls(new object[] { taltedex.DAL.DataAccess.insertRow("Elements", dl.GetPage(urlpath + "4&id=" + id.ToString())) });
             }
         }
         private int[] GetNewEids(string uids, string dids)
