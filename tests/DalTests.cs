@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -104,6 +105,18 @@ namespace taltedex.Tests
         }
 
         [Fact]
+        public void ACreatedFileIsEmptyAndFreeToWrite()
+        {
+            using (TestData t = new TestData())
+            {
+                Assert.True(io.createFile(t.Root + "/a.txt"));
+                File.WriteAllText(t.Root + "/a.txt", "x");
+                Assert.True(io.createFile(t.Root + "/a.txt"));
+                Assert.Equal("", File.ReadAllText(t.Root + "/a.txt"));
+            }
+        }
+
+        [Fact]
         public void CharConverterMakesFullWidthTextHalfWidth()
         {
             Assert.Equal("AB12, x 相册", io.CharConverter("ＡＢ１２，　ｘ　相册"));
@@ -111,14 +124,14 @@ namespace taltedex.Tests
         }
 
         [Fact]
-        public void ReadWinExGivesTheKeysOwnTextWhenTheValueIsMissing()
+        public void ReadWinExGivesEmptyTextWhenTheValueIsMissing()
         {
             string path = @"SOFTWARE\taltedex-" + Guid.NewGuid().ToString("N");
             Microsoft.Win32.Registry.LocalMachine.CreateSubKey(path).Close();
             Func<string> shown = EditorTests.CloseNextMessageBox();
             try
             {
-                Assert.Equal(@"HKEY_LOCAL_MACHINE\" + path, io.Read_WinEx(path, "Path"), ignoreCase: true);
+                Assert.Equal("", io.Read_WinEx(path, "Path"));
                 Assert.Equal("", shown());
             }
             finally
@@ -180,9 +193,11 @@ namespace taltedex.Tests
                 Directory.CreateDirectory(e.Root + "/data/Models/3");
                 Directory.CreateDirectory(g.Root + "/data/Models/3");
                 Page p = new Page { pagename = "封面", zoom = 2 };
-                RectDist[] frames = { new RectDist { flag = 1, startX = 10, startY = 20, endX = 110, endY = 220 }, new RectDist { flag = 4, startX = 1, startY = 2, endX = 3, endY = 4 } };
+                RectDist[] frames = { new RectDist { flag = 1, startX = 10.5f, startY = 20, endX = 110, endY = 220 }, new RectDist { flag = 4, startX = 1, startY = 2, endX = 3, endY = 4 } };
+                // The printer page has its own background, one frame more and one layout more.
+                RectDist[] printed = { frames[0], frames[1], new RectDist { flag = 5, startX = 5, startY = 6, endX = 7, endY = 8 } };
                 p.ppage = new PPage { width = 600, height = 400, bgimgs = new[] { new Bgimage { seq = 7 } }, los = new[] { new LayOut { seq = 8, rds = frames } } };
-                p.opage = new OPage { width = 1200, height = 800, blood = new Blood { left = 3, right = 3, top = 2, bottom = 2 }, bgimgs = new[] { new Bgimage { seq = 7 } }, los = new[] { new LayOut { seq = 8, rds = frames } } };
+                p.opage = new OPage { width = 1200, height = 800, blood = new Blood { left = 3, right = 3, top = 2, bottom = 2 }, bgimgs = new[] { new Bgimage { seq = 9 } }, los = new[] { new LayOut { seq = 8, rds = printed }, new LayOut { seq = 9 } } };
                 taltedex.Model.Model m = new taltedex.Model.Model { seq = 250, modelname = "相册", classseq = 10, size = "8寸", loop = 1, movieflag = 2, hpages = new[] { p }, mpages = new[] { p, p }, epages = new Page[0] };
                 XmlPub xp = new XmlPub();
                 Assert.True(xp.SaveToFiles(m, e.Root, g.Root));
@@ -194,7 +209,7 @@ namespace taltedex.Tests
                 Assert.Equal(600, er.hpages[0].ppage.width);
                 Assert.Equal(7, er.hpages[0].ppage.bgimgs[0].seq);
                 RectDist f = er.hpages[0].ppage.los[0].rds[0];
-                Assert.Equal(new float[] { 10, 20, 110, 220 }, new[] { f.startX, f.startY, f.endX, f.endY });
+                Assert.Equal(new float[] { 10.5f, 20, 110, 220 }, new[] { f.startX, f.startY, f.endX, f.endY });
                 Assert.Equal(4, f.flag);
                 Assert.Equal(4, er.hpages[0].ppage.los[0].rds[1].flag);
 
@@ -203,6 +218,9 @@ namespace taltedex.Tests
                 Assert.Equal(3, gr.hpages[0].opage.blood.left);
                 Assert.Equal(2, gr.hpages[0].opage.blood.bottom);
                 Assert.Equal(1, gr.hpages[0].opage.los[0].rds[0].flag);
+                Assert.Equal(9, gr.hpages[0].opage.bgimgs[0].seq);
+                Assert.Equal(new[] { 8, 9 }, gr.hpages[0].opage.los.Select(l => l.seq).ToArray());
+                Assert.Equal(5, gr.hpages[0].opage.los[0].rds[2].flag);
             }
         }
     }

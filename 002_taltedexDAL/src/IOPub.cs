@@ -284,13 +284,11 @@ namespace taltedex.DAL
 				if (File.Exists(filePath))
 				{
 					deleteFile(filePath);
-					// File.Create returns an open stream that is not closed here, so the file can
-					// stay locked until that stream is collected.
-					File.Create(filePath);
+					File.Create(filePath).Close();
 				}
 				else
 				{
-					File.Create(filePath);
+					File.Create(filePath).Close();
 				}
 
 				return true;
@@ -752,9 +750,9 @@ namespace taltedex.DAL
 		}
 		public bool checkContainerDir(string p1,string p2)
 		{
-			// This is a plain string prefix test: "C:\ab" starts with "C:\a" although it is not
-			// inside it. The test is also case-sensitive.
-			if (p1.StartsWith(p2))
+			// p1 is p2 or lies below it: "C:\ab" is not inside "C:\a". The test is case-sensitive.
+			string dir = p2.TrimEnd('\\', '/');
+			if (p1 == p2 || p1.StartsWith(dir + "\\") || p1.StartsWith(dir + "/"))
 			{
 				return true;
 			}
@@ -1161,11 +1159,9 @@ namespace taltedex.DAL
 					{
 						return retkey.GetValue(name.Trim()).ToString().Trim();
 					}
-					// When the value is missing, this returns the key's own text, which is its
-					// registry path, rather than an empty string.
-					string keytext = retkey.ToString();
+					// A missing value reads as an empty string.
 					retkey.Close();
-					return keytext;
+					return "";
 				}
 				return "";
 			}

@@ -121,18 +121,20 @@ namespace taltedex.DAL
                 xmlWriter_g.WriteStartElement("Bgimg");
                 xmlWriter_e.WriteAttributeString("count", epages[i].ppage.bgimgs.Length.ToString());
                 xmlWriter_g.WriteAttributeString("count", epages[i].opage.bgimgs.Length.ToString());
-                // Each img element in both files takes its seq from ppage.bgimgs. Only the count
-                // attribute of the printer file comes from opage.
+                // The editor file lists ppage.bgimgs and the printer file opage.bgimgs, each
+                // with its own count.
                 for (int j = 0; j < epages[i].ppage.bgimgs.Length; j++)
                 {
                     xmlWriter_e.WriteStartElement("img");
                     xmlWriter_e.WriteAttributeString("seq", epages[i].ppage.bgimgs[j].seq.ToString());
                     xmlWriter_e.WriteAttributeString("id", j.ToString());
                     xmlWriter_e.WriteEndElement();
-
+                }
+                for (int j = 0; j < epages[i].opage.bgimgs.Length; j++)
+                {
                     xmlWriter_g.WriteStartElement("img");
                     xmlWriter_g.WriteAttributeString("id", j.ToString());
-                    xmlWriter_g.WriteAttributeString("seq", epages[i].ppage.bgimgs[j].seq.ToString());
+                    xmlWriter_g.WriteAttributeString("seq", epages[i].opage.bgimgs[j].seq.ToString());
                     xmlWriter_g.WriteEndElement();
                 }
                 xmlWriter_e.WriteEndElement();
@@ -143,6 +145,8 @@ namespace taltedex.DAL
                 xmlWriter_g.WriteStartElement("Layout");
                 xmlWriter_e.WriteAttributeString("count", epages[i].ppage.los.Length.ToString());
                 xmlWriter_g.WriteAttributeString("count", epages[i].opage.los.Length.ToString());
+                // The editor file lists ppage.los and the printer file opage.los, each layout
+                // with its own frames and count.
                 for (int j = 0; j < epages[i].ppage.los.Length; j++)
                 {
                     xmlWriter_e.WriteStartElement("lt");
@@ -158,6 +162,33 @@ namespace taltedex.DAL
                     {
                         xmlWriter_e.WriteAttributeString("count", epages[i].ppage.los[j].rds.Length.ToString());
                     }
+                    // The frame width and height are derived from the end and start points. For
+                    // example, startX 10 and endX 110 give width 100. Neither reader loads them
+                    // back; it recomputes nothing and keeps only x, y, x1 and y1.
+                    float width_e, height_e;
+                    if (epages[i].ppage.los[j].rds != null)
+                    {
+                        for (int k = 0; k < epages[i].ppage.los[j].rds.Length; k++)
+                        {
+                            width_e = epages[i].ppage.los[j].rds[k].endX - epages[i].ppage.los[j].rds[k].startX;
+                            height_e = epages[i].ppage.los[j].rds[k].endY - epages[i].ppage.los[j].rds[k].startY;
+
+                            xmlWriter_e.WriteStartElement("Frame");
+                            xmlWriter_e.WriteAttributeString("id", k.ToString());
+                            xmlWriter_e.WriteAttributeString("x", epages[i].ppage.los[j].rds[k].startX.ToString());
+                            xmlWriter_e.WriteAttributeString("y", epages[i].ppage.los[j].rds[k].startY.ToString());
+                            xmlWriter_e.WriteAttributeString("x1", epages[i].ppage.los[j].rds[k].endX.ToString());
+                            xmlWriter_e.WriteAttributeString("y1", epages[i].ppage.los[j].rds[k].endY.ToString());
+                            xmlWriter_e.WriteAttributeString("width", Convert.ToString(width_e));
+                            xmlWriter_e.WriteAttributeString("height", Convert.ToString(height_e));
+                            xmlWriter_e.WriteAttributeString("flag", epages[i].ppage.los[j].rds[k].flag.ToString());
+                            xmlWriter_e.WriteEndElement();
+                        }
+                    }
+                    xmlWriter_e.WriteEndElement();
+                }
+                for (int j = 0; j < epages[i].opage.los.Length; j++)
+                {
                     xmlWriter_g.WriteStartElement("lt");
                     xmlWriter_g.WriteAttributeString("id", j.ToString());
                     xmlWriter_g.WriteAttributeString("seq", epages[i].opage.los[j].seq.ToString());
@@ -169,45 +200,26 @@ namespace taltedex.DAL
                     {
                         xmlWriter_g.WriteAttributeString("count", epages[i].opage.los[j].rds.Length.ToString());
                     }
-                    // The frame width and height are derived from the end and start points. For
-                    // example, startX 10 and endX 110 give width 100. Neither reader loads them
-                    // back; it recomputes nothing and keeps only x, y, x1 and y1.
-                    float width_e, width_g, height_e, height_g;
-                    // Frames are written to both files with the same index k, so the printer
-                    // layout is expected to have at least as many frames as the editor layout.
-                    if (epages[i].ppage.los[j].rds != null)
+                    float width_g, height_g;
+                    if (epages[i].opage.los[j].rds != null)
                     {
-                        for (int k = 0; k < epages[i].ppage.los[j].rds.Length; k++)
+                        for (int k = 0; k < epages[i].opage.los[j].rds.Length; k++)
                         {
-                            width_e = epages[i].ppage.los[j].rds[k].endX - epages[i].ppage.los[j].rds[k].startX;
                             width_g = epages[i].opage.los[j].rds[k].endX - epages[i].opage.los[j].rds[k].startX;
-
-                            height_e = epages[i].ppage.los[j].rds[k].endY - epages[i].ppage.los[j].rds[k].startY;
                             height_g = epages[i].opage.los[j].rds[k].endY - epages[i].opage.los[j].rds[k].startY;
 
-                            xmlWriter_e.WriteStartElement("Frame");
                             xmlWriter_g.WriteStartElement("Frame");
-                            xmlWriter_e.WriteAttributeString("id", k.ToString());
                             xmlWriter_g.WriteAttributeString("id", k.ToString());
-                            xmlWriter_e.WriteAttributeString("x", epages[i].ppage.los[j].rds[k].startX.ToString());
                             xmlWriter_g.WriteAttributeString("x", epages[i].opage.los[j].rds[k].startX.ToString());
-                            xmlWriter_e.WriteAttributeString("y", epages[i].ppage.los[j].rds[k].startY.ToString());
                             xmlWriter_g.WriteAttributeString("y", epages[i].opage.los[j].rds[k].startY.ToString());
-                            xmlWriter_e.WriteAttributeString("x1", epages[i].ppage.los[j].rds[k].endX.ToString());
                             xmlWriter_g.WriteAttributeString("x1", epages[i].opage.los[j].rds[k].endX.ToString());
-                            xmlWriter_e.WriteAttributeString("y1", epages[i].ppage.los[j].rds[k].endY.ToString());
                             xmlWriter_g.WriteAttributeString("y1", epages[i].opage.los[j].rds[k].endY.ToString());
-                            xmlWriter_e.WriteAttributeString("width", Convert.ToString(width_e));
                             xmlWriter_g.WriteAttributeString("width", Convert.ToString(width_g));
-                            xmlWriter_e.WriteAttributeString("height", Convert.ToString(height_e));
                             xmlWriter_g.WriteAttributeString("height", Convert.ToString(height_g));
-                            xmlWriter_e.WriteAttributeString("flag", epages[i].ppage.los[j].rds[k].flag.ToString());
                             xmlWriter_g.WriteAttributeString("flag", epages[i].opage.los[j].rds[k].flag.ToString());
-                            xmlWriter_e.WriteEndElement();
                             xmlWriter_g.WriteEndElement();
                         }
                     }
-                    xmlWriter_e.WriteEndElement();
                     xmlWriter_g.WriteEndElement();
                 }
                 xmlWriter_e.WriteEndElement();
@@ -308,13 +320,11 @@ namespace taltedex.DAL
                                         {
                                             pages[i][j].ppage.los[k].rds[n].flag += 3;
                                         }
-                                        // These are parsed as integers, so a coordinate written
-                                        // with a fraction or a decimal separator makes Int32.Parse
-                                        // throw.
-                                        pages[i][j].ppage.los[k].rds[n].startX = Int32.Parse(rect.GetAttribute("x"));
-                                        pages[i][j].ppage.los[k].rds[n].startY = Int32.Parse(rect.GetAttribute("y"));
-                                        pages[i][j].ppage.los[k].rds[n].endX = Int32.Parse(rect.GetAttribute("x1"));
-                                        pages[i][j].ppage.los[k].rds[n].endY = Int32.Parse(rect.GetAttribute("y1"));
+                                        // The coordinates are floats, as SaveToFiles writes them.
+                                        pages[i][j].ppage.los[k].rds[n].startX = float.Parse(rect.GetAttribute("x"));
+                                        pages[i][j].ppage.los[k].rds[n].startY = float.Parse(rect.GetAttribute("y"));
+                                        pages[i][j].ppage.los[k].rds[n].endX = float.Parse(rect.GetAttribute("x1"));
+                                        pages[i][j].ppage.los[k].rds[n].endY = float.Parse(rect.GetAttribute("y1"));
                                     }
                                 }
                                 pages[i][j].ppage.los[k].width = pages[i][j].ppage.width;
