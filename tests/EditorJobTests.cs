@@ -55,7 +55,7 @@ namespace taltedex.Tests
             get { return Frame.Controls.OfType<EditorMainPan>().Single(); }
         }
 
-        private string Photo(string name, int w, int h, Color c)
+        public string Photo(string name, int w, int h, Color c)
         {
             Bitmap b = new Bitmap(w, h);
             using (Graphics g = Graphics.FromImage(b)) { g.Clear(c); g.FillEllipse(Brushes.White, w / 4, h / 4, w / 2, h / 2); }
@@ -314,10 +314,16 @@ namespace taltedex.Tests
                 EditorWork.Press(sticker, 5, 5, 25, 15);
                 Assert.Equal(new Point(at.X + 20, at.Y + 10), sticker.Location);
 
+                // Resized about its middle, it keeps its place on the background.
                 PictureBox outline = (PictureBox)EditorWork.Get(sticker, "pb");
                 Size size = sticker.Size;
+                Point offset = new Point(sticker.Left - sticker.ToBgPosition.X, sticker.Top - sticker.ToBgPosition.Y);
+                at = sticker.Location;
                 EditorWork.Press(outline, size.Width - 3, size.Height - 3, size.Width - 23, size.Height - 3);
                 Assert.Equal(size.Width - 40, sticker.Width);
+                Assert.NotEqual(at, sticker.Location);
+                Assert.Equal(new Point(sticker.Left - offset.X, sticker.Top - offset.Y), sticker.ToBgPosition);
+
 
                 EditorWork.Call(sticker, "pbdel_click", NoEvent);
                 Assert.Empty(w.Find<SmallImage>("px_main"));
@@ -372,8 +378,17 @@ namespace taltedex.Tests
                 Assert.Equal(string.Join("", Enumerable.Repeat(look + ";", 13)), Look(kept));
                 Assert.Equal(kept.Text, new RichTextBox { Rtf = TextFrm.GetRtf(kept) }.Text);
 
-                ((ComboBox)EditorWork.Get(text, "cbrotate")).SelectedIndex = 1;
+                // Turned back to 0, the text has its own size again, and turned once more, the
+                // size it had turned.
+                ComboBox rotate = (ComboBox)EditorWork.Get(text, "cbrotate");
+                Size flat = text.Size;
+                rotate.SelectedIndex = 1;
                 Assert.Equal(30, text.angle);
+                Size turned = text.Size;
+                rotate.SelectedIndex = 0;
+                Assert.Equal(flat, text.Size);
+                rotate.SelectedIndex = 1;
+                Assert.Equal(turned, text.Size);
 
                 Point at = text.Location;
                 EditorWork.Press(text, 5, 5, 25, 15);
@@ -403,7 +418,36 @@ namespace taltedex.Tests
         {
             using (EditorWork w = new EditorWork())
             {
-                PhotoFrame frame = w.Fill(w.Big);
+                PhotoFrame frame = w.Fill(w.Big, w.Photo("square.jpg", 900, 900, Color.Olive));
+                // A crop box drawn on the picture crops it; undone back to the opening state, the
+                // box stands where it stood.
+                using (EditorWork.OnNext<PhotoFrm>(f =>
+                {
+                    EditorWork.Press((Control)EditorWork.Get(f, "_MaskPicBox"), 50, 50, 300, 200);
+                    EditorWork.Call(f, "Finishbutton_Click", NoEvent);
+                }))
+                {
+                    w.Editor.EidtImage(frame);
+                }
+                Rectangle crop = frame.PicSrcRectangle;
+                Assert.InRange(crop.Width, 100, 1000);
+                int boxes = 0;
+                using (EditorWork.OnNext<PhotoFrm>(f =>
+                {
+                    EditorWork.Call(f, "Reliefbutton_Click", NoEvent);
+                    EditorWork.Call(f, "UndoBtn_Click", NoEvent);
+                    boxes = ((Control)EditorWork.Get(f, "pictureBox1")).Controls.OfType<SelectPanel>().Count();
+                    EditorWork.Call(f, "Finishbutton_Click", NoEvent);
+                }))
+                {
+                    w.Editor.EidtImage(frame);
+                }
+                Assert.False(frame.Relief);
+                Assert.Equal(1, boxes);
+                Assert.InRange(frame.PicSrcRectangle.X - crop.X, -5, 5);
+                Assert.InRange(frame.PicSrcRectangle.Y - crop.Y, -5, 5);
+                Assert.InRange(frame.PicSrcRectangle.Width - crop.Width, -5, 5);
+                Assert.InRange(frame.PicSrcRectangle.Height - crop.Height, -5, 5);
                 using (EditorWork.OnNext<PhotoFrm>(f => { f.ExecuteRotate(1); f.ExecuteGray(1); EditorWork.Call(f, "cancelbutton_Click", NoEvent); }))
                 {
                     w.Editor.EidtImage(frame);
@@ -434,6 +478,35 @@ namespace taltedex.Tests
                 Assert.True(frame.Relief);
                 Assert.True(frame.Old);
                 Assert.NotEqual(Color.Orange.ToArgb(), ((Bitmap)frame.BackgroundImage).GetPixel(5, 5).ToArgb());
+
+                // With no crop box on the picture, Finish keeps the whole picture.
+                crop = frame.PicSrcRectangle;
+                using (EditorWork.OnNext<PhotoFrm>(f => EditorWork.Call(f, "Finishbutton_Click", NoEvent)))
+                {
+                    w.Editor.EidtImage(frame);
+                }
+                Assert.Equal(crop, frame.PicSrcRectangle);
+
+                // A square photo turned a quarter fits the box, and a red-eye area dragged on it
+                // is undone and done again.
+                w.Drag(w.Find<PicItem>("photoflpanel")[1], EditorWork.Middle(frame));
+                RectangleF turned = RectangleF.Empty;
+                int areas = -1;
+                using (EditorWork.OnNext<PhotoFrm>(f =>
+                {
+                    turned = ((RectangleF[])EditorWork.Get(f, "_ImageRectF"))[1];
+                    ((ComboBox)EditorWork.Get(f, "redeyescomboBox")).SelectedIndex = 2;
+                    EditorWork.Press((Control)EditorWork.Get(f, "pictureBox1"), 300, 250, 360, 300);
+                    EditorWork.Call(f, "UndoBtn_Click", NoEvent);
+                    EditorWork.Call(f, "RedoBtn_Click", NoEvent);
+                    areas = ((System.Collections.ArrayList)EditorWork.Get(f, "_RedeyesRects")).Count;
+                    EditorWork.Call(f, "cancelbutton_Click", NoEvent);
+                }))
+                {
+                    w.Editor.EidtImage(frame);
+                }
+                Assert.True(new RectangleF(0, 0, 680, 570).Contains(turned), turned.ToString());
+                Assert.Equal(1, areas);
             }
         }
 
@@ -454,6 +527,7 @@ namespace taltedex.Tests
 
                 EditorWork.Call(pages[0], "PageButton_Click", NoEvent);
                 Assert.StartsWith(w.Data.Root + "/w/trip/photos/", w.Frames.Single().PicturePath);
+                Assert.Equal(pages[0].Width, pages[0].myImage.Width);
             }
         }
 

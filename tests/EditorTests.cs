@@ -22,7 +22,11 @@ namespace taltedex.Tests
                 t.SetEditorPath();
                 DataAccess.excuteSql("insert into ModelClass values(10,'家庭相册',1,3)");
                 DataAccess.excuteSql("insert into ModelClass values(11,'贺卡',1,5)");
+                DataAccess.excuteSql("insert into ModelClass values(12,'台历',0,5)");
+                DataAccess.excuteSql("insert into Style values(1,'清新')");
                 for (int seq = 4; seq < 20; seq++) new ModelBiz(t.Root, "", "").savemodel(seq + ",10,1,'海边','8寸','2026-01-01',0,1,1,1,1,800,600,0", seq);
+                new ModelBiz(t.Root, "", "").savemodel("3,10,1,'花园','10寸','2026-01-01',0,1,1,1,1,800,600,0", 3);
+                new ModelBiz(t.Root, "", "").savemodel("2,11,1,'新年','8寸','2026-01-01',0,1,1,1,1,800,600,0", 2);
 
                 MainFrm mf = new MainFrm();
                 Assert.NotEqual(IntPtr.Zero, mf.Handle);
@@ -36,6 +40,17 @@ namespace taltedex.Tests
                 Assert.Equal(19, tiles[0].seq);
                 Assert.True(tiles[0].ifchose);
                 Assert.All(tiles, tile => Assert.True(list.ClientRectangle.Contains(tile.Bounds), tile.Bounds.ToString()));
+
+                // A size filter holds within its subclass; another subclass shows all its sizes,
+                // and one with no template at all can be filtered too.
+                ((ComboBox)pl.Controls.Find("sizecmb", true)[0]).SelectedValue = "10寸";
+                EditorWork.Call(pl, "submitpic_Click", null, EventArgs.Empty);
+                Assert.Equal(new[] { 3 }, list.Controls.Cast<ModelBtn>().Select(b => b.seq).ToArray());
+                EditorWork.Call(pl, "chosebigitem", classes.Controls.Cast<ModelListItem>().Single(i => i.text == "卡片制作"));
+                Assert.Equal(new[] { 2 }, list.Controls.Cast<ModelBtn>().Select(b => b.seq).ToArray());
+                EditorWork.Call(pl, "chosesmallitem", classes.Controls.Cast<ModelListItem>().Single(i => i.text == "台历"));
+                EditorWork.Call(pl, "submitpic_Click", null, EventArgs.Empty);
+                Assert.Empty(list.Controls);
 
                 mf.LoadPage(0);
                 Assert.Single(mf.Controls.OfType<ProductList>());
@@ -88,6 +103,27 @@ namespace taltedex.Tests
                 mf.xmldoc = work;
                 mf.LoadPage(2);
                 Assert.Single(mf.Controls.OfType<EditorMainPan>());
+
+                // A work already unpacked stays when its template is missing, and an archive
+                // with no work in it keeps its name.
+                System.IO.File.WriteAllText(t.Root + "/w/old.cpf", "<work modelinfo=\"99\"/>");
+                System.IO.Directory.CreateDirectory(t.Root + "/w/old");
+                mf.LoadPage(0);
+                ProductList pl = mf.Controls.OfType<ProductList>().Single();
+                Func<string> shown = CloseNextMessageBox();
+                pl.openolddoc(t.Root + "/w/old.cpf");
+                Assert.Contains("不存在", shown());
+                Assert.True(System.IO.File.Exists(t.Root + "/w/old.cpf"));
+                Assert.True(System.IO.Directory.Exists(t.Root + "/w/old"));
+                using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(System.IO.File.Create(t.Root + "/w/bad.cpf")))
+                {
+                    zip.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry("note.txt"));
+                    zip.Write(new byte[] { 65 }, 0, 1);
+                }
+                shown = CloseNextMessageBox(null, null);
+                pl.openolddoc(t.Root + "/w/bad.cpf");
+                Assert.Contains("破坏", shown());
+                Assert.True(System.IO.File.Exists(t.Root + "/w/bad.cpf"));
                 mf.Dispose();
             }
         }
@@ -134,18 +170,62 @@ namespace taltedex.Tests
         }
 
         [Fact]
+        public void AWordThatWrapsTakesItsWholeWidthOntoTheNewLine()
+        {
+            Type type = typeof(MainFrm).Assembly.GetType("taltedex.Editor.Biz.RtfLineList");
+            Font font = new Font(FontFamily.GenericSansSerif, 20);
+            Func<int, System.Collections.ArrayList> lines = width =>
+            {
+                object list = Activator.CreateInstance(type, width, 1000, 96);
+                foreach (string text in new[] { "xx", " ", "中a", "bbbb" })
+                {
+                    type.GetMethod("AddString").Invoke(list, new object[] { text, font, Color.Black, HorizontalAlignment.Left });
+                }
+                return (System.Collections.ArrayList)EditorWork.Get(list, "RtfLines");
+            };
+            float oneLine = (float)EditorWork.Get(lines(10000)[0], "Length");
+            // Too narrow for "bbbb", the line break moves "中a" down with it.
+            object second = lines((int)oneLine - 1)[1];
+            System.Collections.ArrayList parts = (System.Collections.ArrayList)EditorWork.Get(second, "RtfStrings");
+            Assert.Equal(2, parts.Count);
+            Assert.Equal(parts.Cast<object>().Sum(part => ((SizeF)EditorWork.Get(part, "SizeF")).Width), (float)EditorWork.Get(second, "Length"), 2);
+        }
+
+        [Fact]
+        public void AShapedFrameReachingPastTheLayoutsTopLeftTakesItsShapeThere()
+        {
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            Bitmap layout = new Bitmap(100, 100);
+            using (Graphics g = Graphics.FromImage(layout)) { g.Clear(Color.Black); g.FillRectangle(Brushes.White, 0, 0, 30, 30); }
+            PhotoFrame frame = new PhotoFrame(new RectDist { flag = 3, startX = -10, startY = -10, endX = 40, endY = 40 }, layout, 0, 1);
+            using (Graphics g = frame.CreateGraphics())
+            {
+                Assert.Equal(new RectangleF(10, 10, 30, 30), frame.Region.GetBounds(g));
+            }
+        }
+
+        [Fact]
         public void PreviewBoxTransitionEndsOnTheNewImage()
         {
             PreviewBox pb = new PreviewBox();
-            Bitmap first = new Bitmap(40, 30), second = new Bitmap(40, 30);
+            Assert.NotEqual(IntPtr.Zero, pb.Handle);
+            Bitmap first = new Bitmap(40, 30), second = new Bitmap(40, 30), third = new Bitmap(40, 30);
             using (Graphics g = Graphics.FromImage(second)) g.Clear(Color.Red);
             pb.ShowImage = first;
             pb.ShowImage = second;
             Assert.False(pb.ChangeEnabled);
-            for (int i = 0; i < 100 && !pb.ChangeEnabled; i++) Thread.Sleep(50);
+            // The frames are shown on the control's own thread, from its message loop.
+            Thread.Sleep(300);
+            Assert.Same(first, pb.Image);
+            for (int i = 0; i < 100 && pb.Image == first; i++) { Thread.Sleep(20); Application.DoEvents(); }
+            // An image set while a frame shows leaves that frame whole, and the transition ends
+            // on it.
+            pb.ShowImage = third;
+            Assert.Equal(40, pb.Image.Width);
+            for (int i = 0; i < 100 && !pb.ChangeEnabled; i++) { Thread.Sleep(50); Application.DoEvents(); }
             Assert.True(pb.ChangeEnabled);
-            Assert.Same(second, pb.Image);
-            Assert.Same(second, pb.ShowImage);
+            Assert.Same(third, pb.Image);
+            Assert.Same(third, pb.ShowImage);
         }
     }
 }

@@ -17,11 +17,12 @@ namespace taltedex.Tests
     /// </summary>
     public sealed class CatalogServer : IDisposable
     {
-        private readonly UpdateServer.Server server = new UpdateServer.Server(0, AppDomain.CurrentDomain.BaseDirectory + "/catalog");
+        private readonly UpdateServer.Server server;
         private readonly IWebProxy proxy = WebRequest.DefaultWebProxy;
 
-        public CatalogServer()
+        public CatalogServer(string catalog = null)
         {
+            server = new UpdateServer.Server(0, catalog ?? AppDomain.CurrentDomain.BaseDirectory + "/catalog");
             server.Start();
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + server.Port);
         }
@@ -84,6 +85,29 @@ namespace taltedex.Tests
                 ModelBtn tile = mf.Controls.OfType<ProductList>().Single().Controls.Find("modellistflpanel", true)[0].Controls.Cast<ModelBtn>().Single();
                 Assert.Equal(2, tile.seq);
                 mf.Dispose();
+            }
+        }
+
+        [Fact]
+        public void TheUpdatePageFindsNothingNewWhenTheServerListsNoTemplate()
+        {
+            using (TestData t = new TestData())
+            {
+                string catalog = t.Root + "/catalog";
+                Directory.CreateDirectory(catalog);
+                foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "/catalog")) File.Copy(f, catalog + "/" + Path.GetFileName(f));
+                File.WriteAllText(catalog + "/models.txt", "");
+                using (new CatalogServer(catalog))
+                {
+                    t.SetEditorPath();
+                    new ModelBiz(t.Root, "", "").savemodel("1,10,1,'海边','8寸','2026-03-01',0,1,1,2,1,613,370,0", 1);
+                    MainFrm mf = new MainFrm();
+                    Assert.NotEqual(IntPtr.Zero, mf.Handle);
+                    Func<string> shown = EditorTests.CloseNextMessageBox();
+                    mf.LoadPage(3);
+                    Assert.Contains("不需要更新", shown());
+                    mf.Dispose();
+                }
             }
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Threading;
 using System.Windows.Forms;
 
 namespace taltedex.Editor
@@ -11,7 +10,6 @@ namespace taltedex.Editor
     public class PgbWin : Form
     {
         private ProgressBar progressBar;
-        private readonly Thread owner = Thread.CurrentThread;
 
         public PgbWin()
         {
@@ -23,19 +21,6 @@ namespace taltedex.Editor
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.Manual;
             this.TopMost = true;
-        }
-
-        /// <summary>
-        /// Shows the window. Called from a thread with no message loop (EditorMainPan shows it so
-        /// while it builds a work), it shows nothing: such a window would only live as long as
-        /// that thread.
-        /// </summary>
-        public new void Show()
-        {
-            if (Thread.CurrentThread == owner)
-            {
-                base.Show();
-            }
         }
 
         /// <summary>

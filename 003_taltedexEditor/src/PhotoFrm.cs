@@ -179,7 +179,7 @@ namespace taltedex.Editor
             byte[] rgbADD = { mf.BackColor.B ,mf.BackColor.G ,mf.BackColor.R};
             // Every colour channel becomes (screen + mask) * opacity, clamped to 255, and the
             // alpha byte is left alone. Example: screen 200, mask 10 and opacity 0.5 give 105.
-            BitmapData bmpdata = backimage.LockBits(new Rectangle(new Point(0, 0), backimage.Size), ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            BitmapData bmpdata = backimage.LockBits(new Rectangle(new Point(0, 0), backimage.Size), ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             // psize is the padding at the end of each row, skipped after the inner loop.
             int psize = bmpdata.Stride - backimage.Width * 4;
             unsafe
@@ -428,8 +428,14 @@ namespace taltedex.Editor
             }
             if (_IsSelectCutTool)
             {
-                _SelectRect = effect._PanelRect;
-                createSelectPanel();
+                // The shown box goes first; the record's box is in pictureBox1 client
+                // coordinates, or empty when there was none.
+                CancelCutTool();
+                if (!effect._PanelRect.IsEmpty)
+                {
+                    _SelectRect = PicResumeRectangle(effect._PanelRect);
+                    createSelectPanel();
+                }
                 SelectCutTool();
                 Cutbutton.Image = _CutImages[1];
             }
@@ -512,16 +518,17 @@ namespace taltedex.Editor
             else
             {
                 // Here slot 0 fills the box height and is centred horizontally, and slot 1 is
-                // fitted to the box width.
+                // fitted inside the box and centred: a nearly square picture, turned, is as tall
+                // as the box.
                 this._Zoom[0] = (float)pbsize.Height / oldbmp.Height;
                 this._ImageRectF[0].Height = (float)pbsize.Height;
                 this._ImageRectF[0].Width = (float)oldbmp.Width * _Zoom[0];
                 this._ImageRectF[0].X = ((float)pbsize.Width - _ImageRectF[0].Width) / 2;
                 this._ImageRectF[0].Y = 0;
-                this._Zoom[1] = (float)pbsize.Width / oldbmp.Height;
-                this._ImageRectF[1].Width = (float)pbsize.Width;
+                this._Zoom[1] = Math.Min((float)pbsize.Width / oldbmp.Height, (float)pbsize.Height / oldbmp.Width);
+                this._ImageRectF[1].Width = (float)oldbmp.Height * _Zoom[1];
                 this._ImageRectF[1].Height = (float)oldbmp.Width * _Zoom[1];
-                this._ImageRectF[1].X = 0;
+                this._ImageRectF[1].X = ((float)pbsize.Width - _ImageRectF[1].Width) / 2;
                 this._ImageRectF[1].Y = ((float)pbsize.Height - _ImageRectF[1].Height) / 2;
             }
             // _ZoomWH equals _Zoom[0] / _Zoom[1]. After a quarter turn the box's Zoom mode shrinks
@@ -691,10 +698,10 @@ namespace taltedex.Editor
         }
         private void FinishEdit()
         {
-            // With the cut tool on, the crop comes from the box on screen, otherwise it is the
-            // whole picture. Effect rectangles are converted to file pixels before going to the
-            // frame.
-            if(_IsSelectCutTool)
+            // With the cut tool on and a box on screen, the crop comes from the box, otherwise it
+            // is the whole picture. Effect rectangles are converted to file pixels before going
+            // to the frame.
+            if(_IsSelectCutTool && _SelectPanel != null)
                 _SelectRect = PicResumeRectangle(_SelectPicBox.Bounds);
             else
             {
@@ -1475,6 +1482,7 @@ namespace taltedex.Editor
                             case 2: ExecuteConvex(_TempRect); break;
                             case 3: ExecuteConcave(_TempRect); break;
                         }
+                        saveCurrentRecord();
                     }
 
                     this._IsMouseDown = false;

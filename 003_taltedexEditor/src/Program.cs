@@ -151,8 +151,10 @@ namespace taltedex.Editor
                 string cloudversion = down.GetPage("http://www.photobook.example/cityphotobook/softwaredown/app.txt");
                 float ftcns = float.Parse(cloudversion);
 
-                StreamReader reader = new StreamReader(Program.EditorPath + "/App.txt");
-                cloudversion = reader.ReadToEnd();
+                using (StreamReader reader = new StreamReader(Program.EditorPath + "/App.txt"))
+                {
+                    cloudversion = reader.ReadToEnd();
+                }
                 float flocalversion = float.Parse(cloudversion);
                 if (ftcns > flocalversion)
                     return true;

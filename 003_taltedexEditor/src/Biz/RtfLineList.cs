@@ -83,7 +83,7 @@ namespace taltedex.Editor.Biz
                         ((RtfLine)RtfLines[RtfLines.Count - 1]).ReNewSize();
 
                         RtfLines.Add(new RtfLine(alignment,dpi));
-                        ((RtfLine)RtfLines[RtfLines.Count - 1]).RtfStrings.Add(lastrtfstring);
+                        ((RtfLine)RtfLines[RtfLines.Count - 1]).AddRtfString(lastrtfstring);
                     }
                     else
                     {

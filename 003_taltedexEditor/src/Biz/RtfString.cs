@@ -50,6 +50,9 @@ namespace taltedex.Editor.Biz
                 // 3.
                 SizeF.Width -= (int)(graphics.MeasureString(" ", font).Width * 0.5);
             }
+            font.Dispose();
+            graphics.Dispose();
+            bitmap.Dispose();
 
             return SizeF;
         }

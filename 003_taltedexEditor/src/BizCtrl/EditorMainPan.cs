@@ -84,8 +84,8 @@ namespace taltedex.Editor.BizCtrl
 
             pgbw.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             pgbw.setmax(5);
-            System.Threading.Thread pgbwst = new System.Threading.Thread(pgbwshow);
-            pgbwst.Start();
+            // Shown from this thread, which owns it and closes it when the work is built.
+            pgbwshow();
 
             inimyself(m_modelinfo, m_workfilename, m_form);
 
@@ -124,8 +124,8 @@ namespace taltedex.Editor.BizCtrl
 
             pgbw.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             pgbw.setmax(6);
-            System.Threading.Thread pgbwst = new System.Threading.Thread(pgbwshow);            
-            pgbwst.Start();
+            // Shown from this thread, which owns it and closes it when the work is built.
+            pgbwshow();
 
             xmlDoc = m_xmlDoc;
 
@@ -2175,6 +2175,8 @@ namespace taltedex.Editor.BizCtrl
             }
             catch
             {
+                // The saved work stays in the backup beside it.
+                System.Windows.Forms.MessageBox.Show("错误，请重命名文件(" + workfilename + "z" + ") 为(" + workfilename + ")");
             }
            
             gomenupage();

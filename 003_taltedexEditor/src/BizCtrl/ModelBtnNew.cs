@@ -164,8 +164,10 @@ namespace taltedex.Editor.BizCtrl
         {
             string url = "http://www.preview.example/productswf.aspx?mf=" + this.mf.ToString() + "&id=" + this.seq.ToString();
             // ShowDialog blocks the editor until the preview closes.
-            PreView pv = new PreView(url);
-            pv.ShowDialog();
+            using (PreView pv = new PreView(url))
+            {
+                pv.ShowDialog();
+            }
         }
     }
 }

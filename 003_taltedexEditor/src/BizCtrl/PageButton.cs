@@ -126,8 +126,10 @@ namespace taltedex.Editor.BizCtrl
             }
             //缩略图
             Image rImg = ip.ThumbnailImage(img, this.Width, width,h);
-            // The bitmap passed in is disposed here, so callers must not reuse it.
+            // The bitmap passed in is disposed here, so callers must not reuse it; the tile's
+            // image is the thumbnail from now on.
             img.Dispose();
+            img = rImg;
 
             // Overwrites any earlier file for this page number.
             rImg.Save(mytimg, System.Drawing.Imaging.ImageFormat.Png);

@@ -248,8 +248,15 @@ namespace taltedex.Editor.BizCtrl
                 Bitmap bmp = new Bitmap(LayoutImage);
 
 				Rectangle rect = new Rectangle((int)rd.startX,(int)rd.startY,width,height);//
-                // LockBits needs the rectangle to lie inside the bitmap, so width and height are
-                // cut back at the right and bottom edges of the layout.
+                // LockBits needs the rectangle to lie inside the bitmap, so it is cut back at the
+                // edges of the layout. What is cut at the left and top moves the shape back by as
+                // much when the scan is done.
+                int cutX = Math.Max(0, -rect.X);
+                int cutY = Math.Max(0, -rect.Y);
+                rect.X += cutX;
+                rect.Width -= cutX;
+                rect.Y += cutY;
+                rect.Height -= cutY;
                 if (bmp.Width < rect.X + rect.Width)
                 {
                     rect.Width = bmp.Width - rect.X;
@@ -320,6 +327,7 @@ namespace taltedex.Editor.BizCtrl
 
                 //解锁
                 bmp.UnlockBits(bmpdata);
+                r.Translate(cutX, cutY);
             }
 			// Setting BackColor before Region means the same tint shows through the shaped area
 			// until a photo or the placeholder covers it.
@@ -1505,8 +1513,8 @@ namespace taltedex.Editor.BizCtrl
                 ttt = rect.X + rect.Width - img.Width;
                 if (rect.X - ttt < 0)
                 {
-                    rect.X = 0;
                     rect.Width = rect.Width + rect.X - ttt;
+                    rect.X = 0;
                 }
                 else
                 {
@@ -1519,8 +1527,8 @@ namespace taltedex.Editor.BizCtrl
                 kk = rect.Y + rect.Height - img.Height;
                 if (rect.Y - kk < 0)
                 {
-                    rect.Y = 0;
                     rect.Height = rect.Height + rect.Y - kk;
+                    rect.Y = 0;
                 }
                 else
                 {

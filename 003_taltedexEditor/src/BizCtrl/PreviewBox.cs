@@ -71,6 +71,8 @@ namespace taltedex.Editor.BizCtrl
             _timer.Interval = 50;
             _timer.Stop();
             _timer.Elapsed += new ElapsedEventHandler(_timer_Elapsed);
+            // Each tick sets the control's Image, so it runs on the control's thread.
+            _timer.SynchronizingObject = this;
             _timer.Enabled = false;
             this.Disposed += new EventHandler(PreviewBox_Disposed);
         }
@@ -120,7 +122,8 @@ namespace taltedex.Editor.BizCtrl
             }
             for (int i = 1; i < PROCOUNT; i++)
             {
-                if (_processImage[i] != null)
+                // The frame on show during a transition stays until the next tick replaces it.
+                if (_processImage[i] != null && _processImage[i] != this.Image)
                 {
                     _processImage[i].Dispose();
                 }

@@ -298,8 +298,9 @@ namespace taltedex.Editor.BizCtrl
                 }
             }
             currsmallmodelclassseq = (int)mii.Tag;
-            // Picking a subclass always starts again from page 1.
+            // Picking a subclass always starts again from page 1 and with all its sizes.
             currpagenumber = 1;
+            currworksize = "";
             currsmallmodelclassname = mii.text;
             writemodels();
         }
@@ -461,12 +462,15 @@ namespace taltedex.Editor.BizCtrl
                 else
                 {
                     mf.showlangmsg("您要打开的作品对应的模板在您的软件中不存在，不能打开！");
-                    // This undoes what releasedoc set up. It removes the unpacked folder and the
-                    // extracted .cpf, then renames the "z" archive back to the name the user
-                    // chose.
-                    iopub.DeleteFolder(filepath.Substring(0, filepath.Length - 4));
-                    iopub.deleteFile(filepath);
-                    System.IO.File.Move(filepath + "z", filepath);
+                    // This undoes what releasedoc set up, when it unpacked an archive. It removes
+                    // the unpacked folder and the extracted .cpf, then renames the "z" archive
+                    // back to the name the user chose. A work that was already unpacked stays.
+                    if (System.IO.File.Exists(filepath + "z"))
+                    {
+                        iopub.DeleteFolder(filepath.Substring(0, filepath.Length - 4));
+                        iopub.deleteFile(filepath);
+                        System.IO.File.Move(filepath + "z", filepath);
+                    }
                 }
             }
         }
@@ -539,6 +543,7 @@ namespace taltedex.Editor.BizCtrl
             else
             {
                 mf.showlangmsg("严重错误，作品文件破坏！");
+                System.IO.File.Move(wtwfilepath + "z", wtwfilepath);
             }
         }
 
@@ -648,12 +653,12 @@ namespace taltedex.Editor.BizCtrl
                     }
                     else
                     {
-                        // A new work folder gets the photo subfolder and its textpic subfolder
-                        // straight away.
                         System.IO.Directory.CreateDirectory(soledir);
-                        System.IO.Directory.CreateDirectory(soledir + "/"+Program.inworkphotodirname);
-                        System.IO.Directory.CreateDirectory(soledir + "/" + Program.inworkphotodirname + "/textpic");
                     }
+                    // A new or reused work folder gets the photo subfolder and its textpic
+                    // subfolder.
+                    System.IO.Directory.CreateDirectory(soledir + "/"+Program.inworkphotodirname);
+                    System.IO.Directory.CreateDirectory(soledir + "/" + Program.inworkphotodirname + "/textpic");
                     // The hidden attribute is applied to both new and reused folders.
                     System.IO.File.SetAttributes(soledir, System.IO.FileAttributes.Hidden);
                     System.IO.File.SetAttributes(soledir + "/"+Program.inworkphotodirname, System.IO.FileAttributes.Hidden);
@@ -815,7 +820,7 @@ namespace taltedex.Editor.BizCtrl
         {
             // SelectedValue must parse as an int. The inserted "all styles" row supplies "-1".
             currstyleseq = int.Parse(stylecmb.SelectedValue.ToString());
-            currworksize = sizecmb.SelectedValue.ToString();
+            currworksize = Convert.ToString(sizecmb.SelectedValue);
             // The "all sizes" row maps back to an empty string, the same value currworksize starts
             // with.
             if (currworksize == "所有尺寸")

@@ -65,6 +65,7 @@ namespace taltedex.Editor.BizCtrl
             string dpinfo = "删除";
             ToolTip ti = new ToolTip();
             ti.SetToolTip(pbdel, dpinfo);
+            pbdel.Click -= pbdel_click;
             pbdel.Click += pbdel_click;
             setdelpbloaction();
         }
@@ -250,12 +251,15 @@ namespace taltedex.Editor.BizCtrl
                 Parent.Controls.Add(pb);
                 setdelpbloaction();
                 Parent.Controls.Add(pbdel);
+                // The frame keeps its handlers from an earlier selection, so each is attached once.
+                pb.MouseDown -= pb_MouseDown;
+                pb.MouseMove -= pb_MouseMove;
+                pb.MouseUp -= pb_MouseUp;
                 pb.MouseDown += new MouseEventHandler(pb_MouseDown);
                 pb.MouseMove += new MouseEventHandler(pb_MouseMove);
                 pb.MouseUp += new MouseEventHandler(pb_MouseUp);
                 pb.BringToFront();
-                // inipbdel runs again on every selection and attaches another Click handler each
-                // time.
+                // inipbdel runs again on every selection; it attaches its Click handler once.
                 inipbdel();
                 pbdel.BringToFront();
             }
@@ -318,6 +322,7 @@ namespace taltedex.Editor.BizCtrl
                     tempRect.Y - basePoint.Y,
                     tempRect.Width,
                     tempRect.Height);
+                ToBgPosition = Location;
 
                 //重绘Image
                 Bitmap BackImage = imgpub.ThumbnailImage((Bitmap)SrcImage.Clone(),

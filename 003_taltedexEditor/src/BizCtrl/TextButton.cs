@@ -65,7 +65,10 @@ namespace taltedex.Editor.BizCtrl
             {
                 // When the text is unchanged, the saved PNG is loaded and scaled instead of
                 // rendering the text again.
-                img = imgpub.ThumbnailImage(Image.FromFile(this.savepath), Width, Height);
+                using (Image saved = Image.FromFile(this.savepath))
+                {
+                    img = imgpub.ThumbnailImage(saved, Width, Height);
+                }
             }
             this.Image = img;
             this.GetRegion();
@@ -188,6 +191,13 @@ namespace taltedex.Editor.BizCtrl
             // each other.
             Image img = rftmaster.GetTextImage(sz.Width, sz.Height, false);
             this.Image = (Image)imgpub.Rotate(new Bitmap(img), angle);
+            if (this.angle == 0)
+            {
+                // Back at 0 the control and its frame take the text's own size again.
+                this.Size = sz;
+                SetBigFrame(new Rectangle(this.Location, sz));
+                SetRectPos(new Rectangle(this.Location, sz));
+            }
             GetRegion();
         }
 

@@ -281,7 +281,8 @@ namespace taltedex.Editor.BizCtrl
             string rtn = dl.GetPage(urlpath + "2");
             ModelBiz dbmb = new ModelBiz(Program.EditorPath, "", "");
             string rrs = dbmb.GetAllModelIds();//判断之前已经下载的元素
-            if (rtn == rrs)
+            // No answer (no network) is no new template.
+            if (rtn == rrs || rtn.Length == 0)
                 return "";
             string[] mids = rtn.Split(',');
             string[] exmids = rrs.Split(',');
@@ -432,8 +433,14 @@ namespace taltedex.Editor.BizCtrl
 
             string rtn = dl.GetPage(murl);
             string[] rtns = rtn.Split('|');
-            pgn = int.Parse(rtns[0]);
-            maxpagenumber = int.Parse(rtns[1]);
+            int page;
+            if (rtns.Length < 2 || !int.TryParse(rtns[0], out page) || !int.TryParse(rtns[1], out maxpagenumber))
+            {
+                // An empty or broken answer (no network) lists no templates.
+                maxpagenumber = 0;
+                return dt;
+            }
+            pgn = page;
             if (maxpagenumber > 0)
             {
                 dt.Columns.Add("seq");
@@ -534,10 +541,13 @@ namespace taltedex.Editor.BizCtrl
                 else
                 {
                     mf.showlangmsg("您要打开的作品对应的模板在您的软件中不存在，不能打开！");
-                    iopub.DeleteFolder(filepath.Substring(0, filepath.Length - 4));
-                    iopub.deleteFile(filepath);//删除.wtw和文件夹
-                    //将wtwz还原
-                    File.Move(filepath + "z", filepath);
+                    if (File.Exists(filepath + "z"))
+                    {
+                        iopub.DeleteFolder(filepath.Substring(0, filepath.Length - 4));
+                        iopub.deleteFile(filepath);//删除.wtw和文件夹
+                        //将wtwz还原
+                        File.Move(filepath + "z", filepath);
+                    }
                 }
             }
         }
@@ -580,6 +590,7 @@ namespace taltedex.Editor.BizCtrl
             else
             {
                 mf.showlangmsg("严重错误，作品文件破坏！");
+                File.Move(wtwfilepath + "z", wtwfilepath);
             }
         }
         private void createdirectorys(string objdir, string workname)
