@@ -104,7 +104,7 @@ namespace UpdateServer
             {
                 string row = Row("models", q["id"]);
                 return row == null ? null : Encoding.UTF8.GetBytes("<html><body><h3>" + Field(row, 3) + "</h3><img src=\""
-                    + new taltedex.Pub.Pub().PathCreateEditoer(int.Parse(q["id"]), 3, "") + "\"></body></html>");
+                    + new taltedex.Pub.Pub().PathCreateEditor(int.Parse(q["id"]), 3, "") + "\"></body></html>");
             }
             string file = null;
             if (path.Contains("/data/"))

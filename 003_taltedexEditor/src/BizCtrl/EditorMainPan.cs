@@ -355,7 +355,7 @@ namespace taltedex.Editor.BizCtrl
             }
             for (int i = 0; i < mybgimg.Length; i++)
             {
-                string p = pub.PathCreateEditoer(mybgimg[i].seq, 0, Program.EditorPath);
+                string p = pub.PathCreateEditor(mybgimg[i].seq, 0, Program.EditorPath);
                 PicItem pi = new PicItem(p, 2);
                 elementflpanel.Controls.Add(pi);
             }
@@ -372,7 +372,7 @@ namespace taltedex.Editor.BizCtrl
             }
             for (int i = 0; i < los.Length; i++)
             {
-                string p = pub.PathCreateEditoer(los[i].seq, 2, Program.EditorPath);
+                string p = pub.PathCreateEditor(los[i].seq, 2, Program.EditorPath);
                 PicItem pi = new PicItem(p, 1);
                 elementflpanel.Controls.Add(pi);
             }
@@ -393,7 +393,7 @@ namespace taltedex.Editor.BizCtrl
         {
             // A 32-bit copy: under Mono, a page shown from the 24-bit JPEG keeps the photos of the
             // see-through frames on it from being drawn.
-            bgimage = new Bitmap(Image.FromFile(pub.PathCreateEditoer(mbg.seq, 0, Program.EditorPath)));
+            bgimage = new Bitmap(Image.FromFile(pub.PathCreateEditor(mbg.seq, 0, Program.EditorPath)));
             px_main.Image = bgimage;
         }
 
@@ -416,7 +416,7 @@ namespace taltedex.Editor.BizCtrl
         private void ShowImageFrame(LayOut los)
         {
             rds = los.rds;
-            losimage = Image.FromFile(pub.PathCreateEditoer(los.seq, 2, Program.EditorPath));
+            losimage = Image.FromFile(pub.PathCreateEditor(los.seq, 2, Program.EditorPath));
             Bitmap img = new Bitmap(losimage);
 
             ClearPXMain();
@@ -453,7 +453,7 @@ namespace taltedex.Editor.BizCtrl
 
         private void GetModelInfo()
         {
-            string file = pub.PathCreateEditoer(int.Parse(modelinfo), 4, Program.EditorPath);
+            string file = pub.PathCreateEditor(int.Parse(modelinfo), 4, Program.EditorPath);
 
             model = xp.ReadEditorXml(file);
 
@@ -506,7 +506,7 @@ namespace taltedex.Editor.BizCtrl
                 {
                     bgimgid = h % pages[i].ppage.bgimgs.Length;
                     lyimgid = h % pages[i].ppage.los.Length;
-                    Bitmap bmp = GetBGLoyImage(new Bitmap(pub.PathCreateEditoer(pages[i].ppage.los[lyimgid].seq, 2, Program.EditorPath)), new Bitmap(pub.PathCreateEditoer(pages[i].ppage.bgimgs[bgimgid].seq, 0, Program.EditorPath)));
+                    Bitmap bmp = GetBGLoyImage(new Bitmap(pub.PathCreateEditor(pages[i].ppage.los[lyimgid].seq, 2, Program.EditorPath)), new Bitmap(pub.PathCreateEditor(pages[i].ppage.bgimgs[bgimgid].seq, 0, Program.EditorPath)));
 
                     pgbs[vcount] = new PageButton(bmp, m_flag,(byte)( h + 1), (byte)(i + 1), vcount + 1, this,pages[i].pagename);
 
@@ -620,7 +620,7 @@ namespace taltedex.Editor.BizCtrl
                     break;
             }
 
-            newbitmap = imgpub.CopyImage(new Bitmap(pub.PathCreateEditoer(currpageBgimg.seq, 0, Program.EditorPath)));
+            newbitmap = imgpub.CopyImage(new Bitmap(pub.PathCreateEditor(currpageBgimg.seq, 0, Program.EditorPath)));
 
             for (int i = 0; i < currpage.ChildNodes[0].ChildNodes.Count; i++)
             {
@@ -638,10 +638,10 @@ namespace taltedex.Editor.BizCtrl
 
                     if (seq.Length > 0)
                     {
-                        seq = pub.PathCreateEditoer(int.Parse(seq), 1, Program.EditorPath);
+                        seq = pub.PathCreateEditor(int.Parse(seq), 1, Program.EditorPath);
                     }
 
-                    drawPhoto(tmpdir + "/"+Program.inworkphotodirname+"/" + imgpath, photoxe,currzoom, newbitmap,rd, pub.PathCreateEditoer(currpageLo.seq, 2, Program.EditorPath), seq,ispreview);
+                    drawPhoto(tmpdir + "/"+Program.inworkphotodirname+"/" + imgpath, photoxe,currzoom, newbitmap,rd, pub.PathCreateEditor(currpageLo.seq, 2, Program.EditorPath), seq,ispreview);
                 }
             }
 
@@ -666,7 +666,7 @@ namespace taltedex.Editor.BizCtrl
             for (int i = 0; i < currpage.ChildNodes[2].ChildNodes.Count; i++)
             {
                 XmlElement sixe = (XmlElement)currpage.ChildNodes[2].ChildNodes[i];
-                string simgpath = pub.PathCreateEditoer(int.Parse(sixe.GetAttribute("seq")), 1, Program.EditorPath);
+                string simgpath = pub.PathCreateEditor(int.Parse(sixe.GetAttribute("seq")), 1, Program.EditorPath);
 
                 int width = int.Parse(sixe.GetAttribute("w"));
                 int height = int.Parse(sixe.GetAttribute("h"));
@@ -1192,7 +1192,7 @@ namespace taltedex.Editor.BizCtrl
             DataTable dt = elebiz.GetByPSeq(pseq);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                string p = pub.PathCreateEditoer(int.Parse(dt.Rows[i][0].ToString()), 1, Program.EditorPath);
+                string p = pub.PathCreateEditor(int.Parse(dt.Rows[i][0].ToString()), 1, Program.EditorPath);
                 PicItem pi = new PicItem(p, f);
                 pi.Tag = f.ToString();
                 elementflpanel.Controls.Add(pi);
@@ -1746,7 +1746,7 @@ namespace taltedex.Editor.BizCtrl
                     flowerborder = xe.GetAttribute("fborderseq");
                     if (flowerborder.Length > 0)
                     {
-                        flowerborder = pub.PathCreateEditoer(int.Parse(flowerborder), 1, Program.EditorPath);
+                        flowerborder = pub.PathCreateEditor(int.Parse(flowerborder), 1, Program.EditorPath);
                         insertpictoframeflowerborder(flowerborder, pf);
                     }
                 }
@@ -1755,7 +1755,7 @@ namespace taltedex.Editor.BizCtrl
                 for (int i = 0; i < thecpage.ChildNodes[2].ChildNodes.Count; i++)
                 {
                     xe = (XmlElement)thecpage.ChildNodes[2].ChildNodes[i];
-                    string imgpath = pub.PathCreateEditoer(int.Parse(xe.GetAttribute("seq")), 1, Program.EditorPath);
+                    string imgpath = pub.PathCreateEditor(int.Parse(xe.GetAttribute("seq")), 1, Program.EditorPath);
 
                     int width = int.Parse(xe.GetAttribute("w"));
                     int height = int.Parse(xe.GetAttribute("h"));
@@ -2280,7 +2280,7 @@ namespace taltedex.Editor.BizCtrl
             }
             else
             {
-                m_tempfolder = pub.PathCreateEditoer(int.Parse(this.modelinfo), 4, Program.EditorPath);
+                m_tempfolder = pub.PathCreateEditor(int.Parse(this.modelinfo), 4, Program.EditorPath);
                 m_tempfolder = m_tempfolder.Substring(0, m_tempfolder.Length - 4);
                 if (!Directory.Exists(m_tempfolder))
                 {
@@ -2367,7 +2367,7 @@ namespace taltedex.Editor.BizCtrl
                         }
                         break;
                 }
-                newbitmaps[j] = new Bitmap(pub.PathCreateEditoer(currpageBgimg[j].seq, 0, Program.EditorPath));
+                newbitmaps[j] = new Bitmap(pub.PathCreateEditor(currpageBgimg[j].seq, 0, Program.EditorPath));
                 for (int i = 0; i < currpage.ChildNodes[0].ChildNodes.Count; i++)
                 {
                     XmlElement photoxe = (XmlElement)currpage.ChildNodes[0].ChildNodes[i];
@@ -2375,7 +2375,7 @@ namespace taltedex.Editor.BizCtrl
                     int rIndex = int.Parse(photoxe.GetAttribute("id"));
                     RectDist myrd = currpageLo[j].rds[rIndex];
 
-                    Image bt = GetPhotoImage(new Bitmap(pub.PathCreateEditoer(currpageLo[j].seq, 2, Program.EditorPath)),
+                    Image bt = GetPhotoImage(new Bitmap(pub.PathCreateEditor(currpageLo[j].seq, 2, Program.EditorPath)),
                         photoxe, myrd, tmpdir + "/photos/",currzoom);
                     Graphics g = Graphics.FromImage(newbitmaps[j]);
                     g.DrawImage(bt, myrd.startX, myrd.startY);
@@ -2387,7 +2387,7 @@ namespace taltedex.Editor.BizCtrl
                 for (int i = 0; i < currpage.ChildNodes[2].ChildNodes.Count; i++)
                 {
                     XmlElement sixe = (XmlElement)currpage.ChildNodes[2].ChildNodes[i];
-                    string simgpath = pub.PathCreateEditoer(int.Parse(sixe.GetAttribute("seq")), 1, Program.EditorPath);
+                    string simgpath = pub.PathCreateEditor(int.Parse(sixe.GetAttribute("seq")), 1, Program.EditorPath);
 
                     int width = int.Parse(sixe.GetAttribute("w"));
                     int height = int.Parse(sixe.GetAttribute("h"));
@@ -2908,8 +2908,8 @@ namespace taltedex.Editor.BizCtrl
         private void downloadElement(int id) 
         {
             string desc;
-            string srcFile = pub.PathCreateEditoer(id,1,Program.EditorPath);
-            desc = pub.PathCreateEditoer(id, 1, urldatapath);
+            string srcFile = pub.PathCreateEditor(id,1,Program.EditorPath);
+            desc = pub.PathCreateEditor(id, 1, urldatapath);
             if (!System.IO.Directory.Exists(Program.EditorPath + "/data/Elements/" + (id / 100 + 1)))
             {
                 System.IO.Directory.CreateDirectory(Program.EditorPath + "/data/Elements/" + (id / 100 + 1));

@@ -31,7 +31,7 @@ namespace taltedex.Editor.BizCtrl
             renewtime = _renewtime;
             pl = _pl;
             mf = _mf;
-            string imgpath = pub.PathCreateEditoer(seq, 3, Program.EditorPath);
+            string imgpath = pub.PathCreateEditor(seq, 3, Program.EditorPath);
             if (System.IO.File.Exists(imgpath))
             {
                 this.modelimgpic.BackgroundImage = Image.FromFile(imgpath);

@@ -37,7 +37,7 @@ namespace taltedex.Editor.BizCtrl
             worksize = _worksize;
             renewtime = _renewtime;
             pl = _pl;
-            imgpath =pub.PathCreateEditoer(seq, 3, Program.EditorPath);
+            imgpath =pub.PathCreateEditor(seq, 3, Program.EditorPath);
 
             // InitializeComponent has to come first so modelimgpic exists. imgpath is derived from
             // seq.

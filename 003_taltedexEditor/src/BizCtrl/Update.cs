@@ -137,8 +137,8 @@ namespace taltedex.Editor.BizCtrl
         }
         private void downloadElement(int id)
         {
-            string savefile = pub.PathCreateEditoer(id, 1,Program.EditorPath);//元素类型只有一种格式 1
-            string file = pub.PathCreateEditoer(id, 1, urldatapath);//元素类型只有一种格式 1
+            string savefile = pub.PathCreateEditor(id, 1,Program.EditorPath);//元素类型只有一种格式 1
+            string file = pub.PathCreateEditor(id, 1, urldatapath);//元素类型只有一种格式 1
             if (!Directory.Exists(Program.EditorPath + "/data/Elements/" + (id / 100 + 1).ToString()))
             {
                 Directory.CreateDirectory(Program.EditorPath + "/data/Elements/" + (id / 100 + 1).ToString());
@@ -466,7 +466,7 @@ namespace taltedex.Editor.BizCtrl
                     {
                         Directory.CreateDirectory(Program.EditorPath + "/data/Models/" + (int.Parse(dts[0]) / 100 + 1).ToString());
                     }
-                    dl.downloadimage(pub.PathCreateEditoer(int.Parse(dts[0]), 3, urldatapath), pub.PathCreateEditoer(int.Parse(dts[0]), 3, Program.EditorPath));
+                    dl.downloadimage(pub.PathCreateEditor(int.Parse(dts[0]), 3, urldatapath), pub.PathCreateEditor(int.Parse(dts[0]), 3, Program.EditorPath));
                 }
             }
             return dt;
@@ -723,7 +723,7 @@ namespace taltedex.Editor.BizCtrl
         {
             int seq = mn.seq;
             //下载文件
-            string rtn = dl.GetPage(pub.PathCreateEditoer(seq, 4, urldatapath));
+            string rtn = dl.GetPage(pub.PathCreateEditor(seq, 4, urldatapath));
             System.Xml.XmlDataDocument xdoc = new System.Xml.XmlDataDocument();
             xdoc.XmlResolver = null;
             xdoc.LoadXml(rtn);
@@ -760,7 +760,7 @@ namespace taltedex.Editor.BizCtrl
                 {
                     Directory.CreateDirectory(Program.EditorPath + "/data/BgImgs/" + ((int)glids[i] / 100 + 1).ToString());
                 }
-                dl.downloadimage(pub.PathCreateEditoer((int)glids[i], 0, urldatapath), pub.PathCreateEditoer((int)glids[i], 0, Program.EditorPath));
+                dl.downloadimage(pub.PathCreateEditor((int)glids[i], 0, urldatapath), pub.PathCreateEditor((int)glids[i], 0, Program.EditorPath));
                 pgbw.add();
             }
             //m*.镂空图片-2
@@ -770,14 +770,14 @@ namespace taltedex.Editor.BizCtrl
                 {
                     Directory.CreateDirectory(Program.EditorPath + "/data/LayerOuts/" + ((int)qrlids[i] / 100 + 1).ToString());
                 }
-                dl.downloadimage(pub.PathCreateEditoer((int)qrlids[i], 2, urldatapath), pub.PathCreateEditoer((int)qrlids[i], 2, Program.EditorPath));
+                dl.downloadimage(pub.PathCreateEditor((int)qrlids[i], 2, urldatapath), pub.PathCreateEditor((int)qrlids[i], 2, Program.EditorPath));
                 pgbw.add();
             }
             if (!Directory.Exists(Program.EditorPath + "/data/Models/" + (seq / 100 + 1).ToString()))
             {
                 Directory.CreateDirectory(Program.EditorPath + "/data/Models/" + (seq / 100 + 1).ToString());
             }
-            xdoc.Save(pub.PathCreateEditoer(seq, 4, Program.EditorPath));//m*.xml
+            xdoc.Save(pub.PathCreateEditor(seq, 4, Program.EditorPath));//m*.xml
             pgbw.add();
             rtn = dl.GetPage(urlpath + "6&id=" + mn.seq.ToString());//将模板写入模板数据库
             pgbw.add();
