@@ -113,15 +113,13 @@ namespace taltedex.Biz
                 // The inner join with elementclass drops elements whose class row is missing, so a
                 // page can hold fewer rows than perpagecount.
                 sql = "select x.seq,y.name,x.dtime from (" + sql + ") x,elementclass y where x.pseq=y.seq order by x.seq desc";
-                DataTable dt = DataAccess.dataTable(sql);
-                return dt;
+                return DataAccess.dataTable(sql);
             }
             else
             {
                 pgn = 1;
                 maxpagenumber = 0;
-                DataTable dt1 = DataAccess.dataTable("select * from Elements where 1=0");
-                return dt1;
+                return DataAccess.dataTable("select * from Elements where 1=0");
             }
         }
 
@@ -132,10 +130,8 @@ namespace taltedex.Biz
         /// <returns></returns>
         public DataTable GetByPSeq(Int32 pseq)
         {
-            DataTable dt = null;
             DataAccess.path = editorpath + "/data/data.mdb";
-            dt = DataAccess.dataTable("select seq from Elements where pseq=" + pseq + " order by seq desc");
-            return dt;
+            return DataAccess.dataTable("select seq from Elements where pseq=" + pseq + " order by seq desc");
         }
 
         /// <summary>

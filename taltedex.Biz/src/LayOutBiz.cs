@@ -204,8 +204,7 @@ namespace taltedex.Biz
                 zoom = ht / heightpreview;
                 pwd = (int)(wd / zoom);
             }
-            Size psize = new Size(pwd, pht);
-            return psize;
+            return new Size(pwd, pht);
         }
 
         /// <summary>
@@ -282,15 +281,13 @@ namespace taltedex.Biz
                 {
                     sql = "select top " + perpagecount + " * from (" + sql0 + ") a  order by seq desc";
                 }
-                DataTable dt = DataAccess.dataTable(sql);
-                return dt;
+                return DataAccess.dataTable(sql);
             }
             else
             {
                 pgn = 1;
                 maxpagenumber = 0;
-                DataTable dt1 = DataAccess.dataTable("select * from layerouts where 1=0");
-                return dt1;
+                return DataAccess.dataTable("select * from layerouts where 1=0");
             }
         }
 

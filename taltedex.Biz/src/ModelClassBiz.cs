@@ -34,10 +34,8 @@ namespace taltedex.Biz
         /// <returns></returns>
         public DataTable GetClasses()
         {
-            DataTable dt = null;
             DataAccess.path = EditorPath + "/data/data.mdb";
-            dt = DataAccess.dataTable("SELECT a.seq, a.name, iif(IsNull( b.vcount ), 0, b.vcount )  as vcount,cstr(a.pclass) as pclass,a.ordernum FROM ModelClass a LEFT OUTER JOIN (SELECT COUNT(*) AS vcount, modelclassseq  FROM models  GROUP BY modelclassseq) b ON a.seq = b.modelclassseq ORDER BY a.ordernum desc,a.seq");
-            return dt;
+            return DataAccess.dataTable("SELECT a.seq, a.name, iif(IsNull( b.vcount ), 0, b.vcount )  as vcount,cstr(a.pclass) as pclass,a.ordernum FROM ModelClass a LEFT OUTER JOIN (SELECT COUNT(*) AS vcount, modelclassseq  FROM models  GROUP BY modelclassseq) b ON a.seq = b.modelclassseq ORDER BY a.ordernum desc,a.seq");
         }
 
         /// <summary>
@@ -46,10 +44,8 @@ namespace taltedex.Biz
         /// <returns></returns>
         public DataTable GetClassList()
         {
-            DataTable dt = null;
             DataAccess.path = EditorPath + "/data/data.mdb";
-            dt = DataAccess.dataTable("SELECT seq, name,ordernum FROM ModelClass ORDER BY  ordernum desc, seq asc");
-            return dt;
+            return DataAccess.dataTable("SELECT seq, name,ordernum FROM ModelClass ORDER BY  ordernum desc, seq asc");
         }
 
 
@@ -126,18 +122,14 @@ namespace taltedex.Biz
         /// <returns></returns>
         public DataTable GetModelClassByBigCSeq(int cseq)
         {
-            DataTable dt = null;
             DataAccess.path = EditorPath + "/data/data.mdb";
-            dt = DataAccess.dataTable("SELECT seq, name FROM Modelclass where pclass=" + cseq+" ORDER BY ordernum desc");
-            return dt;
+            return DataAccess.dataTable("SELECT seq, name FROM Modelclass where pclass=" + cseq+" ORDER BY ordernum desc");
         }
 
         public DataTable GetModelClassByBigCSeq(int cseq, string expstr)
         {
-            DataTable dt = null;
             DataAccess.path = EditorPath + "/data/data.mdb";
-            dt = DataAccess.dataTable("SELECT seq, name FROM Modelclass where pclass=" + cseq+" and seq in("+ToIdList(expstr)+") ORDER BY ordernum desc");
-            return dt;
+            return DataAccess.dataTable("SELECT seq, name FROM Modelclass where pclass=" + cseq+" and seq in("+ToIdList(expstr)+") ORDER BY ordernum desc");
         }
 
         private static string ToNumber(object value)

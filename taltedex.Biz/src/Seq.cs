@@ -19,8 +19,7 @@ namespace taltedex.Biz
             // manager database, whichever database the new record goes to.
             DataAccess.path = managerpath + "/data/data.mdb";
             DataAccess.excuteSql("update seq set currseq=currseq+1 where id=" + tableflag);
-            int max = DataAccess.dataReader("select currseq from seq where id=" + tableflag,false);
-            return max;
+            return DataAccess.dataReader("select currseq from seq where id=" + tableflag,false);
         }
     }
 }

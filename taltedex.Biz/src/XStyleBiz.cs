@@ -36,12 +36,10 @@ namespace taltedex.Biz
         /// <returns></returns>
         public DataTable GetStyles()
         {
-            DataTable dt = null;
             DataAccess.path = ManagerPath + "/data/data.mdb";
             // The left join with iif keeps styles without background images, reported with a count
             // of 0.
-            dt = DataAccess.dataTable("SELECT a.seq, a.name, iif(IsNull( b.vcount ), 0, b.vcount )  as vcount FROM Style a LEFT OUTER JOIN (SELECT COUNT(*) AS vcount, styleseq  FROM bgimgs  GROUP BY styleseq) b ON a.seq = b.styleseq ORDER BY a.seq");
-            return dt;
+            return DataAccess.dataTable("SELECT a.seq, a.name, iif(IsNull( b.vcount ), 0, b.vcount )  as vcount FROM Style a LEFT OUTER JOIN (SELECT COUNT(*) AS vcount, styleseq  FROM bgimgs  GROUP BY styleseq) b ON a.seq = b.styleseq ORDER BY a.seq");
         }
 
         /// <summary>
@@ -50,7 +48,6 @@ namespace taltedex.Biz
         /// <returns></returns>
         public DataTable GetStylesList()
         {
-            DataTable dt = null;
             if (ManagerPath != "")
             {
                 DataAccess.path = ManagerPath + "/data/data.mdb";
@@ -59,13 +56,11 @@ namespace taltedex.Biz
             {
                 DataAccess.path = EditorPath + "/data/data.mdb";
             }
-            dt = DataAccess.dataTable("SELECT seq, name FROM Style ORDER BY seq");
-            return dt;
+            return DataAccess.dataTable("SELECT seq, name FROM Style ORDER BY seq");
         }
 
         public DataTable GetSizeList(int smallclasssmodelseq)
         {
-            DataTable dt = null;
             if (ManagerPath != "")
             {
                 DataAccess.path = ManagerPath + "/data/data.mdb";
@@ -74,8 +69,7 @@ namespace taltedex.Biz
             {
                 DataAccess.path = EditorPath + "/data/data.mdb";
             }
-            dt = DataAccess.dataTable("SELECT distinct worksize FROM models where modelclassseq=" + smallclasssmodelseq);
-            return dt;
+            return DataAccess.dataTable("SELECT distinct worksize FROM models where modelclassseq=" + smallclasssmodelseq);
         }
 
         /// <summary>

@@ -1173,7 +1173,7 @@ namespace taltedex.Editor.BizCtrl
                 elementflpanel.Height = 285;
             }
 
-            ElememtClassBiz ecb_small = new ElememtClassBiz(f - 2, Program.EditorPath, "", "");
+            ElementClassBiz ecb_small = new ElementClassBiz(f - 2, Program.EditorPath, "", "");
             DataTable dt = ecb_small.GetClassList();
             if (dt.Rows.Count > 0)
             {

@@ -10,7 +10,7 @@ namespace taltedex.Biz
     /// <summary>
     /// 元素分类的业务类
     /// </summary>
-    public class ElememtClassBiz
+    public class ElementClassBiz
     {
         #region Var
         /// <summary>
@@ -24,7 +24,7 @@ namespace taltedex.Biz
         #endregion
 
         #region 构造函数
-        public ElememtClassBiz(Int32 _pclass, String _editorPath, String _printerPath, String _managerPath)
+        public ElementClassBiz(Int32 _pclass, String _editorPath, String _printerPath, String _managerPath)
         {
             pclass = _pclass;
             EditorPath = _editorPath;
@@ -39,10 +39,8 @@ namespace taltedex.Biz
         /// <returns></returns>
         public DataTable GetClass()
         {
-            DataTable dt = null;
             DataAccess.path = EditorPath + "/data/data.mdb";
-            dt = DataAccess.dataTable("SELECT a.seq, a.name, iif(IsNull( b.vcount ), 0, b.vcount )  as vcount FROM ElementClass a LEFT OUTER JOIN (SELECT COUNT(*) AS vcount, pseq  FROM elements  GROUP BY pseq) b ON a.seq = b.pseq where a.pseq="+this.pclass+" ORDER BY a.seq");
-            return dt;
+            return DataAccess.dataTable("SELECT a.seq, a.name, iif(IsNull( b.vcount ), 0, b.vcount )  as vcount FROM ElementClass a LEFT OUTER JOIN (SELECT COUNT(*) AS vcount, pseq  FROM elements  GROUP BY pseq) b ON a.seq = b.pseq where a.pseq="+this.pclass+" ORDER BY a.seq");
         }
 
         /// <summary>
@@ -51,10 +49,8 @@ namespace taltedex.Biz
         /// <returns></returns>
         public DataTable GetClassList()
         {
-            DataTable dt = null;
             DataAccess.path = EditorPath + "/data/data.mdb";
-            dt = DataAccess.dataTable("SELECT seq, name FROM ElementClass where pseq="+this.pclass);
-            return dt;
+            return DataAccess.dataTable("SELECT seq, name FROM ElementClass where pseq="+this.pclass);
         }
 
         /// <summary>
