@@ -983,14 +983,14 @@ namespace taltedex.DAL
 
 
 		/// <summary>
-		/// 用Ionic.utils.zip解压压缩文件到指定文件夹
+		/// 用Ionic.Zip解压压缩文件到指定文件夹
 		/// </summary>
 		/// <param name="FileToUpZip">要解压的文件</param>
 		/// <param name="ZipedFolder">解压到此文件夹</param>
 		public void UnZip(string FileToUpZip, string ZipedFolder)
 		{
-			ionic.utils.zip.ZipFile zip = ionic.utils.zip.ZipFile.Read(FileToUpZip);
-			foreach (ionic.utils.zip.ZipEntry e in zip)
+			Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(FileToUpZip);
+			foreach (Ionic.Zip.ZipEntry e in zip)
 			{
 				// Entries whose resolved path falls outside ZipedFolder, such as "..\x" or an
 				// absolute name, are skipped silently and not extracted.
@@ -1014,9 +1014,9 @@ namespace taltedex.DAL
 
 		public string GetZipWTWName(string FileToUpZip)
 		{
-			ionic.utils.zip.ZipFile zip = ionic.utils.zip.ZipFile.Read(FileToUpZip);
+			Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(FileToUpZip);
 			string filename = "";
-			foreach (ionic.utils.zip.ZipEntry E in zip)
+			foreach (Ionic.Zip.ZipEntry E in zip)
 			{
 				// Returns the first ".cpf" entry in archive order, with its stored relative path.
 				// The match is case-sensitive, and an empty string means none was found.
