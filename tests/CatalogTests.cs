@@ -60,12 +60,12 @@ namespace taltedex.Tests
             using (TestData t = new TestData())
             {
                 DataAccess.path = t.Root + "/data/data.mdb";
-                DataAccess.excuteSql("insert into ElementClass values(5,'花边',1)");
+                DataAccess.executeSql("insert into ElementClass values(5,'花边',1)");
                 for (int i = 1; i <= 5; i++)
                 {
-                    DataAccess.excuteSql("insert into Elements values(" + i + ",5,'2026-01-01',1)");
+                    DataAccess.executeSql("insert into Elements values(" + i + ",5,'2026-01-01',1)");
                 }
-                DataAccess.excuteSql("insert into Elements values(6,5,'2026-01-01',0)");
+                DataAccess.executeSql("insert into Elements values(6,5,'2026-01-01',0)");
                 int pgn = 2, max;
                 DataTable dt = new ElementBiz(1, t.Root, "", "").ReadElementImgList(ref pgn, -1, -1, 1, 2, out max);
                 Assert.Equal(3, max);

@@ -146,7 +146,7 @@ namespace taltedex.Tests
             using (TestData t = new TestData())
             {
                 DateTime today = DateTime.Today;
-                Assert.StartsWith("bl_w1_" + today.Year + "-" + today.Month + "-" + today.Day + " ", io.GetDelFloderName(t.Root, "w1"));
+                Assert.StartsWith("bl_w1_" + today.Year + "-" + today.Month + "-" + today.Day + " ", io.GetDelFolderName(t.Root, "w1"));
             }
         }
 

@@ -37,7 +37,7 @@ namespace taltedex.Tests
             new taltedex.Biz.ModelBiz(Data.Root, "", "").savemodel(File.ReadAllLines(catalog + "/models.txt")[0], 1);
             foreach (string table in new[] { "ElementClass", "Elements" })
             {
-                foreach (string row in File.ReadAllLines(catalog + "/" + table + ".txt")) DataAccess.excuteSql("insert into " + table + " values(" + row + ")");
+                foreach (string row in File.ReadAllLines(catalog + "/" + table + ".txt")) DataAccess.executeSql("insert into " + table + " values(" + row + ")");
             }
             Directory.CreateDirectory(Data.Root + "/images");
             foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "/images")) File.Copy(f, Data.Root + "/images/" + Path.GetFileName(f));

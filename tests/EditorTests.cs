@@ -20,10 +20,10 @@ namespace taltedex.Tests
             using (TestData t = new TestData())
             {
                 t.SetEditorPath();
-                DataAccess.excuteSql("insert into ModelClass values(10,'家庭相册',1,3)");
-                DataAccess.excuteSql("insert into ModelClass values(11,'贺卡',1,5)");
-                DataAccess.excuteSql("insert into ModelClass values(12,'台历',0,5)");
-                DataAccess.excuteSql("insert into Style values(1,'清新')");
+                DataAccess.executeSql("insert into ModelClass values(10,'家庭相册',1,3)");
+                DataAccess.executeSql("insert into ModelClass values(11,'贺卡',1,5)");
+                DataAccess.executeSql("insert into ModelClass values(12,'台历',0,5)");
+                DataAccess.executeSql("insert into Style values(1,'清新')");
                 for (int seq = 4; seq < 20; seq++) new ModelBiz(t.Root, "", "").savemodel(seq + ",10,1,'海边','8寸','2026-01-01',0,1,1,1,1,800,600,0", seq);
                 new ModelBiz(t.Root, "", "").savemodel("3,10,1,'花园','10寸','2026-01-01',0,1,1,1,1,800,600,0", 3);
                 new ModelBiz(t.Root, "", "").savemodel("2,11,1,'新年','8寸','2026-01-01',0,1,1,1,1,800,600,0", 2);

@@ -44,8 +44,8 @@ namespace taltedex.Tests
             {
                 t.SetEditorPath();
                 foreach (int seq in new[] { 1, 7, 8 }) new ModelBiz(t.Root, "", "").savemodel(seq + ",10,1,'t','8寸','2026-01-01',0,1,1,1,1,600,400,0", seq);
-                DataAccess.excuteSql("insert into Elements values(2,1,'2026-01-01',1)");
-                DataAccess.excuteSql("insert into Elements values(9,1,'2026-01-01',1)");
+                DataAccess.executeSql("insert into Elements values(2,1,'2026-01-01',1)");
+                DataAccess.executeSql("insert into Elements values(9,1,'2026-01-01',1)");
                 File.WriteAllText(t.Root + "/App.txt", "0.9");
                 Func<string> offer = EditorTests.CloseNextMessageBox();
                 Timer close = new Timer { Interval = 3000 };
@@ -119,8 +119,8 @@ namespace taltedex.Tests
             {
                 t.SetEditorPath();
                 EditorTests.AddTemplate(t.Root);
-                DataAccess.excuteSql("insert into ElementClass values(1,'简约花边',1)");
-                DataAccess.excuteSql("insert into Elements values(2,1,'2026-01-01',1)");
+                DataAccess.executeSql("insert into ElementClass values(1,'简约花边',1)");
+                DataAccess.executeSql("insert into Elements values(2,1,'2026-01-01',1)");
                 Directory.CreateDirectory(t.Root + "/data/Elements/1");
                 new System.Drawing.Bitmap(20, 20).Save(t.Root + "/data/Elements/1/2.png", System.Drawing.Imaging.ImageFormat.Png);
                 Directory.CreateDirectory(t.Root + "/w/trip/photos/textpic");

@@ -59,7 +59,7 @@ namespace taltedex.Editor
                 {
                     DataAccess.path = Program.EditorPath + "/data/data.mdb";
                     // Removes templates whose seq the server lists.
-                    DataAccess.excuteSql("delete from models where seq in(" + seqlist + ")");
+                    DataAccess.executeSql("delete from models where seq in(" + seqlist + ")");
                 }
             }
             catch (Exception ex)
@@ -78,7 +78,7 @@ namespace taltedex.Editor
                     DataAccess.path = Program.EditorPath + "/data/data.mdb";
                     // Inverse of the template delete: keeps only elements the server lists and
                     // deletes every other row.
-                    DataAccess.excuteSql("delete from Elements where seq not in(" + seqlist + ")");
+                    DataAccess.executeSql("delete from Elements where seq not in(" + seqlist + ")");
                 }
             }
             catch (Exception ex)

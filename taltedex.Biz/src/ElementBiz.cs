@@ -40,7 +40,7 @@ namespace taltedex.Biz
             int lyseq = Seq.Getseq(7, this.managerpath);
             this.savefiles(path, lyseq);
             DataAccess.path = editorpath + "/data/data.mdb";
-            DataAccess.excuteSql("insert into Elements values(" + lyseq + "," + pseq + ",'" + System.DateTime.Now.ToString() + "'," + pclass + ")");
+            DataAccess.executeSql("insert into Elements values(" + lyseq + "," + pseq + ",'" + System.DateTime.Now.ToString() + "'," + pclass + ")");
             return true;
         }
 

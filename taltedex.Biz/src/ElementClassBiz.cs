@@ -100,7 +100,7 @@ namespace taltedex.Biz
         public Boolean Update(DataTable dt)
         {
             DataAccess.path = EditorPath + "/data/data.mdb";
-            DataAccess.excuteSql("delete * from ElementClass where pseq="+this.pclass);
+            DataAccess.executeSql("delete * from ElementClass where pseq="+this.pclass);
             if (dt != null && dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
@@ -113,7 +113,7 @@ namespace taltedex.Biz
                             dt.Rows[i][2] = "0";
                         }
                         DataAccess.path = EditorPath + "/data/data.mdb";
-                        DataAccess.excuteSql("insert into ElementClass values(" + ToNumber(dt.Rows[i][0]) + ",'" + dt.Rows[i][1].ToString().Replace("'", "''") + "'," + this.pclass + ")");
+                        DataAccess.executeSql("insert into ElementClass values(" + ToNumber(dt.Rows[i][0]) + ",'" + dt.Rows[i][1].ToString().Replace("'", "''") + "'," + this.pclass + ")");
                     }
                 }
             }

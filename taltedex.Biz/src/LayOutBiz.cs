@@ -68,7 +68,7 @@ namespace taltedex.Biz
             DataAccess.path = managerpath + "/data/data.mdb";
             // The column order of this insert must match the LayerOuts table: seq, frame count,
             // bleed top, left, right, bottom, image width, height, preview width, height, time.
-            DataAccess.excuteSql("insert into LayerOuts values(" + lyseq + "," + rds.Length + "," + bd.top + "," + bd.left + "," + bd.right + "," + bd.bottom + "," + imgsize.Width + "," + imgsize.Height + "," + previewsize.Width + "," + previewsize.Height + ",'" + System.DateTime.Now.ToString() + "')");
+            DataAccess.executeSql("insert into LayerOuts values(" + lyseq + "," + rds.Length + "," + bd.top + "," + bd.left + "," + bd.right + "," + bd.bottom + "," + imgsize.Width + "," + imgsize.Height + "," + previewsize.Width + "," + previewsize.Height + ",'" + System.DateTime.Now.ToString() + "')");
             return true;
         }
 
@@ -112,7 +112,7 @@ namespace taltedex.Biz
                 for (int i = 0; i < rds.Length; i++)
                 {
                     fseq = Seq.Getseq(3, managerpath);
-                    DataAccess.excuteSql("insert into PhotoFrames values(" + fseq + "," + pseq + "," + rds[i].flag + "," + rds[i].startX + "," + rds[i].startY + "," + rds[i].endX + "," + rds[i].endY + "," + srds[i].startX + "," + srds[i].startY + "," + srds[i].endX + "," + srds[i].endY + ")");
+                    DataAccess.executeSql("insert into PhotoFrames values(" + fseq + "," + pseq + "," + rds[i].flag + "," + rds[i].startX + "," + rds[i].startY + "," + rds[i].endX + "," + rds[i].endY + "," + srds[i].startX + "," + srds[i].startY + "," + srds[i].endX + "," + srds[i].endY + ")");
                 }
             }
         }

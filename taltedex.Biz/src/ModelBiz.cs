@@ -112,7 +112,7 @@ namespace taltedex.Biz
         public void savemodel(string row, int seq)
         {
             DataAccess.path = EditorPath + "/data/data.mdb";
-            DataAccess.excuteSqls(new object[] { new object[] { "delete from models where seq=?", seq }, DataAccess.insertRow("models", row) });
+            DataAccess.executeSqls(new object[] { new object[] { "delete from models where seq=?", seq }, DataAccess.insertRow("models", row) });
         }
 
         /// <summary>

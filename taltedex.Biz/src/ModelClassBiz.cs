@@ -111,7 +111,7 @@ namespace taltedex.Biz
             // The old classes are deleted in the same transaction as the inserts, so they stay
             // when a row fails.
             DataAccess.path = EditorPath + "/data/data.mdb";
-            DataAccess.excuteSqls(sqls);
+            DataAccess.executeSqls(sqls);
             return true;
         }
 

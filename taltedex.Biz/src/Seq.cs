@@ -18,7 +18,7 @@ namespace taltedex.Biz
             // at the same moment may both read the same value. The counter is always kept in the
             // manager database, whichever database the new record goes to.
             DataAccess.path = managerpath + "/data/data.mdb";
-            DataAccess.excuteSql("update seq set currseq=currseq+1 where id=" + tableflag);
+            DataAccess.executeSql("update seq set currseq=currseq+1 where id=" + tableflag);
             return DataAccess.dataReader("select currseq from seq where id=" + tableflag,false);
         }
     }

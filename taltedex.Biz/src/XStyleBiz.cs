@@ -108,9 +108,9 @@ namespace taltedex.Biz
         public Boolean Update(DataTable dt)
         {
             DataAccess.path = EditorPath + "/data/data.mdb";
-            DataAccess.excuteSql("delete * from style");
+            DataAccess.executeSql("delete * from style");
             DataAccess.path = ManagerPath + "/data/data.mdb";
-            DataAccess.excuteSql("delete * from style");
+            DataAccess.executeSql("delete * from style");
             if (dt != null && dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
@@ -123,7 +123,7 @@ namespace taltedex.Biz
                             dt.Rows[i][2] = "0";
                         }
                         DataAccess.path = ManagerPath + "/data/data.mdb";
-                        DataAccess.excuteSql("insert into style values(" + ToNumber(dt.Rows[i][0]) + ",'" + dt.Rows[i][1].ToString().Replace("'", "''") + "')");
+                        DataAccess.executeSql("insert into style values(" + ToNumber(dt.Rows[i][0]) + ",'" + dt.Rows[i][1].ToString().Replace("'", "''") + "')");
                     }
                 }
                 // The editor is filled only after the manager pass, so new seqs assigned there are
@@ -133,7 +133,7 @@ namespace taltedex.Biz
                 {
                     if (!dt.Rows[i].RowState.Equals(DataRowState.Deleted))
                     {
-                        DataAccess.excuteSql("insert into style values(" + ToNumber(dt.Rows[i][0]) + ",'" + dt.Rows[i][1].ToString().Replace("'", "''") + "')");
+                        DataAccess.executeSql("insert into style values(" + ToNumber(dt.Rows[i][0]) + ",'" + dt.Rows[i][1].ToString().Replace("'", "''") + "')");
                     }
                 }
             }

@@ -16,7 +16,7 @@ namespace taltedex.DAL
     {
         public static string path;
 
-        public static int excuteSql(string sql, params object[] args)
+        public static int executeSql(string sql, params object[] args)
         {
             using (SqliteConnection conn = Jet.Open(path))
             using (SqliteCommand cmd = CreateCommand(conn, sql, args))
@@ -41,7 +41,7 @@ namespace taltedex.DAL
         /// Runs the statements in one transaction, so that a failing one undoes them all. Each
         /// is the SQL, or an object[] of the SQL and the values of its ? marks.
         /// </summary>
-        public static void excuteSqls(IList sqls)
+        public static void executeSqls(IList sqls)
         {
             using (SqliteConnection conn = Jet.Open(path))
             using (SqliteTransaction tran = conn.BeginTransaction())

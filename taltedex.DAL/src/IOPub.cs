@@ -475,23 +475,23 @@ namespace taltedex.DAL
 		/// <returns></returns>
 
 
-		public string GetDelFloderName(string DirAddress, string srcName)
+		public string GetDelFolderName(string DirAddress, string srcName)
 		{
 			string DateTimeNow_date, DateTimeNow_time;
 			string fdname;
-			string rerutstr;
+			string restr;
 
 
 			DateTimeNow_date = DateTime.Today.Year.ToString() + "-" + DateTime.Today.Month.ToString() + "-" + DateTime.Today.Day.ToString();
 			DateTimeNow_time = DateTime.Now.Hour.ToString().Trim() + "-" + DateTime.Now.Minute.ToString().Trim() + "-" + DateTime.Now.Second.ToString().Trim();
 
-			rerutstr = "";
+			restr = "";
 			fdname = "bl_" + srcName + "_" + DateTimeNow_date + " " + DateTimeNow_time;
 			try
 			{
 				if (!Directory.Exists(DirAddress + "/" + fdname))
 				{
-					rerutstr = fdname;
+					restr = fdname;
 				}
 				else
 				{
@@ -499,10 +499,10 @@ namespace taltedex.DAL
 					// Next(99) gives 0 to 98. The suffixed name is not checked again, so it can
 					// still collide.
 					string str = Convert.ToString(r.Next(99)).Trim();
-					rerutstr = fdname + "_" + str;
+					restr = fdname + "_" + str;
 				}
 
-				return rerutstr;
+				return restr;
 			}
 			catch (Exception)
 			{
@@ -691,7 +691,7 @@ namespace taltedex.DAL
 		/// </summary>
 		/// <param name="path"></param>
 		/// <returns></returns>
-		public bool checkenditormodelfile(string path)
+		public bool checkeditormodelfile(string path)
 		{
 			bool flag = false;
 			// An editor template needs config.wtl, button.png and a bgimg folder with at least one
@@ -744,7 +744,7 @@ namespace taltedex.DAL
 		/// </summary>
 		/// <param name="path"></param>
 		/// <returns></returns>
-		public bool checkDirexits(string path)
+		public bool checkDirExists(string path)
 		{
 			return Directory.Exists(path);
 		}
@@ -792,7 +792,7 @@ namespace taltedex.DAL
 			ZipOutputStream zipoutstream = new ZipOutputStream(File.Create(zipfilecreateName));
 			zipoutstream.SetLevel(ziplevel);	// 压缩质量和压缩速度的平衡点
 			Crc32 CRC = new Crc32();
-			Hashtable allFiles = getAllFies(filePath,f);
+			Hashtable allFiles = getAllFiles(filePath,f);
 			foreach (DictionaryEntry item in allFiles)
 			{
 				FileStream fs = File.OpenRead(item.Key.ToString());
@@ -802,7 +802,7 @@ namespace taltedex.DAL
 				fs.Read(buffer, 0, buffer.Length);
 				// Entry names keep the source folder's own name as the top level: with filePath
 				// "C:\pkg\tpl" and dirnamelength 3, "C:\pkg\tpl\a\b.png" is stored as
-				// "tpl\a\b.png". This relies on getAllFies having just set dirnamelength for this
+				// "tpl\a\b.png". This relies on getAllFiles having just set dirnamelength for this
 				// same filePath.
 				ZipEntry entry = new ZipEntry(item.Key.ToString().Substring(filePath.Length - dirnamelength));
 				entry.DateTime = (DateTime)item.Value;
@@ -828,7 +828,7 @@ namespace taltedex.DAL
 			ZipOutputStream zipoutstream = new ZipOutputStream(File.Create(zipfilecreateName));
 			zipoutstream.SetLevel(ziplevel);	// 压缩质量和压缩速度的平衡点
 			Crc32 CRC = new Crc32();
-			Hashtable allFiles = getAllFies(filePath, f);
+			Hashtable allFiles = getAllFiles(filePath, f);
 			foreach (DictionaryEntry item in allFiles)
 			{
 				FileStream fs = File.OpenRead(item.Key.ToString());
@@ -859,7 +859,7 @@ namespace taltedex.DAL
 			ZipOutputStream zipoutstream = new ZipOutputStream(File.Create(zipfilecreateName));
 			zipoutstream.SetLevel(ziplevel);	// 压缩质量和压缩速度的平衡点
 			Crc32 CRC = new Crc32();
-			Hashtable allFiles = getAllFies(filePath, f);
+			Hashtable allFiles = getAllFiles(filePath, f);
 			foreach (DictionaryEntry item in allFiles)
 			{
 				FileStream fs = File.OpenRead(item.Key.ToString());
@@ -930,7 +930,7 @@ namespace taltedex.DAL
 		/// </summary>
 		/// <param name="filePath"></param>
 		/// <returns></returns>
-		private Hashtable getAllFies(string filePath, bool f)
+		private Hashtable getAllFiles(string filePath, bool f)
 		{
 			Hashtable hashtable = new Hashtable();
 			DirectoryInfo dir = new DirectoryInfo(filePath);

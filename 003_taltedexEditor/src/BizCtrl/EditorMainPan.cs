@@ -2918,7 +2918,7 @@ namespace taltedex.Editor.BizCtrl
             if (dl.downloadimage(desc, srcFile))
             {
                 taltedex.DAL.DataAccess.path = Program.EditorPath + "/data/data.mdb";
-                taltedex.DAL.DataAccess.excuteSqls(new object[] { taltedex.DAL.DataAccess.insertRow("Elements", dl.GetPage(urlpath + "4&id=" + id)) });                
+                taltedex.DAL.DataAccess.executeSqls(new object[] { taltedex.DAL.DataAccess.insertRow("Elements", dl.GetPage(urlpath + "4&id=" + id)) });                
             }
         }
         #endregion

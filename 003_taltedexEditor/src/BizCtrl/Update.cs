@@ -114,7 +114,7 @@ namespace taltedex.Editor.BizCtrl
                     }
 
                     taltedex.DAL.DataAccess.path = Program.EditorPath + "/data/data.mdb";
-                    taltedex.DAL.DataAccess.excuteSqls(al);
+                    taltedex.DAL.DataAccess.executeSqls(al);
  
                 }
             }
@@ -146,7 +146,7 @@ namespace taltedex.Editor.BizCtrl
             if (dl.downloadimage(file, savefile))
             {
                 taltedex.DAL.DataAccess.path = Program.EditorPath + "/data/data.mdb";
-                taltedex.DAL.DataAccess.excuteSqls(new object[] { taltedex.DAL.DataAccess.insertRow("Elements", dl.GetPage(urlpath + "4&id=" + id.ToString())) });
+                taltedex.DAL.DataAccess.executeSqls(new object[] { taltedex.DAL.DataAccess.insertRow("Elements", dl.GetPage(urlpath + "4&id=" + id.ToString())) });
             }
         }
         private int[] GetNewEids(string uids, string dids)
