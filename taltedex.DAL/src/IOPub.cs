@@ -334,8 +334,7 @@ namespace taltedex.DAL
 		/// <returns></returns>
 		public string[] GetFileNames(string DirName, string Filter)
 		{
-			string[] sFiles = Directory.GetFiles(DirName, Filter, SearchOption.TopDirectoryOnly);
-			return sFiles;
+			return Directory.GetFiles(DirName, Filter, SearchOption.TopDirectoryOnly);
 		}
 
 
@@ -554,11 +553,11 @@ namespace taltedex.DAL
 					}
 					else
 					{
-						if (File.Exists(DirAddress + "/" + addname.ToString() + "/" + fi.Name))
+						if (File.Exists(DirAddress + "/" + addname + "/" + fi.Name))
 						{
-							this.deleteFile(DirAddress + "/" + addname.ToString() + "/" + fi.Name);
+							this.deleteFile(DirAddress + "/" + addname + "/" + fi.Name);
 						}
-						File.Copy(DirectoryPath + "/" + fi.Name, DirAddress + "/" + addname.ToString() + "/" + fi.Name, true);
+						File.Copy(DirectoryPath + "/" + fi.Name, DirAddress + "/" + addname + "/" + fi.Name, true);
 					}
 				}
 				foreach (DirectoryInfo Dir in Dirs)
@@ -625,9 +624,9 @@ namespace taltedex.DAL
 					else
 					{
 						//不存在则覆盖
-						if (!File.Exists(DirAddress + "/" + addname.ToString() + "/" + fi.Name))
+						if (!File.Exists(DirAddress + "/" + addname + "/" + fi.Name))
 						{
-							File.Copy(DirectoryPath + "/" + fi.Name, DirAddress + "/" + addname.ToString() + "/" + fi.Name, true);
+							File.Copy(DirectoryPath + "/" + fi.Name, DirAddress + "/" + addname + "/" + fi.Name, true);
 						}
 
 					}
@@ -736,8 +735,7 @@ namespace taltedex.DAL
 		public string getdirname(string fullname)
 		{
 			int len = fullname.LastIndexOfAny(new char[] { '\\', '/' });
-			string name = fullname.Substring(len + 1);
-			return name;
+			return fullname.Substring(len + 1);
 		}
 		/// <summary>
 		/// 路径是否存在
@@ -1150,8 +1148,7 @@ namespace taltedex.DAL
 		{
 			try
 			{
-				RegistryKey retkey = null;
-				retkey = Registry.LocalMachine.OpenSubKey(path.Trim(), false);
+				RegistryKey retkey = Registry.LocalMachine.OpenSubKey(path.Trim(), false);
 
 				if (retkey != null)
 				{

@@ -18,8 +18,8 @@ namespace taltedex.DAL
             // Files are grouped a hundred to a folder, numbered from 1. For example, seq 0 to 99
             // go to folder 1, and seq 250 goes to folder 3 as "3\250.xml". The folder must already
             // exist, or the writer constructor throws.
-            string filename_e = modeldirpath_e + "/data/Models/" + ((int)(model.seq / 100) + 1).ToString() + "/" + model.seq + ".xml";
-            string filename_g = modeldirpath_g + "/data/Models/" + ((int)(model.seq / 100) + 1).ToString() + "/" + model.seq + ".xml";
+            string filename_e = modeldirpath_e + "/data/Models/" + (model.seq / 100 + 1).ToString() + "/" + model.seq + ".xml";
+            string filename_g = modeldirpath_g + "/data/Models/" + (model.seq / 100 + 1).ToString() + "/" + model.seq + ".xml";
 
             // Both writers overwrite any existing file of the same name. If the second constructor
             // throws, the first writer is never closed.
@@ -90,51 +90,50 @@ namespace taltedex.DAL
         /// <summary>
         /// Writes matching page elements into both files side by side. The editor file takes sizes
         /// and frames from ppage, and the printer file takes them from opage along with the four
-        /// blood margins. The parameter is named epages but receives whichever section is passed
-        /// in.
+        /// blood margins.
         /// </summary>
-        private void WritePagesInfo(XmlTextWriter xmlWriter_e, XmlTextWriter xmlWriter_g, Page[] epages)
+        private void WritePagesInfo(XmlTextWriter xmlWriter_e, XmlTextWriter xmlWriter_g, Page[] pages)
         {
-            for (int i = 0; i < epages.Length; i++)
+            for (int i = 0; i < pages.Length; i++)
             {
                 xmlWriter_e.WriteStartElement("page");
                 xmlWriter_g.WriteStartElement("page");
                 xmlWriter_e.WriteAttributeString("id", i.ToString());
-                xmlWriter_e.WriteAttributeString("name", epages[i].pagename);
-                xmlWriter_e.WriteAttributeString("zoom", epages[i].zoom.ToString());
+                xmlWriter_e.WriteAttributeString("name", pages[i].pagename);
+                xmlWriter_e.WriteAttributeString("zoom", pages[i].zoom.ToString());
                 // These numbers, like every other value here, are written with the current
                 // culture's ToString. The readers parse them with the current culture too, so a
                 // file only reads back reliably under a culture with the same decimal separator.
-                xmlWriter_e.WriteAttributeString("width", epages[i].ppage.width.ToString());
-                xmlWriter_e.WriteAttributeString("height", epages[i].ppage.height.ToString());
+                xmlWriter_e.WriteAttributeString("width", pages[i].ppage.width.ToString());
+                xmlWriter_e.WriteAttributeString("height", pages[i].ppage.height.ToString());
                 xmlWriter_g.WriteAttributeString("id", i.ToString());
-                xmlWriter_g.WriteAttributeString("name", epages[i].pagename);
-                xmlWriter_g.WriteAttributeString("zoom", epages[i].zoom.ToString());
-                xmlWriter_g.WriteAttributeString("width", epages[i].opage.width.ToString());
-                xmlWriter_g.WriteAttributeString("height", epages[i].opage.height.ToString());
-                xmlWriter_g.WriteAttributeString("left", epages[i].opage.blood.left.ToString());
-                xmlWriter_g.WriteAttributeString("right", epages[i].opage.blood.right.ToString());
-                xmlWriter_g.WriteAttributeString("top", epages[i].opage.blood.top.ToString());
-                xmlWriter_g.WriteAttributeString("bottom", epages[i].opage.blood.bottom.ToString());
+                xmlWriter_g.WriteAttributeString("name", pages[i].pagename);
+                xmlWriter_g.WriteAttributeString("zoom", pages[i].zoom.ToString());
+                xmlWriter_g.WriteAttributeString("width", pages[i].opage.width.ToString());
+                xmlWriter_g.WriteAttributeString("height", pages[i].opage.height.ToString());
+                xmlWriter_g.WriteAttributeString("left", pages[i].opage.blood.left.ToString());
+                xmlWriter_g.WriteAttributeString("right", pages[i].opage.blood.right.ToString());
+                xmlWriter_g.WriteAttributeString("top", pages[i].opage.blood.top.ToString());
+                xmlWriter_g.WriteAttributeString("bottom", pages[i].opage.blood.bottom.ToString());
                 //Write Bgimages
                 xmlWriter_e.WriteStartElement("Bgimg");
                 xmlWriter_g.WriteStartElement("Bgimg");
-                xmlWriter_e.WriteAttributeString("count", epages[i].ppage.bgimgs.Length.ToString());
-                xmlWriter_g.WriteAttributeString("count", epages[i].opage.bgimgs.Length.ToString());
+                xmlWriter_e.WriteAttributeString("count", pages[i].ppage.bgimgs.Length.ToString());
+                xmlWriter_g.WriteAttributeString("count", pages[i].opage.bgimgs.Length.ToString());
                 // The editor file lists ppage.bgimgs and the printer file opage.bgimgs, each
                 // with its own count.
-                for (int j = 0; j < epages[i].ppage.bgimgs.Length; j++)
+                for (int j = 0; j < pages[i].ppage.bgimgs.Length; j++)
                 {
                     xmlWriter_e.WriteStartElement("img");
-                    xmlWriter_e.WriteAttributeString("seq", epages[i].ppage.bgimgs[j].seq.ToString());
+                    xmlWriter_e.WriteAttributeString("seq", pages[i].ppage.bgimgs[j].seq.ToString());
                     xmlWriter_e.WriteAttributeString("id", j.ToString());
                     xmlWriter_e.WriteEndElement();
                 }
-                for (int j = 0; j < epages[i].opage.bgimgs.Length; j++)
+                for (int j = 0; j < pages[i].opage.bgimgs.Length; j++)
                 {
                     xmlWriter_g.WriteStartElement("img");
                     xmlWriter_g.WriteAttributeString("id", j.ToString());
-                    xmlWriter_g.WriteAttributeString("seq", epages[i].opage.bgimgs[j].seq.ToString());
+                    xmlWriter_g.WriteAttributeString("seq", pages[i].opage.bgimgs[j].seq.ToString());
                     xmlWriter_g.WriteEndElement();
                 }
                 xmlWriter_e.WriteEndElement();
@@ -143,80 +142,80 @@ namespace taltedex.DAL
                 //Write LayOut
                 xmlWriter_e.WriteStartElement("Layout");
                 xmlWriter_g.WriteStartElement("Layout");
-                xmlWriter_e.WriteAttributeString("count", epages[i].ppage.los.Length.ToString());
-                xmlWriter_g.WriteAttributeString("count", epages[i].opage.los.Length.ToString());
+                xmlWriter_e.WriteAttributeString("count", pages[i].ppage.los.Length.ToString());
+                xmlWriter_g.WriteAttributeString("count", pages[i].opage.los.Length.ToString());
                 // The editor file lists ppage.los and the printer file opage.los, each layout
                 // with its own frames and count.
-                for (int j = 0; j < epages[i].ppage.los.Length; j++)
+                for (int j = 0; j < pages[i].ppage.los.Length; j++)
                 {
                     xmlWriter_e.WriteStartElement("lt");
                     xmlWriter_e.WriteAttributeString("id", j.ToString());
-                    xmlWriter_e.WriteAttributeString("seq", epages[i].ppage.los[j].seq.ToString());
+                    xmlWriter_e.WriteAttributeString("seq", pages[i].ppage.los[j].seq.ToString());
                     // A layout with no frames is written with count 0 and no Frame children. On
                     // reading, a count of 0 leaves rds null, so null survives the round trip.
-                    if (epages[i].ppage.los[j].rds == null)
+                    if (pages[i].ppage.los[j].rds == null)
                     {
                         xmlWriter_e.WriteAttributeString("count", "0");
                     }
                     else
                     {
-                        xmlWriter_e.WriteAttributeString("count", epages[i].ppage.los[j].rds.Length.ToString());
+                        xmlWriter_e.WriteAttributeString("count", pages[i].ppage.los[j].rds.Length.ToString());
                     }
                     // The frame width and height are derived from the end and start points. For
                     // example, startX 10 and endX 110 give width 100. Neither reader loads them
                     // back; it recomputes nothing and keeps only x, y, x1 and y1.
                     float width_e, height_e;
-                    if (epages[i].ppage.los[j].rds != null)
+                    if (pages[i].ppage.los[j].rds != null)
                     {
-                        for (int k = 0; k < epages[i].ppage.los[j].rds.Length; k++)
+                        for (int k = 0; k < pages[i].ppage.los[j].rds.Length; k++)
                         {
-                            width_e = epages[i].ppage.los[j].rds[k].endX - epages[i].ppage.los[j].rds[k].startX;
-                            height_e = epages[i].ppage.los[j].rds[k].endY - epages[i].ppage.los[j].rds[k].startY;
+                            width_e = pages[i].ppage.los[j].rds[k].endX - pages[i].ppage.los[j].rds[k].startX;
+                            height_e = pages[i].ppage.los[j].rds[k].endY - pages[i].ppage.los[j].rds[k].startY;
 
                             xmlWriter_e.WriteStartElement("Frame");
                             xmlWriter_e.WriteAttributeString("id", k.ToString());
-                            xmlWriter_e.WriteAttributeString("x", epages[i].ppage.los[j].rds[k].startX.ToString());
-                            xmlWriter_e.WriteAttributeString("y", epages[i].ppage.los[j].rds[k].startY.ToString());
-                            xmlWriter_e.WriteAttributeString("x1", epages[i].ppage.los[j].rds[k].endX.ToString());
-                            xmlWriter_e.WriteAttributeString("y1", epages[i].ppage.los[j].rds[k].endY.ToString());
+                            xmlWriter_e.WriteAttributeString("x", pages[i].ppage.los[j].rds[k].startX.ToString());
+                            xmlWriter_e.WriteAttributeString("y", pages[i].ppage.los[j].rds[k].startY.ToString());
+                            xmlWriter_e.WriteAttributeString("x1", pages[i].ppage.los[j].rds[k].endX.ToString());
+                            xmlWriter_e.WriteAttributeString("y1", pages[i].ppage.los[j].rds[k].endY.ToString());
                             xmlWriter_e.WriteAttributeString("width", Convert.ToString(width_e));
                             xmlWriter_e.WriteAttributeString("height", Convert.ToString(height_e));
-                            xmlWriter_e.WriteAttributeString("flag", epages[i].ppage.los[j].rds[k].flag.ToString());
+                            xmlWriter_e.WriteAttributeString("flag", pages[i].ppage.los[j].rds[k].flag.ToString());
                             xmlWriter_e.WriteEndElement();
                         }
                     }
                     xmlWriter_e.WriteEndElement();
                 }
-                for (int j = 0; j < epages[i].opage.los.Length; j++)
+                for (int j = 0; j < pages[i].opage.los.Length; j++)
                 {
                     xmlWriter_g.WriteStartElement("lt");
                     xmlWriter_g.WriteAttributeString("id", j.ToString());
-                    xmlWriter_g.WriteAttributeString("seq", epages[i].opage.los[j].seq.ToString());
-                    if (epages[i].opage.los[j].rds == null)
+                    xmlWriter_g.WriteAttributeString("seq", pages[i].opage.los[j].seq.ToString());
+                    if (pages[i].opage.los[j].rds == null)
                     {
                         xmlWriter_g.WriteAttributeString("count", "0");
                     }
                     else
                     {
-                        xmlWriter_g.WriteAttributeString("count", epages[i].opage.los[j].rds.Length.ToString());
+                        xmlWriter_g.WriteAttributeString("count", pages[i].opage.los[j].rds.Length.ToString());
                     }
                     float width_g, height_g;
-                    if (epages[i].opage.los[j].rds != null)
+                    if (pages[i].opage.los[j].rds != null)
                     {
-                        for (int k = 0; k < epages[i].opage.los[j].rds.Length; k++)
+                        for (int k = 0; k < pages[i].opage.los[j].rds.Length; k++)
                         {
-                            width_g = epages[i].opage.los[j].rds[k].endX - epages[i].opage.los[j].rds[k].startX;
-                            height_g = epages[i].opage.los[j].rds[k].endY - epages[i].opage.los[j].rds[k].startY;
+                            width_g = pages[i].opage.los[j].rds[k].endX - pages[i].opage.los[j].rds[k].startX;
+                            height_g = pages[i].opage.los[j].rds[k].endY - pages[i].opage.los[j].rds[k].startY;
 
                             xmlWriter_g.WriteStartElement("Frame");
                             xmlWriter_g.WriteAttributeString("id", k.ToString());
-                            xmlWriter_g.WriteAttributeString("x", epages[i].opage.los[j].rds[k].startX.ToString());
-                            xmlWriter_g.WriteAttributeString("y", epages[i].opage.los[j].rds[k].startY.ToString());
-                            xmlWriter_g.WriteAttributeString("x1", epages[i].opage.los[j].rds[k].endX.ToString());
-                            xmlWriter_g.WriteAttributeString("y1", epages[i].opage.los[j].rds[k].endY.ToString());
+                            xmlWriter_g.WriteAttributeString("x", pages[i].opage.los[j].rds[k].startX.ToString());
+                            xmlWriter_g.WriteAttributeString("y", pages[i].opage.los[j].rds[k].startY.ToString());
+                            xmlWriter_g.WriteAttributeString("x1", pages[i].opage.los[j].rds[k].endX.ToString());
+                            xmlWriter_g.WriteAttributeString("y1", pages[i].opage.los[j].rds[k].endY.ToString());
                             xmlWriter_g.WriteAttributeString("width", Convert.ToString(width_g));
                             xmlWriter_g.WriteAttributeString("height", Convert.ToString(height_g));
-                            xmlWriter_g.WriteAttributeString("flag", epages[i].opage.los[j].rds[k].flag.ToString());
+                            xmlWriter_g.WriteAttributeString("flag", pages[i].opage.los[j].rds[k].flag.ToString());
                             xmlWriter_g.WriteEndElement();
                         }
                     }
