@@ -427,7 +427,7 @@ namespace taltedex.Tests
                     EditorWork.Call(f, "Finishbutton_Click", NoEvent);
                 }))
                 {
-                    w.Editor.EidtImage(frame);
+                    w.Editor.EditImage(frame);
                 }
                 Rectangle crop = frame.PicSrcRectangle;
                 Assert.InRange(crop.Width, 100, 1000);
@@ -440,7 +440,7 @@ namespace taltedex.Tests
                     EditorWork.Call(f, "Finishbutton_Click", NoEvent);
                 }))
                 {
-                    w.Editor.EidtImage(frame);
+                    w.Editor.EditImage(frame);
                 }
                 Assert.False(frame.Relief);
                 Assert.Equal(1, boxes);
@@ -450,7 +450,7 @@ namespace taltedex.Tests
                 Assert.InRange(frame.PicSrcRectangle.Height - crop.Height, -5, 5);
                 using (EditorWork.OnNext<PhotoFrm>(f => { f.ExecuteRotate(1); f.ExecuteGray(1); EditorWork.Call(f, "cancelbutton_Click", NoEvent); }))
                 {
-                    w.Editor.EidtImage(frame);
+                    w.Editor.EditImage(frame);
                 }
                 Assert.Equal(0, frame.RotateAngle);
                 Assert.Equal(0, frame.Gray);
@@ -467,7 +467,7 @@ namespace taltedex.Tests
                     EditorWork.Call(f, "Finishbutton_Click", NoEvent);
                 }))
                 {
-                    w.Editor.EidtImage(frame);
+                    w.Editor.EditImage(frame);
                 }
                 Assert.DoesNotContain(Application.OpenForms.OfType<MaskFrm>(), f => f.Visible);
                 Assert.Equal(1, frame.RotateAngle);
@@ -483,7 +483,7 @@ namespace taltedex.Tests
                 crop = frame.PicSrcRectangle;
                 using (EditorWork.OnNext<PhotoFrm>(f => EditorWork.Call(f, "Finishbutton_Click", NoEvent)))
                 {
-                    w.Editor.EidtImage(frame);
+                    w.Editor.EditImage(frame);
                 }
                 Assert.Equal(crop, frame.PicSrcRectangle);
 
@@ -503,7 +503,7 @@ namespace taltedex.Tests
                     EditorWork.Call(f, "cancelbutton_Click", NoEvent);
                 }))
                 {
-                    w.Editor.EidtImage(frame);
+                    w.Editor.EditImage(frame);
                 }
                 Assert.True(new RectangleF(0, 0, 680, 570).Contains(turned), turned.ToString());
                 Assert.Equal(1, areas);

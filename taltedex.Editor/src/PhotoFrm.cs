@@ -280,14 +280,14 @@ namespace taltedex.Editor
                 MirrorcomboBox.Items.AddRange(flips);
                 MirrorcomboBox.DropDownStyle = ComboBoxStyle.DropDownList;
 
-                string[] peoples = new string[4];
-                peoples[0] = "请选择...";
-                peoples[1] = "全部";
-                peoples[2] = "自定义";
-                peoples[3] = "撤销所有";
-                redeyescomboBox.Items.AddRange(peoples);
-                ConvexcomboBox.Items.AddRange(peoples);
-                ConcavecomboBox.Items.AddRange(peoples);
+                string[] items = new string[4];
+                items[0] = "请选择...";
+                items[1] = "全部";
+                items[2] = "自定义";
+                items[3] = "撤销所有";
+                redeyescomboBox.Items.AddRange(items);
+                ConvexcomboBox.Items.AddRange(items);
+                ConcavecomboBox.Items.AddRange(items);
                 redeyescomboBox.DropDownStyle = ComboBoxStyle.DropDownList;
                 ConvexcomboBox.DropDownStyle = ComboBoxStyle.DropDownList;
                 ConcavecomboBox.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -339,7 +339,7 @@ namespace taltedex.Editor
                 pictureBox1.MouseDown += new MouseEventHandler(pictureBox1_MouseDown);
                 pictureBox1.MouseMove += new MouseEventHandler(pictureBox1_MouseMove);
                 pictureBox1.MouseUp += new MouseEventHandler(pictureBox1_MouseUp);
-                this.SetBntSizeValue();
+                this.SetBtnSizeValue();
                 // The cut tool is switched on here in every case, after record 0 was taken, so
                 // record 0 keeps the cut-tool flag set above. When no crop was saved there is only
                 // the mask for dragging a new box.
@@ -347,7 +347,7 @@ namespace taltedex.Editor
                 Cutbutton.Image = _CutImages[1];
             }
         }//ctor end
-        private void SetBntSizeValue() {
+        private void SetBtnSizeValue() {
             this.cancelbutton.Location = new Point(11,606);
             this.cancelbutton.Size = new Size(144,56);
             this.Finishbutton.Location = new Point(532, 606);

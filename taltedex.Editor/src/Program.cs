@@ -149,14 +149,14 @@ namespace taltedex.Editor
             try
             {
                 string cloudversion = down.GetPage("http://www.photobook.example/cityphotobook/softwaredown/app.txt");
-                float ftcns = float.Parse(cloudversion);
+                float fcloudversion = float.Parse(cloudversion);
 
                 using (StreamReader reader = new StreamReader(Program.EditorPath + "/App.txt"))
                 {
                     cloudversion = reader.ReadToEnd();
                 }
                 float flocalversion = float.Parse(cloudversion);
-                if (ftcns > flocalversion)
+                if (fcloudversion > flocalversion)
                     return true;
             }
             catch

@@ -9,7 +9,7 @@ namespace taltedex.Editor.Biz
     internal class RtfLineList
     {
         int MaxWidth;
-        int MaxHeigh;
+        int MaxHeight;
 
         /// <summary>
         /// 打印机的DPI
@@ -24,11 +24,11 @@ namespace taltedex.Editor.Biz
         /// 卸片按指定宽度分成行
         /// </summary>
         /// <param name="maxWidth"></param>
-        /// <param name="maxHeigh"></param>
-        public RtfLineList(int maxWidth, int maxHeigh,int m_dpi)
+        /// <param name="maxHeight"></param>
+        public RtfLineList(int maxWidth, int maxHeight,int m_dpi)
         {
             MaxWidth = maxWidth;
-            MaxHeigh = maxHeigh;
+            MaxHeight = maxHeight;
             dpi = m_dpi;
         }
         /// <summary>
@@ -146,9 +146,9 @@ namespace taltedex.Editor.Biz
             for (int i = 0; i < RtfLines.Count; i++)
             {
                 // The test runs before this line's height is added, so a line that starts within
-                // MaxHeigh is drawn even if it runs past it. Every line after the first one past
+                // MaxHeight is drawn even if it runs past it. Every line after the first one past
                 // the limit is marked as not drawn.
-                if (y > MaxHeigh)
+                if (y > MaxHeight)
                 {
                     isdraw = false;
                 }

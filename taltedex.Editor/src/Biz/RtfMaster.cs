@@ -28,11 +28,11 @@ namespace taltedex.Editor.Biz
         private RtfLineList rtfLinesList;
         //从picturebox获取前位图大小
         private int PreviewImageWidth;
-        private int PreviewImageHeigh;
+        private int PreviewImageHeight;
 
         //当前位图大小
         private int OutputImageWidth;
-        private int OutputImageHeigh;
+        private int OutputImageHeight;
 
         /// <summary>
         /// 当前采用的DPI，默认是输出的dpi，可选为预览的dpi
@@ -65,13 +65,13 @@ namespace taltedex.Editor.Biz
                 // and only then scaled by zoom. Example: 400 px at 300 DPI gives 400*300/96 =
                 // 1250, and zoom 0.5 makes 625.
                 OutputImageWidth = (int)(PreviewImageWidth * dpi_output / dpi_preview * zoom);
-                OutputImageHeigh = (int)(PreviewImageHeigh * dpi_output / dpi_preview * zoom);
+                OutputImageHeight = (int)(PreviewImageHeight * dpi_output / dpi_preview * zoom);
                 currdpi = dpi_output;
             }
             else
             {
                 OutputImageWidth = (int)(PreviewImageWidth * zoom);
-                OutputImageHeigh = (int)(PreviewImageHeigh * zoom);
+                OutputImageHeight = (int)(PreviewImageHeight * zoom);
                 currdpi = dpi_preview;
             }
             
@@ -79,7 +79,7 @@ namespace taltedex.Editor.Biz
             // bitmap at this raised value. The final output is re-stamped to dpi_output before
             // return.
             currdpi = currdpi * dpifactor;
-            rtfLinesList = new RtfLineList(OutputImageWidth, OutputImageHeigh, currdpi);
+            rtfLinesList = new RtfLineList(OutputImageWidth, OutputImageHeight, currdpi);
             for (int n = 0; n < richTextBox.Text.Length; n++)
             {
                 //RichTextBox RTF的逐字解析文本
@@ -103,16 +103,16 @@ namespace taltedex.Editor.Biz
         /// </summary>
         /// <param name="po">true时，为PO输出</param>
         /// <returns></returns>
-        public Image GetTextImage(int imageWidth, int imageHeigh,bool po)
+        public Image GetTextImage(int imageWidth, int imageHeight,bool po)
         {
             //取PictureBox位图大小
             PreviewImageWidth = imageWidth;
-            PreviewImageHeigh = imageHeigh;
+            PreviewImageHeight = imageHeight;
             int currdpi;
             SetRtfLines(po,out currdpi);
 
             //绘制文本图片
-            Bitmap bmp = new Bitmap(OutputImageWidth, OutputImageHeigh, PixelFormat.Format32bppArgb);
+            Bitmap bmp = new Bitmap(OutputImageWidth, OutputImageHeight, PixelFormat.Format32bppArgb);
             bmp.SetResolution(currdpi, currdpi);
             Graphics gra = Graphics.FromImage(bmp);//当前文本图片的绘制对象
             gra.Clear(Color.Transparent);
@@ -147,7 +147,7 @@ namespace taltedex.Editor.Biz
                 ImagesPub ip = new ImagesPub();
                 // The preview result is reduced to the requested control size. The bitmap drawn at
                 // full scale is not returned.
-                return ip.ThumbnailImage(bmp, imageWidth, imageHeigh);
+                return ip.ThumbnailImage(bmp, imageWidth, imageHeight);
             }
             // The bitmap was drawn at four times the DPI, so its resolution is reset to the output
             // DPI before it is handed out.

@@ -545,7 +545,7 @@ namespace taltedex.Editor.BizCtrl
 
             //  指向位图数据的指针         
             byte* srcPtr = (byte*)(srcBmpData.Scan0.ToPointer());
-            byte* disPrt = (byte*)(disBmpData.Scan0.ToPointer());
+            byte* disPtr = (byte*)(disBmpData.Scan0.ToPointer());
             byte pixelvalue = 64;
             for (int y = 0; y < height; y++)
             {
@@ -554,18 +554,18 @@ namespace taltedex.Editor.BizCtrl
                 {
                     if (*srcPtr > pixelvalue || *(srcPtr + 1) > pixelvalue || *(srcPtr + 2) > pixelvalue)
                     {
-                        *disPrt = 239;
-                        *(disPrt + 1) = 203;
-                        *(disPrt + 2) = 184;
-                        *(disPrt + 3) = 255;
+                        *disPtr = 239;
+                        *(disPtr + 1) = 203;
+                        *(disPtr + 2) = 184;
+                        *(disPtr + 3) = 255;
                     }
                     //计算位置          
                     srcPtr += 4;
-                    disPrt += 4;
+                    disPtr += 4;
                 }
                 //位置回到第一列            
                 srcPtr += srcBmpData.Stride - width * 4;
-                disPrt += disBmpData.Stride - width * 4;
+                disPtr += disBmpData.Stride - width * 4;
             }
             //位图解锁         
             btlos.UnlockBits(srcBmpData);
@@ -1607,7 +1607,7 @@ namespace taltedex.Editor.BizCtrl
                 px_main.Controls.Remove(mytb);
             }
         }
-        public void EidtImage(PhotoFrame mypf)
+        public void EditImage(PhotoFrame mypf)
         {
             if (!mypf.PicturePath.EndsWith("nopic.png"))
             {
@@ -1914,7 +1914,7 @@ namespace taltedex.Editor.BizCtrl
                             {
                                 SmallImage si = (SmallImage)px_main.Controls[i];
                                 XmlElement mytextxelist = (XmlElement)cp.ChildNodes[2];
-                                nds = GetSmallImahrNode(si);
+                                nds = GetSmallImageNode(si);
                                 if (nds != null)
                                 {
                                     mytextxelist.AppendChild(nds);
@@ -1978,7 +1978,7 @@ namespace taltedex.Editor.BizCtrl
 
             return nds;
         }
-        private XmlElement GetSmallImahrNode(SmallImage thesi)
+        private XmlElement GetSmallImageNode(SmallImage thesi)
         {
             XmlElement nds = xmlDoc.CreateElement("smallimage");
             string pth = thesi.ImagePath;
@@ -2270,8 +2270,8 @@ namespace taltedex.Editor.BizCtrl
             SaveCurrPageToXml();
             GetPreviewThm();
 
-            ModelBiz mdsa = new ModelBiz(Program.EditorPath, "","");
-            int[] m_moviearr = mdsa.GetModelMovieFlagsBySeq(int.Parse(this.modelinfo));
+            ModelBiz mb = new ModelBiz(Program.EditorPath, "","");
+            int[] m_moviearr = mb.GetModelMovieFlagsBySeq(int.Parse(this.modelinfo));
             Bitmap[] m_bitmaps = GetPreViewPageBmp();
             string m_tempfolder = "";
             if (!Program.ifswfsave)
@@ -2566,7 +2566,7 @@ namespace taltedex.Editor.BizCtrl
 
             //  指向位图数据的指针         
             byte* srcPtr = (byte*)(srcBmpData.Scan0.ToPointer());
-            byte* disPrt = (byte*)(disBmpData.Scan0.ToPointer());
+            byte* disPtr = (byte*)(disBmpData.Scan0.ToPointer());
 
             int pixelvalue = (int)(myRectDist.flag > 2 ? myRectDist.flag - 3 : myRectDist.flag);
 
@@ -2578,18 +2578,18 @@ namespace taltedex.Editor.BizCtrl
                 {
                     if (*(srcPtr + pixelvalue) < 64)
                     {
-                        *disPrt = 255;
-                        *(disPrt + 1) = 255;
-                        *(disPrt + 2) = 255;
-                        *(disPrt + 3) = 0;
+                        *disPtr = 255;
+                        *(disPtr + 1) = 255;
+                        *(disPtr + 2) = 255;
+                        *(disPtr + 3) = 0;
                     }
                     //计算位置          
                     srcPtr += 4;
-                    disPrt += 4;
+                    disPtr += 4;
                 }
                 //位置回到第一列            
                 srcPtr += srcBmpData.Stride - mybt.Width * 4;
-                disPrt += disBmpData.Stride - mybt.Width * 4;
+                disPtr += disBmpData.Stride - mybt.Width * 4;
             }
             btlos.UnlockBits(srcBmpData);
             mybt.UnlockBits(disBmpData);
@@ -2597,7 +2597,7 @@ namespace taltedex.Editor.BizCtrl
 
         }
 
-        private void picmoviedeal(Bitmap[] bmps, string fdir, string picmoiveflag)
+        private void picmoviedeal(Bitmap[] bmps, string fdir, string picmovieflag)
         {
             if (bmps == null || bmps.Length == 0)
             {
@@ -2633,7 +2633,7 @@ namespace taltedex.Editor.BizCtrl
                 bool f = true;
 
                 #region
-                switch (picmoiveflag)
+                switch (picmovieflag)
                 {
                     case "2":
                         {

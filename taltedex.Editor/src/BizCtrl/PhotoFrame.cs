@@ -397,7 +397,7 @@ namespace taltedex.Editor.BizCtrl
             // raise SelectedIndexChanged and redraw the image.
             if (!picpath.EndsWith("nopic.png"))
             {
-                setmenuloaction();
+                setmenulocation();
                 menucbx.SelectedIndex = this.picshowmode;
             }
 		}
@@ -564,7 +564,7 @@ namespace taltedex.Editor.BizCtrl
 		public void setimage(System.Drawing.Image img, byte chgimgflag)
 		{
 			// The +5 margin must match the size used for the pan rectangle and in
-			// CreateOrigionImage, so that zoom and crop agree.
+			// CreateOriginImage, so that zoom and crop agree.
 			GetZoombyShowMode((int)(myRectDist.endX-myRectDist.startX)+5,(int)(myRectDist.endY-myRectDist.startY)+5);
 			// The working image is the source crop scaled down by zoom. For example, a 3000 by
 			// 2000 crop at zoom 10 becomes 300 by 200.
@@ -595,7 +595,7 @@ namespace taltedex.Editor.BizCtrl
                 }
             }
 
-            // Rotation and the colour effects run on the small image only. CreateOrigionImage
+            // Rotation and the colour effects run on the small image only. CreateOriginImage
             // repeats them at full size for output.
             CurrSrcImage = imgpub.ThumbnailImage(img, PicSrcZoomedRectangle.Width, PicSrcZoomedRectangle.Height, PicSrcRectangle);
             if (rotateangle > 0)
@@ -1017,11 +1017,11 @@ namespace taltedex.Editor.BizCtrl
 
         private void pbedit_click(object sender, EventArgs e)
         {
-            ep.EidtImage(this);
+            ep.EditImage(this);
         }
         private PictureBox menupb;
 
-        private void setmenuloaction()
+        private void setmenulocation()
         {
             // The menu is right-aligned over the frame and kept inside the parent's top-left
             // corner.
@@ -1375,7 +1375,7 @@ namespace taltedex.Editor.BizCtrl
 		/// 生成原图效果
 		/// </summary>
 		/// <returns></returns>
-		public Bitmap CreateOrigionImage()
+		public Bitmap CreateOriginImage()
 		{
 			Bitmap img = new Bitmap(picpath);//加载图像文件
             if (RedEyesRects != null && RedEyesRects.Count > 0)

@@ -160,13 +160,13 @@ namespace taltedex.Editor.BizCtrl
                 if (i == 3  || i == 5)
                 {
 
-                    ModelListItem mioTempCated = new ModelListItem(an_modelclass[i], false, true);
-                    mioTempCated.Tag = i;
-                    mioTempCated.Click += new EventHandler(chosebigitem);
-                    modelclassflpanel.Controls.Add(mioTempCated);
+                    ModelListItem lmii = new ModelListItem(an_modelclass[i], false, true);
+                    lmii.Tag = i;
+                    lmii.Click += new EventHandler(chosebigitem);
+                    modelclassflpanel.Controls.Add(lmii);
                     if (i == 3)
                     {
-                        df = mioTempCated;
+                        df = lmii;
                     }
                     
                 }
@@ -206,14 +206,14 @@ namespace taltedex.Editor.BizCtrl
                     // subclass items that follow each big item.
                     for (int i = 0; i < modelclassflpanel.Controls.Count; i++)
                     {
-                        ModelListItem tempmoldelli = (ModelListItem)modelclassflpanel.Controls[i];
+                        ModelListItem tempmodelli = (ModelListItem)modelclassflpanel.Controls[i];
                         // Tag holds a boxed int, and != on object compares references. This test
                         // therefore separates one control from another, not one seq value from
                         // another.
-                        if (tempmoldelli.ifbig && tempmoldelli.ifchose && tempmoldelli.Tag != mii.Tag)
+                        if (tempmodelli.ifbig && tempmodelli.ifchose && tempmodelli.Tag != mii.Tag)
                         {
-                            tempmoldelli.changechose();
-                            hiddensmallmodelclass(tempmoldelli);
+                            tempmodelli.changechose();
+                            hiddensmallmodelclass(tempmodelli);
                         }
                     }
                 }
@@ -239,17 +239,17 @@ namespace taltedex.Editor.BizCtrl
                 {
                     // Column 1 holds the subclass name and column 0 its seq, which becomes the
                     // Tag.
-                    ModelListItem mioTempCated = new ModelListItem(resultdt.Rows[i][1].ToString(), false, false);
-                    mioTempCated.Tag = int.Parse(resultdt.Rows[i][0].ToString());
-                    mioTempCated.Click += new EventHandler(chosesmallitem);
-                    modelclassflpanel.Controls.Add(mioTempCated);
+                    ModelListItem smii = new ModelListItem(resultdt.Rows[i][1].ToString(), false, false);
+                    smii.Tag = int.Parse(resultdt.Rows[i][0].ToString());
+                    smii.Click += new EventHandler(chosesmallitem);
+                    modelclassflpanel.Controls.Add(smii);
                     // Subclass i is placed at the big item's index + i + 1, so subclasses sit
                     // beneath their parent in row order. For example, a big item at index 1 puts
                     // its subclasses at 2, 3 and so on.
-                    modelclassflpanel.Controls.SetChildIndex(mioTempCated, modelclassflpanel.Controls.GetChildIndex(mii) + i + 1);
+                    modelclassflpanel.Controls.SetChildIndex(smii, modelclassflpanel.Controls.GetChildIndex(mii) + i + 1);
                     if (i == 0)
                     {
-                        tempmodelitemy = mioTempCated;
+                        tempmodelitemy = smii;
                     }
                 }
 
@@ -289,12 +289,12 @@ namespace taltedex.Editor.BizCtrl
             int se = modelclassflpanel.Controls.GetChildIndex(mii);
             for (int i = 0; i < modelclassflpanel.Controls.Count; i++)
             {
-                ModelListItem tempmoldelli = (ModelListItem)modelclassflpanel.Controls[i];
+                ModelListItem tempmodelli = (ModelListItem)modelclassflpanel.Controls[i];
                 // Same rule as above: this is a reference comparison of Tags, so only mii itself
                 // is skipped.
-                if (!tempmoldelli.ifbig && tempmoldelli.ifchose && mii.Tag != tempmoldelli.Tag)
+                if (!tempmodelli.ifbig && tempmodelli.ifchose && mii.Tag != tempmodelli.Tag)
                 {
-                    tempmoldelli.changechose();
+                    tempmodelli.changechose();
                 }
             }
             currsmallmodelclassseq = (int)mii.Tag;

@@ -31,7 +31,7 @@ namespace taltedex.Editor.BizCtrl
         public Rectangle SelectRect
         {
             // Bounds shrunk by 2 on each side, giving the selection in the parent's coordinates.
-            // This matches ParentSeletRect only while _SelectRect stays at (2,2) with size Width-4
+            // This matches ParentSelectRect only while _SelectRect stays at (2,2) with size Width-4
             // by Height-4.
             get
             {
@@ -567,7 +567,7 @@ namespace taltedex.Editor.BizCtrl
         /// 选区在屏幕中的位置和大小
         /// </summary>
         /// <returns></returns>
-        public Rectangle ParentSeletRect()
+        public Rectangle ParentSelectRect()
         {
             Point p = this.Location;
             // Returns the selection in the parent's coordinates: Location plus the (2,2) inset.

@@ -67,9 +67,9 @@ namespace taltedex.Editor.BizCtrl
             ti.SetToolTip(pbdel, dpinfo);
             pbdel.Click -= pbdel_click;
             pbdel.Click += pbdel_click;
-            setdelpbloaction();
+            setdelpblocation();
         }
-        private void setdelpbloaction()
+        private void setdelpblocation()
         {
             pbdel.Left = this.Left + this.Width - pbdel.Width;
             pbdel.Top = this.Top - pbdel.Height ;
@@ -249,7 +249,7 @@ namespace taltedex.Editor.BizCtrl
                 // The frame is added to the parent, then the delete button placed and added; both
                 // are brought to front so they sit above the images.
                 Parent.Controls.Add(pb);
-                setdelpbloaction();
+                setdelpblocation();
                 Parent.Controls.Add(pbdel);
                 // The frame keeps its handlers from an earlier selection, so each is attached once.
                 pb.MouseDown -= pb_MouseDown;
@@ -544,7 +544,7 @@ namespace taltedex.Editor.BizCtrl
             {
                 //将 控制图片的位置 最终设置到 图片上
                 ToBgPosition = pb.Location;
-                setdelpbloaction();
+                setdelpblocation();
                 //清除鼠标位置，此处非常重要。
                 StartMouse.X = -1;
             }

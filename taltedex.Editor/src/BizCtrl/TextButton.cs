@@ -220,7 +220,7 @@ namespace taltedex.Editor.BizCtrl
                 MessageBox.Show("因该文字已旋转并转换为图元对象，不能再编辑", "图文编辑器");
             }
         }
-        private void setmenuloaction()
+        private void setmenulocation()
         {
             // Right-aligns the menu with the element and puts it just above. If that would go off
             // the left or top edge, it is clamped to 0.
@@ -422,7 +422,7 @@ namespace taltedex.Editor.BizCtrl
             // element's top-right corner.
             this.Parent.Controls.Add(pbmenu);
             pbmenu.BringToFront();
-            setmenuloaction();
+            setmenulocation();
         }
         /// <summary>
         /// 四边框架
@@ -837,7 +837,7 @@ namespace taltedex.Editor.BizCtrl
                 // Setting ToBgPosition moves the control. OnLocationChanged then moves the frame
                 // and handles with it.
                 ToBgPosition = pb.Location;
-                this.setmenuloaction();
+                this.setmenulocation();
                 Rectangle rc = new Rectangle(this.Left, this.Top, this.Width, this.Height);
                 SetRectPos(rc);
                 StartMouse.X = -1;

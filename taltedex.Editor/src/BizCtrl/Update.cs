@@ -190,12 +190,12 @@ namespace taltedex.Editor.BizCtrl
             myLable gprelb = new myLable("上一页", 0);
             gprelb.Tag = "0";
             gprelb.Click += new EventHandler(pagechange);
-            myLable gainxtlb = new myLable("下一页", 0);
-            gainxtlb.Tag = "1";
-            gainxtlb.Click += new EventHandler(pagechange);
+            myLable gnextlb = new myLable("下一页", 0);
+            gnextlb.Tag = "1";
+            gnextlb.Click += new EventHandler(pagechange);
 
             pageinfoflpanel.Controls.Add(gprelb);
-            pageinfoflpanel.Controls.Add(gainxtlb);
+            pageinfoflpanel.Controls.Add(gnextlb);
         }
         private void pagechange(object sender, EventArgs e)
         {
@@ -516,18 +516,18 @@ namespace taltedex.Editor.BizCtrl
             string modelinfo;
             System.Xml.XmlDocument xmldoc = new System.Xml.XmlDocument();
             xmldoc.XmlResolver = null;
-            bool ifcrascpf = false;
+            bool ifable = false;
             try
             {
                 xmldoc.Load(filepath);
-                ifcrascpf = true;
+                ifable = true;
             }
             catch (System.Xml.XmlException e)
             {
                 mf.showlangmsg("打开文件失败，请查看作品所在位置是否有跟该作品同名的文件夹，如果存在请把它更名或者移到别处！");
                 Console.WriteLine(e.ToString());
             }
-            if (ifcrascpf)
+            if (ifable)
             {
                 modelinfo = xmldoc.DocumentElement.GetAttribute("modelinfo");
                 //判断模板是否存在
