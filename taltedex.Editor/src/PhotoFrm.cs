@@ -301,8 +301,8 @@ namespace taltedex.Editor
                 RotatecomboBox.DropDownStyle = ComboBoxStyle.DropDownList;
 
                 //设置选中
-                MirrorcomboBox.SelectedIndex = (int)_Mirror;
-                RotatecomboBox.SelectedIndex = (int)_Rotate;
+                MirrorcomboBox.SelectedIndex = _Mirror;
+                RotatecomboBox.SelectedIndex = _Rotate;
 
                 //裁剪框设置
                 this._SelectRect = m_mypf.PicSrcRectangle;
@@ -449,8 +449,8 @@ namespace taltedex.Editor
             // after this step.
             MirrorcomboBox.SelectedIndexChanged -= MirrorcomboBox_SelectedIndexChanged;
             RotatecomboBox.SelectedIndexChanged -= RotatecomboBox_SelectedIndexChanged;
-            MirrorcomboBox.SelectedIndex =(int)_Mirror;
-            RotatecomboBox.SelectedIndex = (int)_Rotate;
+            MirrorcomboBox.SelectedIndex = _Mirror;
+            RotatecomboBox.SelectedIndex = _Rotate;
             MirrorcomboBox.SelectedIndexChanged += MirrorcomboBox_SelectedIndexChanged;
             RotatecomboBox.SelectedIndexChanged += RotatecomboBox_SelectedIndexChanged;
             ReCreateImage();
@@ -505,14 +505,14 @@ namespace taltedex.Editor
             if ((float)pbsize.Width / pbsize.Height <= (float)oldbmp.Width / oldbmp.Height)
             {
                 this._Zoom[0] = (float)pbsize.Width / oldbmp.Width;
-                this._ImageRectF[0].Width = (float)pbsize.Width;
-                this._ImageRectF[0].Height = (float)oldbmp.Height * _Zoom[0];
+                this._ImageRectF[0].Width = pbsize.Width;
+                this._ImageRectF[0].Height = oldbmp.Height * _Zoom[0];
                 this._ImageRectF[0].X = 0;
-                this._ImageRectF[0].Y = ((float)pbsize.Height - _ImageRectF[0].Height) / 2;
+                this._ImageRectF[0].Y = (pbsize.Height - _ImageRectF[0].Height) / 2;
                 this._Zoom[1] = (float)pbsize.Height / oldbmp.Width;
-                this._ImageRectF[1].Height = (float)pbsize.Height;
-                this._ImageRectF[1].Width = (float)oldbmp.Height * _Zoom[1];
-                this._ImageRectF[1].X = ((float)pbsize.Width - _ImageRectF[1].Width) / 2;
+                this._ImageRectF[1].Height = pbsize.Height;
+                this._ImageRectF[1].Width = oldbmp.Height * _Zoom[1];
+                this._ImageRectF[1].X = (pbsize.Width - _ImageRectF[1].Width) / 2;
                 this._ImageRectF[1].Y = 0;
             }
             else
@@ -521,15 +521,15 @@ namespace taltedex.Editor
                 // fitted inside the box and centred: a nearly square picture, turned, is as tall
                 // as the box.
                 this._Zoom[0] = (float)pbsize.Height / oldbmp.Height;
-                this._ImageRectF[0].Height = (float)pbsize.Height;
-                this._ImageRectF[0].Width = (float)oldbmp.Width * _Zoom[0];
-                this._ImageRectF[0].X = ((float)pbsize.Width - _ImageRectF[0].Width) / 2;
+                this._ImageRectF[0].Height = pbsize.Height;
+                this._ImageRectF[0].Width = oldbmp.Width * _Zoom[0];
+                this._ImageRectF[0].X = (pbsize.Width - _ImageRectF[0].Width) / 2;
                 this._ImageRectF[0].Y = 0;
                 this._Zoom[1] = Math.Min((float)pbsize.Width / oldbmp.Height, (float)pbsize.Height / oldbmp.Width);
-                this._ImageRectF[1].Width = (float)oldbmp.Height * _Zoom[1];
-                this._ImageRectF[1].Height = (float)oldbmp.Width * _Zoom[1];
-                this._ImageRectF[1].X = ((float)pbsize.Width - _ImageRectF[1].Width) / 2;
-                this._ImageRectF[1].Y = ((float)pbsize.Height - _ImageRectF[1].Height) / 2;
+                this._ImageRectF[1].Width = oldbmp.Height * _Zoom[1];
+                this._ImageRectF[1].Height = oldbmp.Width * _Zoom[1];
+                this._ImageRectF[1].X = (pbsize.Width - _ImageRectF[1].Width) / 2;
+                this._ImageRectF[1].Y = (pbsize.Height - _ImageRectF[1].Height) / 2;
             }
             // _ZoomWH equals _Zoom[0] / _Zoom[1]. After a quarter turn the box's Zoom mode shrinks
             // the turned bitmap, which is _ImageRectF[0] sized, into _ImageRectF[1]. Multiplying a
@@ -1046,11 +1046,11 @@ namespace taltedex.Editor
         }
         public bool ExecuteBright(int degree)
         {
-            if (_Bright == (int)degree)
+            if (_Bright == degree)
                 return false;
             else
             {
-                _Bright = (int)degree;
+                _Bright = degree;
                 ReCreateImage();
                 return true;
             }
@@ -1092,7 +1092,7 @@ namespace taltedex.Editor
             // ReCreateImage turns before it mirrors. Mirroring once here brings the shown picture
             // back to unmirrored, the turn is applied, and the same mirror goes back on at the
             // end. This relies on the same mirror applied twice giving the picture back.
-            tempbm = ip.Mirror(tempbm, (byte)(_Mirror));
+            tempbm = ip.Mirror(tempbm, _Mirror);
             if (_Rotate == 0)
             {
                 degree = index;
@@ -1145,7 +1145,7 @@ namespace taltedex.Editor
             _Rotate = index;
 
             tempbm = ip.Rotation(tempbm, (byte)degree);
-            tempbm = ip.Mirror(tempbm, (byte)(_Mirror));
+            tempbm = ip.Mirror(tempbm, _Mirror);
             pictureBox1.Image = tempbm;
         }
         //设置选取工具启用状态

@@ -32,7 +32,7 @@ namespace taltedex.Editor.Biz
             Bitmap bitmap = new Bitmap(1, 1);
             // Measuring through a 1x1 bitmap at the run's dpi makes sizes follow that resolution
             // rather than the screen's.
-            bitmap.SetResolution((float)dpi, (float)dpi);
+            bitmap.SetResolution(dpi, dpi);
             Graphics graphics = Graphics.FromImage(bitmap);
             // The font is measured in pixels at that dpi, as RtfMaster draws it: libgdiplus sizes
             // a font given in points at 96 dpi whatever the bitmap's resolution.

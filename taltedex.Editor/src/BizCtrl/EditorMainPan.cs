@@ -2525,7 +2525,7 @@ namespace taltedex.Editor.BizCtrl
                 g.DrawImage(btlos, new Rectangle(0,0,img.Width,img.Height),new Rectangle((int)myRectDist.startX,(int)myRectDist.startY,img.Width,img.Height),GraphicsUnit.Pixel);
                 g.Dispose();
 
-                imgpub.GetGlowPhoto(mybt, new Rectangle(0, 0, mybt.Width, mybt.Height), ref img, (int)(myRectDist.flag > 2 ? myRectDist.flag - 3 : myRectDist.flag), 20);
+                imgpub.GetGlowPhoto(mybt, new Rectangle(0, 0, mybt.Width, mybt.Height), ref img, myRectDist.flag > 2 ? myRectDist.flag - 3 : myRectDist.flag, 20);
                 if (flowerborder.Length > 0 && System.IO.File.Exists(flowerborder))
                 {
                     Bitmap fbimg = new Bitmap(img.Width, img.Height, PixelFormat.Format32bppArgb);
@@ -2568,7 +2568,7 @@ namespace taltedex.Editor.BizCtrl
             byte* srcPtr = (byte*)(srcBmpData.Scan0.ToPointer());
             byte* disPtr = (byte*)(disBmpData.Scan0.ToPointer());
 
-            int pixelvalue = (int)(myRectDist.flag > 2 ? myRectDist.flag - 3 : myRectDist.flag);
+            int pixelvalue = myRectDist.flag > 2 ? myRectDist.flag - 3 : myRectDist.flag;
 
 
             for (int y = 0; y < mybt.Height; y++)
@@ -2681,7 +2681,7 @@ namespace taltedex.Editor.BizCtrl
                             for (int j = 1; j < bmps.Length; )
                             {
                                 Bitmap obj = bmps[j];
-                                bmps[j] = imgpub.Rotation(bmps[j], (byte)3);
+                                bmps[j] = imgpub.Rotation(bmps[j], 3);
                                 obj.Dispose();                        
                                 bmparr.Add(bmps[j]);
 
@@ -2694,8 +2694,8 @@ namespace taltedex.Editor.BizCtrl
                             Bitmap mmj = (Bitmap)mm.Clone();
                             Bitmap mmm = imgpub.GetBitmapByRectangle(duibibiao6, sz,
                                    new Rectangle(0, 0, duibibiao6.Width, mh_h));
-                            bmparr.Insert(0, imgpub.Rotation(mm, (byte)3));
-                            bmparr.Add(imgpub.Rotation(mmm, (byte)3));
+                            bmparr.Insert(0, imgpub.Rotation(mm, 3));
+                            bmparr.Add(imgpub.Rotation(mmm, 3));
                             sz = new Size(sz.Height, sz.Width);
 
                             break;
@@ -2713,8 +2713,8 @@ namespace taltedex.Editor.BizCtrl
                                 Bitmap bm2 = imgpub.GetBitmapByRectangle(bmpsz, sz,
                                                        new Rectangle(0, bmpsz.Height / 2, bmpsz.Width, bmpsz.Height / 2));
 
-                                bmparr.Add(imgpub.Rotation(bm1, (byte)3));
-                                bmparr.Add(imgpub.Rotation(bm2, (byte)3));
+                                bmparr.Add(imgpub.Rotation(bm1, 3));
+                                bmparr.Add(imgpub.Rotation(bm2, 3));
 
                                 j += 1;
                             }
@@ -2725,8 +2725,8 @@ namespace taltedex.Editor.BizCtrl
                             Bitmap bmp4 = (Bitmap)bmp3.Clone();
                             Bitmap bmp5 = imgpub.GetBitmapByRectangle(duzibi4biao, sz,
                                    new Rectangle(0, 0, duzibi4biao.Width, h_w));
-                            bmparr.Insert(0, imgpub.Rotation(bmp3, (byte)3));
-                            bmparr.Add(imgpub.Rotation(bmp5, (byte)3));
+                            bmparr.Insert(0, imgpub.Rotation(bmp3, 3));
+                            bmparr.Add(imgpub.Rotation(bmp5, 3));
                             sz = new Size(sz.Height, sz.Width);
                             break;
                         }
@@ -2738,11 +2738,11 @@ namespace taltedex.Editor.BizCtrl
                                 Bitmap bm = bmps[j];
                                 if (j % 2 == 0)
                                 {
-                                    bmps[j] = imgpub.Rotation(bmps[j], (byte)3);
+                                    bmps[j] = imgpub.Rotation(bmps[j], 3);
                                 }
                                 else
                                 {
-                                    bmps[j] = imgpub.Rotation(bmps[j], (byte)1);
+                                    bmps[j] = imgpub.Rotation(bmps[j], 1);
                                 }
                                 bm.Dispose();
                                 j += 1;
@@ -2758,7 +2758,7 @@ namespace taltedex.Editor.BizCtrl
                             for (int j = 0; j < bmps.Length; )
                             {
                                 Bitmap bm = bmps[j];
-                                bmps[j] = imgpub.Rotation(bmps[j], (byte)3);
+                                bmps[j] = imgpub.Rotation(bmps[j], 3);
                                 bm.Dispose();
                                 j += 1;
 

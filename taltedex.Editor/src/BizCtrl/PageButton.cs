@@ -27,13 +27,13 @@ namespace taltedex.Editor.BizCtrl
             mytimg = ep.tmpdir + "/" + PageNumber.ToString()+".png";
             switch (flag)
             {
-                case (byte)0:
+                case 0:
                     lbl_pagenumber.Text = "封壳:P" + pagenumber.ToString();
                     break;
-                case (byte)1:
+                case 1:
                     lbl_pagenumber.Text = "P" + pagenumber.ToString();
                     break;
-                case (byte)2:
+                case 2:
                     lbl_pagenumber.Text = "封底:P" + pagenumber.ToString();
                     break;
             }

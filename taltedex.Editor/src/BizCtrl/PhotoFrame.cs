@@ -708,7 +708,7 @@ namespace taltedex.Editor.BizCtrl
                             g.Dispose();
                             // The channel passed is 0, 1 or 2 for both the plain and the shaped
                             // flags.
-                            imgpub.GetGlowPhoto(curbmp, new Rectangle(0, 0, bmp.Width, bmp.Height), ref bmp, (int)(myRectDist.flag > 2 ? (myRectDist.flag - 3) : myRectDist.flag), 20);
+                            imgpub.GetGlowPhoto(curbmp, new Rectangle(0, 0, bmp.Width, bmp.Height), ref bmp, myRectDist.flag > 2 ? (myRectDist.flag - 3) : myRectDist.flag, 20);
                             curbmp.Dispose();
                             this.BackgroundImage = bmp;
                         }
@@ -753,7 +753,7 @@ namespace taltedex.Editor.BizCtrl
                 // centred.
                 case 0://居中包含显示
                     // A wider source ratio than the frame means the width overflows.
-                    if ((float)img.Width / (float)newWidth > (float)img.Height / (float)newHeight)
+                    if (img.Width / (float)newWidth > img.Height / (float)newHeight)
                     {
                         y = 0;
                         x = (img.Width - newSrcWidth) / 2;
@@ -804,24 +804,24 @@ namespace taltedex.Editor.BizCtrl
                 case 2://起点包含显示
                     if (this.rotateangle == 0 || this.rotateangle == 2)
                     {
-                        if ((float)this.PicSrcRectangle.Width / (float)newWidth > (float)this.PicSrcRectangle.Height / (float)newHeight)
+                        if (this.PicSrcRectangle.Width / (float)newWidth > this.PicSrcRectangle.Height / (float)newHeight)
                         {
-                            zoom = (float)this.PicSrcRectangle.Height / (float)newHeight;
+                            zoom = this.PicSrcRectangle.Height / (float)newHeight;
                         }
                         else
                         {
-                            zoom = (float)this.PicSrcRectangle.Width / (float)newWidth;
+                            zoom = this.PicSrcRectangle.Width / (float)newWidth;
                         }
                     }
                     else if (this.rotateangle == 1 || this.rotateangle == 3)
                     {
-                        if ((float)this.PicSrcRectangle.Height / (float)newWidth > (float)this.PicSrcRectangle.Width / (float)newHeight)
+                        if (this.PicSrcRectangle.Height / (float)newWidth > this.PicSrcRectangle.Width / (float)newHeight)
                         {
-                            zoom = (float)this.PicSrcRectangle.Width / (float)newHeight;
+                            zoom = this.PicSrcRectangle.Width / (float)newHeight;
                         }
                         else
                         {
-                            zoom = (float)this.PicSrcRectangle.Height / (float)newWidth;
+                            zoom = this.PicSrcRectangle.Height / (float)newWidth;
                         }
                     }
 					break;
@@ -1382,7 +1382,7 @@ namespace taltedex.Editor.BizCtrl
             {
                 for (int i = 0; i < RedEyesRects.Count; i++)
                 {
-                    img = imgpub.RedEyes((Bitmap)img, (Rectangle)RedEyesRects[i]);
+                    img = imgpub.RedEyes(img, (Rectangle)RedEyesRects[i]);
                 }
             }
 
@@ -1390,7 +1390,7 @@ namespace taltedex.Editor.BizCtrl
             {
                 for (int i = 0; i < ConvexRects.Count; i++)
                 {
-                    img = imgpub.Convex((Bitmap)img, (Rectangle)ConvexRects[i]);
+                    img = imgpub.Convex(img, (Rectangle)ConvexRects[i]);
                 }
             }
 
@@ -1398,7 +1398,7 @@ namespace taltedex.Editor.BizCtrl
             {
                 for (int i = 0; i < ConcaveRects.Count; i++)
                 {
-                    img = imgpub.Concave((Bitmap)img, (Rectangle)ConcaveRects[i]);
+                    img = imgpub.Concave(img, (Rectangle)ConcaveRects[i]);
                 }
             }
 
@@ -1499,7 +1499,7 @@ namespace taltedex.Editor.BizCtrl
             // before the crop.
             if (this.rotateangle > 0)
             {
-                img = imgpub.Rotation((Bitmap)img, this.rotateangle);
+                img = imgpub.Rotation(img, this.rotateangle);
             }
             if (rect.X < 0)
                 rect.X = 0;

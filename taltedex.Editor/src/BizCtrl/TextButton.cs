@@ -104,7 +104,7 @@ namespace taltedex.Editor.BizCtrl
             // text box, not from the enlarged rotated bounds.
             this.sz = new Size(w, h);
 
-            this.Image = (Image)imgpub.Rotate(new Bitmap(img), angle);
+            this.Image = imgpub.Rotate(new Bitmap(img), angle);
 
             this.GetRegion();
 
@@ -190,7 +190,7 @@ namespace taltedex.Editor.BizCtrl
             // Re-renders from the unrotated size each time, so repeated rotations do not build on
             // each other.
             Image img = rftmaster.GetTextImage(sz.Width, sz.Height, false);
-            this.Image = (Image)imgpub.Rotate(new Bitmap(img), angle);
+            this.Image = imgpub.Rotate(new Bitmap(img), angle);
             if (this.angle == 0)
             {
                 // Back at 0 the control and its frame take the text's own size again.
@@ -699,7 +699,7 @@ namespace taltedex.Editor.BizCtrl
                 this.Height = rc.Height;
                 try
                 {
-                    this.Image = (Image)imgpub.Rotate(new Bitmap(rftmaster.GetTextImage(rc.Width, rc.Height, false)), angle);
+                    this.Image = imgpub.Rotate(new Bitmap(rftmaster.GetTextImage(rc.Width, rc.Height, false)), angle);
                 }
                 catch
                 {
