@@ -165,8 +165,6 @@ namespace taltedex.Editor.BizCtrl
 
             string[] files = Directory.GetFiles(tmpdir + "/" + Program.inworkphotodirname, "*.*", System.IO.SearchOption.TopDirectoryOnly);
 
-            ArrayList picallist = new ArrayList();
-
             for (int i = 0; i < files.Length; i++)
             {
                 string file = files[i].ToLower();
@@ -592,8 +590,7 @@ namespace taltedex.Editor.BizCtrl
             Bitmap newbitmap;
             Bgimage currpageBgimg = new Bgimage();
             LayOut currpageLo = new LayOut();
-            XmlElement currpage = null;
-            currpage = GetPageByPagenumber(pagenum);
+            XmlElement currpage = GetPageByPagenumber(pagenum);
 
             switch (currpage.ParentNode.Name)
             {
@@ -2619,7 +2616,6 @@ namespace taltedex.Editor.BizCtrl
                 Size sz = new Size(bmps[0].Width / 2, bmps[0].Height / 2);
                 bmps[0] = imgpub.GetBitmapByRectangle(bmps[0], sz, new Rectangle(0, 0, bmps[0].Width, bmps[0].Height));
                 bmps[0].Save(tmpdir + "1.jpg", ImageFormat.Jpeg);
-                Bitmap tmp = (Bitmap)bmps[0].Clone();
                 bmps[0].Dispose();
                 xmlElem2.SetAttribute("TotalPages", "1");
             }
@@ -2649,7 +2645,6 @@ namespace taltedex.Editor.BizCtrl
                             bmparr.Add(imgpub.GetBitmapByRectangle(duibifirst, sz,
                                    new Rectangle(0, 0, w, duibifirst.Height)));
 
-                            Bitmap tmp = (Bitmap)((Bitmap)bmparr[0]).Clone();
                             break;
                         }
                     case "3":
@@ -2673,7 +2668,6 @@ namespace taltedex.Editor.BizCtrl
                             bmparr.Add(imgpub.GetBitmapByRectangle(duibi4biao, sz,
                                    new Rectangle(0, 0, qw_h, duibi4biao.Height)));
 
-                            Bitmap tmp1 = (Bitmap)((Bitmap)bmparr[0]).Clone();
                             break;
                         }
                     case "5":
@@ -2691,7 +2685,6 @@ namespace taltedex.Editor.BizCtrl
                             Bitmap duibibiao6 = (Bitmap)bmps[0].Clone();
                             Bitmap mm = imgpub.GetBitmapByRectangle(bmps[0], sz,
                             new Rectangle(0, bmps[0].Height - mh_h, bmps[0].Width, mh_h));
-                            Bitmap mmj = (Bitmap)mm.Clone();
                             Bitmap mmm = imgpub.GetBitmapByRectangle(duibibiao6, sz,
                                    new Rectangle(0, 0, duibibiao6.Width, mh_h));
                             bmparr.Insert(0, imgpub.Rotation(mm, 3));
@@ -2722,7 +2715,6 @@ namespace taltedex.Editor.BizCtrl
                             Bitmap duzibi4biao = (Bitmap)bmps[0].Clone();
                             Bitmap bmp3 = imgpub.GetBitmapByRectangle(bmps[0], sz,
                                    new Rectangle(0, bmps[0].Height - h_w, bmps[0].Width, h_w));
-                            Bitmap bmp4 = (Bitmap)bmp3.Clone();
                             Bitmap bmp5 = imgpub.GetBitmapByRectangle(duzibi4biao, sz,
                                    new Rectangle(0, 0, duzibi4biao.Width, h_w));
                             bmparr.Insert(0, imgpub.Rotation(bmp3, 3));
@@ -2732,7 +2724,6 @@ namespace taltedex.Editor.BizCtrl
                         }
                     case "7":
                         {
-                            Bitmap tmp = (Bitmap)bmps[0].Clone();
                             for (int j = 0; j < bmps.Length; )
                             {
                                 Bitmap bm = bmps[j];
@@ -2754,7 +2745,6 @@ namespace taltedex.Editor.BizCtrl
                         }
                     case "4":
                         {
-                            Bitmap tmp = (Bitmap)bmps[0].Clone();
                             for (int j = 0; j < bmps.Length; )
                             {
                                 Bitmap bm = bmps[j];
@@ -2776,7 +2766,6 @@ namespace taltedex.Editor.BizCtrl
                                 bmparr.Add(duibi4biao);
                                 j += 1;
                             }
-                            Bitmap tmp1 = (Bitmap)((Bitmap)bmparr[0]).Clone();
                             break;
                         }
                     case "9":
@@ -2797,13 +2786,11 @@ namespace taltedex.Editor.BizCtrl
                             bmparr.Add(imgpub.GetBitmapByRectangle(duibifirst, sz,
                                    new Rectangle(0, 0, w1, duibifirst.Height)));
 
-                            Bitmap tmp= (Bitmap)((Bitmap)bmparr[0]).Clone();
                             break;
                         }
                     default:
                         {
                             bmparr.AddRange(bmps);
-                            Bitmap tmp= (Bitmap)((Bitmap)bmparr[0]).Clone();
                             break;
                         }
                 }

@@ -424,8 +424,7 @@ namespace taltedex.Editor.BizCtrl
 		/// <returns></returns>
 		private Color GetPaintColor()
 		{
-			Color pc;
-			pc = new Color();
+			Color pc = new Color();
 			// Flags 0 to 2 and 3 to 5 share colours, so a rectangular frame and a shaped frame of
 			// the same kind look alike. Any other flag keeps the empty colour, and only the alpha
 			// of 200 is applied to it.
@@ -445,8 +444,7 @@ namespace taltedex.Editor.BizCtrl
 					break;
 					
 			}
-			pc = Color.FromArgb(200,pc);
-			return pc;
+			return Color.FromArgb(200,pc);
 		}
 
         /// <summary>
@@ -455,8 +453,7 @@ namespace taltedex.Editor.BizCtrl
         /// <returns></returns>
         private Color GetFrameColor()
         {
-            Color pc = Color.Red;
-            return pc;
+            return Color.Red;
         }
 
 		/// <summary>
@@ -742,7 +739,6 @@ namespace taltedex.Editor.BizCtrl
 		/// <param name="newHeight"></param>
 		private Rectangle GetSrcRectbyShowMode(System.Drawing.Image img, int newWidth,int newHeight)
 		{
-			Rectangle rect;
 			int x,y,newSrcWidth;
 			int newSrcHeight = newHeight;
 
@@ -789,8 +785,7 @@ namespace taltedex.Editor.BizCtrl
 			newSrcWidth = this.Width;
 			newSrcHeight = this.Height;
 
-			rect = new Rectangle(x, y, newSrcWidth, newSrcHeight);
-			return rect;
+			return new Rectangle(x, y, newSrcWidth, newSrcHeight);
 		}
 		
 		/// <summary>

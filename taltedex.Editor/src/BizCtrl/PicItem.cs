@@ -159,8 +159,7 @@ namespace taltedex.Editor.BizCtrl
             ImagesPub ns = new ImagesPub();
             image = ns.ThumbnailImage(iii, this.Width*2, w, h);
             iii.Dispose();
-            Bitmap tb = new Bitmap(image);
-            return tb;
+            return new Bitmap(image);
         }
         #endregion
         public void changeused()

@@ -362,7 +362,6 @@ namespace taltedex.Editor.BizCtrl
             {
                 mii.changechose();
             }
-            int migic = modelclassflpanel.Controls.GetChildIndex(mii);
             for (int i = 0; i < modelclassflpanel.Controls.Count; i++)
             {
                 ModelListItem tmii = (ModelListItem)modelclassflpanel.Controls[i];
@@ -567,8 +566,7 @@ namespace taltedex.Editor.BizCtrl
             File.Move(wtwfilepath, wtwfilepath + "z");
             string objdir = wtwfilepath.Substring(0, flid + 1);
             string workname = wtwfilepath.Substring(flid + 1, wtwfilepath.Length - flid - 5);
-            string zipworkname = "";
-            zipworkname = iopub.GetZipWTWName(wtwfilepath + "z");
+            string zipworkname = iopub.GetZipWTWName(wtwfilepath + "z");
             if (zipworkname.Length > 0)
             {
                 zipworkname = zipworkname.Substring(0, zipworkname.Length - 4);
