@@ -142,9 +142,8 @@ namespace taltedex.Biz
         {
             StringBuilder sb = new StringBuilder();
             String str;
-            DataTable dt = null;
             DataAccess.path = editorpath + "/data/data.mdb";
-            dt = DataAccess.dataTable("SELECT seq FROM Elements");
+            DataTable dt = DataAccess.dataTable("SELECT seq FROM Elements");
             if (dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)

@@ -60,9 +60,8 @@ namespace taltedex.Biz
         public String GetElementClassAll()
         {
             StringBuilder xstr = new StringBuilder();
-            DataTable dt = null;
             DataAccess.path = EditorPath + "/data/data.mdb";
-            dt = DataAccess.dataTable("SELECT * FROM ElementClass ORDER BY seq");
+            DataTable dt = DataAccess.dataTable("SELECT * FROM ElementClass ORDER BY seq");
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 for (int j = 0; j < dt.Columns.Count; j++)
