@@ -22,15 +22,15 @@ namespace taltedex.Tests
         {
             using (TestData t = new TestData())
             {
-                Directory.CreateDirectory(t.Root + "/w/work/photos");
-                File.WriteAllText(t.Root + "/w/work/photos/a.jpg", "photo");
-                File.WriteAllText(t.Root + "/w/work.cpf", "<work/>");
-                io.ZipFileCreate2(t.Root + "/out.zip", t.Root + "/w/work", true, "7|work");
-                Assert.Equal("7|work", io.ReadZipFileComment(t.Root + "/out.zip"));
-                Assert.Equal("work.cpf", io.GetZipWTWName(t.Root + "/out.zip"));
+                Directory.CreateDirectory(t.Root + "/w/旅行/照片");
+                File.WriteAllText(t.Root + "/w/旅行/照片/一.jpg", "photo");
+                File.WriteAllText(t.Root + "/w/旅行.cpf", "<work/>");
+                io.ZipFileCreate2(t.Root + "/out.zip", t.Root + "/w/旅行", true, "7|旅行");
+                Assert.Equal("7|旅行", io.ReadZipFileComment(t.Root + "/out.zip"));
+                Assert.Equal("旅行.cpf", io.GetZipWTWName(t.Root + "/out.zip"));
                 io.UnZip(t.Root + "/out.zip", t.Root + "/x");
-                Assert.Equal("photo", File.ReadAllText(t.Root + "/x/work/photos/a.jpg"));
-                Assert.Equal("<work/>", File.ReadAllText(t.Root + "/x/work.cpf"));
+                Assert.Equal("photo", File.ReadAllText(t.Root + "/x/旅行/照片/一.jpg"));
+                Assert.Equal("<work/>", File.ReadAllText(t.Root + "/x/旅行.cpf"));
             }
         }
 

@@ -987,7 +987,7 @@ namespace taltedex.DAL
 		/// <param name="ZipedFolder">解压到此文件夹</param>
 		public void UnZip(string FileToUpZip, string ZipedFolder)
 		{
-			Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(FileToUpZip);
+			Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(FileToUpZip, new Ionic.Zip.ReadOptions { Encoding = Encoding.GetEncoding(ZipConstants.DefaultCodePage) });
 			foreach (Ionic.Zip.ZipEntry e in zip)
 			{
 				// Entries whose resolved path falls outside ZipedFolder, such as "..\x" or an
@@ -1012,7 +1012,7 @@ namespace taltedex.DAL
 
 		public string GetZipWTWName(string FileToUpZip)
 		{
-			Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(FileToUpZip);
+			Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(FileToUpZip, new Ionic.Zip.ReadOptions { Encoding = Encoding.GetEncoding(ZipConstants.DefaultCodePage) });
 			string filename = "";
 			foreach (Ionic.Zip.ZipEntry E in zip)
 			{
